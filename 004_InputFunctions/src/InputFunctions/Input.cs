@@ -430,27 +430,27 @@ namespace InputFunctions
                                 switch (inputConfig[i].defaultAxis)
                                 {
                                     case DIDefaultAxis.X:
-                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.XAxis);
+                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.X);
                                         break;
 
                                     case DIDefaultAxis.Y:
-                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.YAxis);
+                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.Y);
                                         break;
 
                                     case DIDefaultAxis.Z:
-                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.ZAxis);
+                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.Z);
                                         break;
 
                                     case DIDefaultAxis.RotationX:
-                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.XRotation);
+                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.RotationX);
                                         break;
 
                                     case DIDefaultAxis.RotationY:
-                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.YRotation);
+                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.RotationY);
                                         break;
 
                                     case DIDefaultAxis.RotationZ:
-                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.ZRotation);
+                                        axisValue = gamepadDevice.GetDefaultValue(SDXGamepad.DirectInputDefaultValue.RotationZ);
                                         break;
 
                                     // SliderLeft reads the SliderRight value and SliderRight reads

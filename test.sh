@@ -1,0 +1,15 @@
+#!/usr/bin/env bash
+# Builds every project and runs all tests. The game and launcher tests need an X display:
+# without one, a private Xvfb is started for the run.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet tool restore
+dotnet build AlienInvasion.slnx
+if [ -z "${DISPLAY:-}" ]; then
+  Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
+  trap 'kill $!' EXIT
+  export DISPLAY=:97
+  sleep 1
+fi
+export ALSOFT_DRIVERS=null
+dotnet test AlienInvasion.slnx --no-build

@@ -242,7 +242,7 @@ namespace TeltaVan
                                             // nth binding for a function goes into the nth row.
                                             // For example, two maps with function="3" end up in
                                             // configList[0][3] and configList[1][3].
-                                            index = (int)MathHelper.Clamp((float)(GetAttributeDouble(temp, 0f)), 0, 16);
+                                            index = (int)MathHelper.Clamp((float)(GetAttributeDouble(temp, 0f)), 0, 15);
                                             buttonCountXIn[index]++;
                                             //expand list if necessary
                                             if (buttonCountXIn[index] > configList.Count)
@@ -427,7 +427,7 @@ namespace TeltaVan
                                             // the XInput one: the occurrence count for the
                                             // function picks the row and the function picks the
                                             // column.
-                                            index = (int)MathHelper.Clamp((float)(GetAttributeDouble(temp, 0f)), 0, 16);
+                                            index = (int)MathHelper.Clamp((float)(GetAttributeDouble(temp, 0f)), 0, 15);
                                             buttonCountDI[index]++;
                                             //expand list if necessary
                                             if (buttonCountDI[index] > configList.Count)
@@ -553,7 +553,7 @@ namespace TeltaVan
                                             temp = mapping.GetAttribute("function");
                                             // The keyboard rows follow the same
                                             // function/occurrence scheme as the pad mappings.
-                                            index = (int)MathHelper.Clamp((float)(GetAttributeDouble(temp, 0f)), 0, 16);
+                                            index = (int)MathHelper.Clamp((float)(GetAttributeDouble(temp, 0f)), 0, 15);
                                             buttonCountK[index]++;
                                             //expand list if necessary
                                             if (buttonCountK[index] > configList.Count)

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using System.Linq;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using AlienInvasion.GameFunctions;
 
 namespace AlienInvasion.CollisionPhysics
 {

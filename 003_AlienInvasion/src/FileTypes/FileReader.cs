@@ -892,7 +892,7 @@ namespace AlienInvasion.FileTypes
                                     spawnType = reader.GetAttribute("type");
                                     graphicKey = reader.GetAttribute("texture");
                                     offsetKey = reader.GetAttribute("offsets");
-                                    sheetKey = reader.GetAttribute("spriteshee");
+                                    sheetKey = reader.GetAttribute("spritesheet");
                                     animKey = reader.GetAttribute("animations");
 
                                     if (spawnType != null)

@@ -36,7 +36,7 @@ namespace AlienInvasion.GameCore
             {
                 ((PlayerInput)playerInput).UpdateState();
                 // Either key ends the screen; input is read only once the fade-in has finished.
-                if (((PlayerInput)playerInput)[(int)MenuKeyIndex.Select] == 1 || ((PlayerInput)playerInput)[(int)MenuKeyIndex.Back] == 1)
+                if (((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == 1)
                 {
                     fadeOut = fadeOutDuration;
                     fadingState = 2;
@@ -71,17 +71,17 @@ namespace AlienInvasion.GameCore
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
 
             Vector2 screenCenter = screenDimensions / 2.0f;
-            Vector2 backgroundTextureXY = screenCenter - new Vector2(Game1.gameGraphics[(int)Graphics.GameOver].Width, Game1.gameGraphics[(int)Graphics.GameOver].Height) / 2;
+            Vector2 backgroundTextureXY = screenCenter - new Vector2(Game1.gameGraphics[(int)GameTextures.GameOverText].Width, Game1.gameGraphics[(int)GameTextures.GameOverText].Height) / 2;
 
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.GameOver], backgroundTextureXY, Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.GameOverText], backgroundTextureXY, Color.White);
 
             if (fadingState == 1) //we're fading in
             {
-                spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.GenericBlack], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)(fadeIn / fadeInDuration));
+                spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)(fadeIn / fadeInDuration));
             }
             else if (fadingState == 2) //we're fading out
             {
-                spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.GenericBlack], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)((fadeOutDuration - fadeOut) / fadeOutDuration));
+                spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)((fadeOutDuration - fadeOut) / fadeOutDuration));
             }
             
             spriteBatch.End();
@@ -119,9 +119,9 @@ namespace AlienInvasion.GameCore
         {
             spriteBatch.Begin();
 
-            Vector2 loadingMessageXY = new Vector2(screenDimensions.X / 2 - Game1.gameGraphics[(int)Graphics.LoadingMessage].Width / 2, screenDimensions.Y / 2 - Game1.gameGraphics[(int)Graphics.LoadingMessage].Height / 2);
+            Vector2 loadingMessageXY = new Vector2(screenDimensions.X / 2 - Game1.gameGraphics[(int)GameTextures.LoadingText].Width / 2, screenDimensions.Y / 2 - Game1.gameGraphics[(int)GameTextures.LoadingText].Height / 2);
 
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.LoadingMessage], loadingMessageXY, Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.LoadingText], loadingMessageXY, Color.White);
 
             spriteBatch.End();
 
@@ -333,13 +333,13 @@ namespace AlienInvasion.GameCore
         {
             spriteBatch.Begin();
 
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.StageClear], new Vector2(screenDimensions.X / 2 - Game1.gameGraphics[(int)Graphics.StageClear].Width / 2, 50), Color.White);
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.Action], new Vector2(135, 295), Color.White);
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.Escape], new Vector2(135, 390), Color.White);
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.Ankh], new Vector2(135, 440), Color.White);
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.Civilian], new Vector2(135, 490), Color.White);
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.FruitWhite], new Vector2(135, 540), Color.White);
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.StageScore], new Vector2(400, 150), Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.StageClearHeader], new Vector2(screenDimensions.X / 2 - Game1.gameGraphics[(int)GameTextures.StageClearHeader].Width / 2, 50), Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.StageClearEnemy], new Vector2(135, 295), Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.StageClearSpread], new Vector2(135, 390), Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.StageClearLaser], new Vector2(135, 440), Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.StageClearAmmo], new Vector2(135, 490), Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.StageClearHealth], new Vector2(135, 540), Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.StageClearTotal], new Vector2(400, 150), Color.White);
 
             // Only the measurement for row 1 is used; the row 0 string is overwritten straight
             // away.
@@ -350,19 +350,19 @@ namespace AlienInvasion.GameCore
 
             // Row totals are right-aligned 135 pixels from the right edge and centred vertically
             // on their icon.
-            spriteBatch.DrawString(Game1.scoreDigitsGreen, number, new Vector2(screenDimensions.X - 135, 295 + Game1.gameGraphics[(int)Graphics.Action].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsGreen, number, new Vector2(screenDimensions.X - 135, 295 + Game1.gameGraphics[(int)GameTextures.StageClearEnemy].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
             number = Player.scoreList[2].totalScore.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
-            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 135, 390 + Game1.gameGraphics[(int)Graphics.Escape].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 135, 390 + Game1.gameGraphics[(int)GameTextures.StageClearSpread].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
             number = Player.scoreList[3].totalScore.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
-            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 135, 440 + Game1.gameGraphics[(int)Graphics.Ankh].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 135, 440 + Game1.gameGraphics[(int)GameTextures.StageClearLaser].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
             number = Player.scoreList[4].totalScore.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
-            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 135, 490 + Game1.gameGraphics[(int)Graphics.Civilian].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 135, 490 + Game1.gameGraphics[(int)GameTextures.StageClearAmmo].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
             number = Player.scoreList[5].totalScore.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
-            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 135, 540 + Game1.gameGraphics[(int)Graphics.FruitWhite].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 135, 540 + Game1.gameGraphics[(int)GameTextures.StageClearHealth].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)measurement.X, 0), Color.White);
 
             number = scoreSum.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
@@ -370,46 +370,46 @@ namespace AlienInvasion.GameCore
             Vector2 measurementCenter = new Vector2((measurement.X / 2.0f), (measurement.Y / 2.0f));
             // The total is scaled from its own centre by 1.5 plus the pulse, so it grows in place
             // when a step is added.
-            spriteBatch.DrawString(Game1.scoreDigits, number, new Vector2(screenDimensions.X - 400, 155 + Game1.gameGraphics[(int)Graphics.StageScore].Height/2) - new Vector2((int)(measurement.X/2.0f), 0), scoreColor,0,measurementCenter,addSize,SpriteEffects.None,0);
+            spriteBatch.DrawString(Game1.scoreDigits, number, new Vector2(screenDimensions.X - 400, 155 + Game1.gameGraphics[(int)GameTextures.StageClearTotal].Height/2) - new Vector2((int)(measurement.X/2.0f), 0), scoreColor,0,measurementCenter,addSize,SpriteEffects.None,0);
             if (addScale > 0.0f)
             {
                 if (scoreColor.R == 255)
                 {
                     // Coloured copy over the total whose opacity follows the pulse, full at
                     // addScale 0.5 and gone at 0.
-                    spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 400, 155 + Game1.gameGraphics[(int)Graphics.StageScore].Height/2) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White * (addScale / 0.5f), 0, measurementCenter, addSize, SpriteEffects.None, 0);
+                    spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X - 400, 155 + Game1.gameGraphics[(int)GameTextures.StageClearTotal].Height/2) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White * (addScale / 0.5f), 0, measurementCenter, addSize, SpriteEffects.None, 0);
                 }
                 else if (scoreColor.G == 255)
                 {
-                    spriteBatch.DrawString(Game1.scoreDigitsGreen, number, new Vector2(screenDimensions.X - 400, 155 + Game1.gameGraphics[(int)Graphics.StageScore].Height/2) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White * (addScale / 0.5f),0,measurementCenter, addSize, SpriteEffects.None, 0);
+                    spriteBatch.DrawString(Game1.scoreDigitsGreen, number, new Vector2(screenDimensions.X - 400, 155 + Game1.gameGraphics[(int)GameTextures.StageClearTotal].Height/2) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White * (addScale / 0.5f),0,measurementCenter, addSize, SpriteEffects.None, 0);
                 }
             }
 
             // Remaining step counts are centred horizontally at mid-screen on each row.
             number = Player.scoreList[1].scoreCounter.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
-            spriteBatch.DrawString(Game1.scoreDigitsGreen, number, new Vector2(screenDimensions.X / 2, 295 + Game1.gameGraphics[(int)Graphics.Action].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X/2.0f), 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsGreen, number, new Vector2(screenDimensions.X / 2, 295 + Game1.gameGraphics[(int)GameTextures.StageClearEnemy].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X/2.0f), 0), Color.White);
             number = Player.scoreList[2].scoreCounter.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
-            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X / 2, 390 + Game1.gameGraphics[(int)Graphics.Escape].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X / 2, 390 + Game1.gameGraphics[(int)GameTextures.StageClearSpread].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White);
             number = Player.scoreList[3].scoreCounter.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
-            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X / 2, 440 + Game1.gameGraphics[(int)Graphics.Ankh].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X / 2, 440 + Game1.gameGraphics[(int)GameTextures.StageClearLaser].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White);
             number = Player.scoreList[4].scoreCounter.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
-            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X / 2, 490 + Game1.gameGraphics[(int)Graphics.Civilian].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X / 2, 490 + Game1.gameGraphics[(int)GameTextures.StageClearAmmo].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White);
             number = Player.scoreList[5].scoreCounter.ToString();
             measurement = Game1.scoreDigits.MeasureString(number);
-            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X / 2, 540 + Game1.gameGraphics[(int)Graphics.FruitWhite].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White);
+            spriteBatch.DrawString(Game1.scoreDigitsRed, number, new Vector2(screenDimensions.X / 2, 540 + Game1.gameGraphics[(int)GameTextures.StageClearHealth].Height / 2 - measurement.Y / 2.0f) - new Vector2((int)(measurement.X / 2.0f), 0), Color.White);
            
             
             if (currentState == 0)//fading in
             {
-                spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.GenericBlack], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)(fadeIn / fadeInDuration));
+                spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)(fadeIn / fadeInDuration));
             }
             else if (currentState >= 6)//fading out
             {
-                spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.GenericBlack], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)((fadeOutDuration - fadeOut) / fadeOutDuration));
+                spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)((fadeOutDuration - fadeOut) / fadeOutDuration));
             }
 
             spriteBatch.End();

@@ -162,6 +162,9 @@ namespace AlienInvasion.GameCore
             // Matches windowWidth and windowHeight, which every screen is told to draw into.
             graphics.PreferredBackBufferHeight = 720;
             graphics.PreferredBackBufferWidth = 1280;
+            // Sprites are layered by draw order and sort depth alone; a depth buffer would hide
+            // every sprite drawn at depth 1 behind the level layers drawn at depth 0.
+            graphics.PreferredDepthStencilFormat = DepthFormat.None;
             graphics.IsFullScreen = configFile.fullScreen;
             
 

@@ -87,7 +87,7 @@ namespace AlienInvasion.GameCore
                 else
                 {
                     // Allow the player to skip the video.
-                    if (((PlayerInput)playerInput)[MenuKeyIndex.YKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.XKey] == 1)
+                    if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1)
                     {
                         // Fade out before skipping the video.
                         fadeOut = fadeOutDuration;
@@ -113,7 +113,7 @@ namespace AlienInvasion.GameCore
                 }
 
                 // Check if the player would like to skip faster.
-                if (((PlayerInput)playerInput)[MenuKeyIndex.YKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.XKey] == 1)
+                if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1)
                 {
                     // Skipping during the fade in does not set fadeOut. It still holds its default
                     // of 0, so the state ends on the next update.
@@ -172,7 +172,7 @@ namespace AlienInvasion.GameCore
             if (fadingState == 1)
             {
                 // A one-pixel texture stretched over the whole screen makes the black overlay.
-                spriteBatch.Draw(Game1.gameGraphics[(int)Game1.IndexGraphics.Pixel],
+                spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel],
                                  new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y),
                                  Color.Black * (float)(fadeIn / fadeInDuration));
             }
@@ -180,7 +180,7 @@ namespace AlienInvasion.GameCore
             {
                 // The overlay's alpha climbs from 0 to 1 as fadeOut counts down from
                 // fadeOutDuration.
-                spriteBatch.Draw(Game1.gameGraphics[(int)Game1.IndexGraphics.Pixel],
+                spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel],
                                  new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y),
                                  Color.Black * (float)((fadeOutDuration - fadeOut) / fadeOutDuration));
             }

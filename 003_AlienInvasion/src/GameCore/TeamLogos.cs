@@ -59,7 +59,7 @@ namespace AlienInvasion.GameCore
 
             // Pressing during the first logo jumps to the start of the second. Pressing during the
             // second ends the whole state.
-            if (((PlayerInput)playerInput)[MenuKeyIndex.YKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.XKey] == 1)
+            if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1)
             {
                 if (timeElapsed >= stepThree)
                 {

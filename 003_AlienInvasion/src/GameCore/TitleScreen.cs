@@ -64,7 +64,7 @@ namespace AlienInvasion.GameCore
                 ((PlayerInput)playerInput).UpdateState();
                 // A value of 1 is treated as a fresh press, so holding a key moves the cursor only
                 // once per press.
-                if (((PlayerInput)playerInput)[(int)MenuKeyIndex.UpArrow] == 1)
+                if (((PlayerInput)playerInput)[MenuKeyIndex.UpKey] == 1)
                 {
                     currentSelection -= 1;
                     Game1.soundBankSFX.PlayCue("CursorMove");
@@ -73,7 +73,7 @@ namespace AlienInvasion.GameCore
                         currentSelection = maxSelection;
                     }
                 }
-                else if (((PlayerInput)playerInput)[(int)MenuKeyIndex.DownArrow] == 1)
+                else if (((PlayerInput)playerInput)[MenuKeyIndex.DownKey] == 1)
                 {
                     currentSelection += 1;
                     Game1.soundBankSFX.PlayCue("CursorMove");
@@ -82,7 +82,7 @@ namespace AlienInvasion.GameCore
                         currentSelection = 0;
                     }
                 }
-                else if (((PlayerInput)playerInput)[(int)MenuKeyIndex.Select] == 1)
+                else if (((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1)
                 {
                     Game1.soundBankSFX.PlayCue("CursorSelect");
                     fadeOut = fadeOutDuration;
@@ -151,28 +151,28 @@ namespace AlienInvasion.GameCore
 
             Vector2 screenCenter = screenDimensions / 2.0f;
 
-            Vector2 bgXY = new Vector2(screenCenter.X - Game1.gameGraphics[(int)Graphics.TitleBG].Width / 2, 0);
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.TitleBG], bgXY, Color.White);
+            Vector2 bgXY = new Vector2(screenCenter.X - Game1.gameGraphics[(int)GameTextures.TitleJetpack].Width / 2, 0);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.TitleJetpack], bgXY, Color.White);
 
             // Logo bobs 30 pixels up and down around y = 150, one cycle every 2π seconds of game
             // time.
-            spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.TitleLogo], new Vector2(880, 150 + (float)(Math.Sin(gameTime.TotalGameTime.TotalSeconds) * 30)), Color.White);
+            spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.TitleLogo], new Vector2(880, 150 + (float)(Math.Sin(gameTime.TotalGameTime.TotalSeconds) * 30)), Color.White);
 
-            Vector2 buttonXY = new Vector2(screenCenter.X - Game1.gameGraphics[(int)Graphics.TitleStartButton].Width / 2, 290);
-            spriteBatch.Draw(currentSelection == 0 ? Game1.gameGraphics[(int)Graphics.TitleStartButtonSelected] : Game1.gameGraphics[(int)Graphics.TitleStartButton], buttonXY, Color.White);
-            buttonXY = new Vector2(screenCenter.X - Game1.gameGraphics[(int)Graphics.TitleExitButton].Width / 2, 360);
-            spriteBatch.Draw(currentSelection == 1 ? Game1.gameGraphics[(int)Graphics.TitleExitButtonSelected] : Game1.gameGraphics[(int)Graphics.TitleExitButton], buttonXY, Color.White);
+            Vector2 buttonXY = new Vector2(screenCenter.X - Game1.gameGraphics[(int)GameTextures.TitleStart].Width / 2, 290);
+            spriteBatch.Draw(currentSelection == 0 ? Game1.gameGraphics[(int)GameTextures.TitleStartSelect] : Game1.gameGraphics[(int)GameTextures.TitleStart], buttonXY, Color.White);
+            buttonXY = new Vector2(screenCenter.X - Game1.gameGraphics[(int)GameTextures.TitleExit].Width / 2, 360);
+            spriteBatch.Draw(currentSelection == 1 ? Game1.gameGraphics[(int)GameTextures.TitleExitSelect] : Game1.gameGraphics[(int)GameTextures.TitleExit], buttonXY, Color.White);
 
             if (fadingState == 1) //we're fading in
             {
                 // Overlay alpha goes from 1 to 0 as fadeIn counts down, for example 0.25 / 0.5
                 // gives 50% black.
-                spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.GenericBlack], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)(fadeIn / fadeInDuration));
+                spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)(fadeIn / fadeInDuration));
             }
             else if (fadingState == 2) //we're fading out
             {
                 // Alpha rises from 0 to 1 as fadeOut counts down, the reverse of the fade-in.
-                spriteBatch.Draw(Game1.gameGraphics[(int)Graphics.GenericBlack], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)((fadeOutDuration - fadeOut) / fadeOutDuration));
+                spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel], new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y), Color.Black * (float)((fadeOutDuration - fadeOut) / fadeOutDuration));
             }
 
             spriteBatch.End();

@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using AlienInvasion.GameCore;
 using AlienInvasion.SpriteFunctions;
-using AlienInvasion.InputFunctions;
+using InputFunctions;
 using CollisionPhysics=AlienInvasion.CollisionPhysics;
 using AlienInvasion.SpriteCollection;
 
@@ -543,7 +543,7 @@ namespace AlienInvasion.LevelFunctions
 			{
 				// Resume happens from the main pause menu, by the pause key or by choosing the
 				// first entry.
-				if ((((PlayerInput)menuInput)[MenuKeyIndex.Pause] == KeyStatus.JustPressed && pauseMenu == 0) || (((PlayerInput)menuInput)[MenuKeyIndex.PauseChoice] == KeyStatus.JustPressed && pauseMenu == 0 && pauseChoice == 0))
+				if ((((PlayerInput)menuInput)[MenuKeyIndex.PauseKey] == KeyStatus.JustPressed && pauseMenu == 0) || (((PlayerInput)menuInput)[MenuKeyIndex.ConfirmKey] == KeyStatus.JustPressed && pauseMenu == 0 && pauseChoice == 0))
 				{
 					Game1.gamePaused = false;
 					// Restores the time saved at pause, so no elapsed time is counted for the
@@ -555,13 +555,13 @@ namespace AlienInvasion.LevelFunctions
 						playerList[i].LockControls(2);
 					}
 				}
-				if (((PlayerInput)menuInput)[MenuKeyIndex.MenuUp] == KeyStatus.JustPressed || ((PlayerInput)menuInput)[MenuKeyIndex.MenuDown] == KeyStatus.JustPressed)
+				if (((PlayerInput)menuInput)[MenuKeyIndex.UpKey] == KeyStatus.JustPressed || ((PlayerInput)menuInput)[MenuKeyIndex.DownKey] == KeyStatus.JustPressed)
 				{
 					// Only two entries exist, so up and down both toggle between 0 and 1.
 					pauseChoice ^= 1;
 					Game1.soundBankSFX.PlayCue("CursorMove");
 				}
-				if (((PlayerInput)menuInput)[MenuKeyIndex.PauseChoice] == KeyStatus.JustPressed)
+				if (((PlayerInput)menuInput)[MenuKeyIndex.ConfirmKey] == KeyStatus.JustPressed)
 				{
 					Game1.soundBankSFX.PlayCue("CursorSelect");
 					// Menu 0 is the pause list and menu 1 the exit confirmation. In menu 1, choice
@@ -581,7 +581,7 @@ namespace AlienInvasion.LevelFunctions
 						exitLevel = true;
 					}
 				}
-				if (((PlayerInput)menuInput)[MenuKeyIndex.PauseCancel] == KeyStatus.JustPressed && pauseMenu == 1)
+				if (((PlayerInput)menuInput)[MenuKeyIndex.CancelKey] == KeyStatus.JustPressed && pauseMenu == 1)
 				{
 					pauseMenu = 0;
 					pauseChoice = 0;
@@ -591,7 +591,7 @@ namespace AlienInvasion.LevelFunctions
 				return;
 			}
 			
-			if (((PlayerInput)menuInput)[MenuKeyIndex.Pause] == KeyStatus.JustPressed && !levelWon && !gameOverPlays)
+			if (((PlayerInput)menuInput)[MenuKeyIndex.PauseKey] == KeyStatus.JustPressed && !levelWon && !gameOverPlays)
 			{
 				Game1.gamePaused = true;
 				pauseMenu = 0;
@@ -807,19 +807,19 @@ namespace AlienInvasion.LevelFunctions
 					}
 				}
 				
-				spriteBatch.Draw(Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.White], new Rectangle(0, 0, (int)resolution.X, (int)resolution.Y), Color.Black*0.5f);
+				spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel], new Rectangle(0, 0, (int)resolution.X, (int)resolution.Y), Color.Black*0.5f);
 				
 				if (pauseMenu == 0)
 				{
-					spriteBatch.Draw(Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.Pause], new Vector2(resolution.X/2-Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.Pause].Width/2, 200), Color.White*pauseTweaning);
-					spriteBatch.Draw(pauseChoice == 0 ? Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.ResumeGamePress] : Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.ResumeGame], new Vector2(resolution.X/2-Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.ResumeGame].Width/2, 350), Color.White*pauseTweaning);
-					spriteBatch.Draw(pauseChoice == 1 ? Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.ExitLevelPress] : Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.ExitLevel], new Vector2(resolution.X/2-Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.ExitLevel].Width/2, 420), Color.White*pauseTweaning);
+					spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.PauseTitle], new Vector2(resolution.X/2-Game1.gameGraphics[(int)GameTextures.PauseTitle].Width/2, 200), Color.White*pauseTweaning);
+					spriteBatch.Draw(pauseChoice == 0 ? Game1.gameGraphics[(int)GameTextures.PauseResumeSelect] : Game1.gameGraphics[(int)GameTextures.PauseResume], new Vector2(resolution.X/2-Game1.gameGraphics[(int)GameTextures.PauseResume].Width/2, 350), Color.White*pauseTweaning);
+					spriteBatch.Draw(pauseChoice == 1 ? Game1.gameGraphics[(int)GameTextures.PauseExitSelect] : Game1.gameGraphics[(int)GameTextures.PauseExit], new Vector2(resolution.X/2-Game1.gameGraphics[(int)GameTextures.PauseExit].Width/2, 420), Color.White*pauseTweaning);
 				}
 				else if (pauseMenu == 1)
 				{
-					spriteBatch.Draw(Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.Confirm], new Vector2(resolution.X/2-Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.Confirm].Width/2, 220), Color.White*pauseTweaning);
-					spriteBatch.Draw(pauseChoice == 0 ? Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.YesPress] : Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.Yes], new Vector2(resolution.X/2-Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.Yes].Width/2, 330), Color.White*pauseTweaning);
-					spriteBatch.Draw(pauseChoice == 1 ? Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.NoPress] : Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.No], new Vector2(resolution.X/2-Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.No].Width/2, 400), Color.White*pauseTweaning);
+					spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.PauseQuit], new Vector2(resolution.X/2-Game1.gameGraphics[(int)GameTextures.PauseQuit].Width/2, 220), Color.White*pauseTweaning);
+					spriteBatch.Draw(pauseChoice == 0 ? Game1.gameGraphics[(int)GameTextures.PauseYesSelect] : Game1.gameGraphics[(int)GameTextures.PauseYes], new Vector2(resolution.X/2-Game1.gameGraphics[(int)GameTextures.PauseYes].Width/2, 330), Color.White*pauseTweaning);
+					spriteBatch.Draw(pauseChoice == 1 ? Game1.gameGraphics[(int)GameTextures.PauseNoSelect] : Game1.gameGraphics[(int)GameTextures.PauseNo], new Vector2(resolution.X/2-Game1.gameGraphics[(int)GameTextures.PauseNo].Width/2, 400), Color.White*pauseTweaning);
 				}
 			}
 			if (!(Game1.gamePaused && pauseTweaning > 0))
@@ -835,7 +835,7 @@ namespace AlienInvasion.LevelFunctions
 			{
 				if (levelWon)
 				{
-					spriteBatch.Draw(Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.StageClear], new Vector2(resolution.X/2-Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.StageClear].Width/2, resolution.Y/2-Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.StageClear].Height/2), Color.White);
+					spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.StageClearText], new Vector2(resolution.X/2-Game1.gameGraphics[(int)GameTextures.StageClearText].Width/2, resolution.Y/2-Game1.gameGraphics[(int)GameTextures.StageClearText].Height/2), Color.White);
 				}
 				
 				//BGM should end
@@ -843,13 +843,13 @@ namespace AlienInvasion.LevelFunctions
 				if (activeBGM == null || !activeBGM.IsPlaying)
 				{
 					// Darkness goes from 0 to 1 as fadeOut falls from fadeOutDuration to 0.
-					spriteBatch.Draw(Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.White], new Rectangle(0, 0, (int)resolution.X, (int)resolution.Y), Color.Black*(float)((fadeOutDuration-fadeOut)/fadeOutDuration));
+					spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel], new Rectangle(0, 0, (int)resolution.X, (int)resolution.Y), Color.Black*(float)((fadeOutDuration-fadeOut)/fadeOutDuration));
 				}
 			}
 			else if (fadingIn)
 			{
 				// Goes from fully black to clear as fadeIn runs down.
-				spriteBatch.Draw(Game1.gameGraphics[(int)AlienInvasion.Content.ImageType.White], new Rectangle(0, 0, (int)resolution.X, (int)resolution.Y), Color.Black*(float)(fadeIn/fadeInDuration));
+				spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel], new Rectangle(0, 0, (int)resolution.X, (int)resolution.Y), Color.Black*(float)(fadeIn/fadeInDuration));
 			}
 			
 			spriteBatch.End();

@@ -1,6 +1,6 @@
 using AlienInvasion;
 using AlienInvasion.CollisionPhysics;
-using AlienInvasion.InputFunctions;
+using InputFunctions;
 using AlienInvasion.LevelFunctions;
 using AlienInvasion.GameCore;
 using AlienInvasion.SpriteCollection;
@@ -361,10 +361,10 @@ namespace AlienInvasion.PlayerFunctions
     {
       // Refuses if the slot already holds a spread gun, or while Fire is held. A false return
       // leaves the score untouched.
-      if (thisPlayer.weaponInventory[1] != null && thisPlayer.weaponInventory[1] is SpreadGunWeapon || ((PlayerInput) thisPlayer.playerInput)[KeyIndex.Fire] != 0)
+      if (thisPlayer.weaponInventory[1] != null && thisPlayer.weaponInventory[1] is SpreadGunWeapon || ((PlayerInput) thisPlayer.playerInput)[KeyIndex.ShootWeapon] != 0)
         return false;
       // The new weapon gets a priority one below the player's and becomes active at once.
-      thisPlayer.weaponInventory[1] = (Weapon) new SpreadGunWeapon(thisPlayer.spritePosition, thisPlayer.spriteSpeed, new SpriteSheet?(thisPlayer.spriteSheet), thisPlayer.spriteAnimationSequences, (Sprite) thisPlayer, thisPlayer.gfxDevice, thisPlayer.spritePriority - 1);
+      thisPlayer.weaponInventory[1] = (Weapon) new SpreadGunWeapon(thisPlayer.spritePosition, thisPlayer.spriteSpeed, new SpriteSheet?(thisPlayer.spriteSheet), thisPlayer.spriteAnimationSequences, thisPlayer, thisPlayer.gfxDevice, thisPlayer.spritePriority - 1);
       thisPlayer.activeWeapon = thisPlayer.weaponInventory[1];
       ++scoreList[2].scoreCounter;
       scoreList[2].totalScore -= powerupList[3].powerupPrice;
@@ -374,9 +374,9 @@ namespace AlienInvasion.PlayerFunctions
     protected static bool PowerupLaser(Player thisPlayer)
     {
       // Same rules as the spread gun, for slot 2.
-      if (thisPlayer.weaponInventory[2] != null && thisPlayer.weaponInventory[2] is LaserWeapon || ((PlayerInput) thisPlayer.playerInput)[KeyIndex.Fire] != 0)
+      if (thisPlayer.weaponInventory[2] != null && thisPlayer.weaponInventory[2] is LaserWeapon || ((PlayerInput) thisPlayer.playerInput)[KeyIndex.ShootWeapon] != 0)
         return false;
-      thisPlayer.weaponInventory[2] = (Weapon) new LaserWeapon(thisPlayer.spritePosition, thisPlayer.spriteSpeed, new SpriteSheet?(thisPlayer.spriteSheet), thisPlayer.spriteAnimationSequences, (Sprite) thisPlayer, thisPlayer.gfxDevice, thisPlayer.spritePriority - 1);
+      thisPlayer.weaponInventory[2] = (Weapon) new LaserWeapon(thisPlayer.spritePosition, thisPlayer.spriteSpeed, new SpriteSheet?(thisPlayer.spriteSheet), thisPlayer.spriteAnimationSequences, thisPlayer, thisPlayer.gfxDevice, thisPlayer.spritePriority - 1);
       thisPlayer.activeWeapon = thisPlayer.weaponInventory[2];
       ++scoreList[3].scoreCounter;
       scoreList[3].totalScore -= powerupList[4].powerupPrice;
@@ -467,7 +467,7 @@ namespace AlienInvasion.PlayerFunctions
         // position, sheet and priority in effect by then. The HUD depends on it being non-null.
         if (this.weaponInventory == null)
         {
-          this.weaponInventory = new Weapon[3]{ (Weapon) new Weapon(this.spritePosition, this.spriteSpeed, new SpriteSheet?(this.spriteSheet), this.spriteAnimationSequences, (Sprite) this, this.gfxDevice, this.spritePriority - 1), null, null };
+          this.weaponInventory = new Weapon[3]{ (Weapon) new Weapon(this.spritePosition, this.spriteSpeed, new SpriteSheet?(this.spriteSheet), this.spriteAnimationSequences, this, this.gfxDevice, this.spritePriority - 1), null, null };
           this.activeWeapon = this.weaponInventory[0];
         }
         if (!this.levelWon && this.playerReady)
@@ -488,7 +488,7 @@ namespace AlienInvasion.PlayerFunctions
           }
           bool flag1 = true;
           // Holding both Left and Right cancels out. Neither branch runs, so friction applies.
-          if (((PlayerInput) this.playerInput)[KeyIndex.Left] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.Right] <= 0)
+          if (((PlayerInput) this.playerInput)[KeyIndex.LeftKey] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.RightKey] <= 0)
           {
             flag1 = false;
             if (this.blockSettings.blockedDown)
@@ -496,7 +496,7 @@ namespace AlienInvasion.PlayerFunctions
             else
               this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, -LuaDebug.playerSpeed, 5f, 0.15f * num);
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.Right] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.Left] <= 0)
+          if (((PlayerInput) this.playerInput)[KeyIndex.RightKey] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.LeftKey] <= 0)
           {
             flag1 = false;
             if (this.blockSettings.blockedDown)
@@ -525,7 +525,7 @@ namespace AlienInvasion.PlayerFunctions
               // grounded, because the state is overwritten just below.
               if (this.playerState == PlayerState.Falling || this.playerState == PlayerState.Jumping)
                 Game1.soundBankSFX.PlayCue("GroundCollision");
-              if (((PlayerInput) this.playerInput)[KeyIndex.Down] != 0 && ((PlayerInput) this.playerInput)[KeyIndex.Left] == 0 && ((PlayerInput) this.playerInput)[KeyIndex.Right] == 0)
+              if (((PlayerInput) this.playerInput)[KeyIndex.DownKey] != 0 && ((PlayerInput) this.playerInput)[KeyIndex.LeftKey] == 0 && ((PlayerInput) this.playerInput)[KeyIndex.RightKey] == 0)
                 this.playerState = PlayerState.Ducking;
               else if ((double) this.spriteSpeed.X != 0.0)
                 this.playerState = PlayerState.Running;
@@ -533,14 +533,14 @@ namespace AlienInvasion.PlayerFunctions
                 this.playerState = PlayerState.OnGround;
             }
             // Only a Jump value of exactly 1 starts a jump, and only from a grounded state.
-            if (((PlayerInput) this.playerInput)[KeyIndex.Jump] == 1 && (this.playerState == PlayerState.OnGround || this.playerState == PlayerState.Ducking || this.playerState == PlayerState.Running))
+            if (((PlayerInput) this.playerInput)[KeyIndex.JumpKey] == 1 && (this.playerState == PlayerState.OnGround || this.playerState == PlayerState.Ducking || this.playerState == PlayerState.Running))
             {
               this.spriteSpeed.Y = this.SpriteJump(LuaDebug.playerJump, LuaDebug.spriteGravity);
               this.playerState = PlayerState.Jumping;
               Game1.soundBankSFX.PlayCue("PlayerJump");
               this.stoppedJumping = false;
             }
-            else if (!this.blockSettings.blockedDown && (((PlayerInput) this.playerInput)[KeyIndex.Jump] == 0 && this.playerState == PlayerState.Jumping || (double) this.spriteSpeed.Y >= 0.0))
+            else if (!this.blockSettings.blockedDown && (((PlayerInput) this.playerInput)[KeyIndex.JumpKey] == 0 && this.playerState == PlayerState.Jumping || (double) this.spriteSpeed.Y >= 0.0))
             {
               this.playerState = PlayerState.Falling;
               this.stoppedJumping = true;
@@ -577,7 +577,7 @@ namespace AlienInvasion.PlayerFunctions
           switch (this.playerState)
           {
             case PlayerState.OnGround:
-              if (((PlayerInput) this.playerInput)[KeyIndex.Up] > 0)
+              if (((PlayerInput) this.playerInput)[KeyIndex.UpKey] > 0)
               {
                 this.playerAim = PlayerAim.Up;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -587,7 +587,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(4, flag2);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagonalUp] > 0)
+              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] > 0)
               {
                 this.playerAim = PlayerAim.StraightUp;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -597,7 +597,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(24, flag2);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagonalDown] > 0)
+              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] > 0)
               {
                 this.playerAim = PlayerAim.StraightDown;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -622,7 +622,7 @@ namespace AlienInvasion.PlayerFunctions
             case PlayerState.Running:
               // Plain Up while running counts only when no horizontal or diagonal input is held.
               // Up combined with movement aims diagonally instead.
-              if (((PlayerInput) this.playerInput)[KeyIndex.Up] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.Left] == 0 && (((PlayerInput) this.playerInput)[KeyIndex.Right] == 0 && ((PlayerInput) this.playerInput)[KeyIndex.AimDiagonalUp] == 0) && ((PlayerInput) this.playerInput)[KeyIndex.AimDiagonalDown] == 0)
+              if (((PlayerInput) this.playerInput)[KeyIndex.UpKey] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.LeftKey] == 0 && (((PlayerInput) this.playerInput)[KeyIndex.RightKey] == 0 && ((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] == 0) && ((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] == 0)
               {
                 this.playerAim = PlayerAim.Up;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -632,7 +632,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(60, flag2);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.Up] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.AimDiagonalUp] > 0)
+              else if (((PlayerInput) this.playerInput)[KeyIndex.UpKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] > 0)
               {
                 this.playerAim = PlayerAim.StraightUp;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -642,7 +642,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(3, flag2);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.Down] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.AimDiagonalDown] > 0)
+              else if (((PlayerInput) this.playerInput)[KeyIndex.DownKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] > 0)
               {
                 this.playerAim = PlayerAim.StraightDown;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -681,9 +681,9 @@ namespace AlienInvasion.PlayerFunctions
               break;
             case PlayerState.Jumping:
             case PlayerState.Falling:
-              if (((PlayerInput) this.playerInput)[KeyIndex.Up] > 0)
+              if (((PlayerInput) this.playerInput)[KeyIndex.UpKey] > 0)
               {
-                if (((PlayerInput) this.playerInput)[KeyIndex.Left] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.Right] > 0)
+                if (((PlayerInput) this.playerInput)[KeyIndex.LeftKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.RightKey] > 0)
                 {
                   this.playerAim = PlayerAim.StraightUp;
                   if (this.activeWeapon is SpreadGunWeapon)
@@ -704,9 +704,9 @@ namespace AlienInvasion.PlayerFunctions
                     this.SetState(11, flag2);
                 }
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.Down] > 0)
+              else if (((PlayerInput) this.playerInput)[KeyIndex.DownKey] > 0)
               {
-                if (((PlayerInput) this.playerInput)[KeyIndex.Left] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.Right] > 0)
+                if (((PlayerInput) this.playerInput)[KeyIndex.LeftKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.RightKey] > 0)
                 {
                   this.playerAim = PlayerAim.StraightDown;
                   if (this.activeWeapon is SpreadGunWeapon)
@@ -727,7 +727,7 @@ namespace AlienInvasion.PlayerFunctions
                     this.SetState(12, flag2);
                 }
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagonalUp] > 0)
+              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] > 0)
               {
                 this.playerAim = PlayerAim.StraightUp;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -737,7 +737,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(9, flag2);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagonalDown] > 0)
+              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] > 0)
               {
                 this.playerAim = PlayerAim.StraightDown;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -787,7 +787,7 @@ namespace AlienInvasion.PlayerFunctions
           Vector2 weaponPos = this.GetWeaponPos(ref this.spriteFacing, ref this.flipHorizontally, ref playerHurt);
           if (this.activeWeapon != null)
           {
-            this.activeWeapon.UpdateWeapon(gameTime, weaponPos, this.spriteFacing, ((PlayerInput) this.playerInput)[KeyIndex.Fire], spriteList, cameraPos, screenDimensions, collisionMap);
+            this.activeWeapon.UpdateWeapon(gameTime, weaponPos, this.spriteFacing, ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon], spriteList, cameraPos, screenDimensions, collisionMap);
             // Weapons that are not active are still updated each frame, with a fire value of 0.
             if (!(this.activeWeapon is SpreadGunWeapon) && this.weaponInventory[1] != null)
               this.weaponInventory[1].UpdateWeapon(gameTime, weaponPos, this.spriteFacing, 0, spriteList, cameraPos, screenDimensions, collisionMap);
@@ -798,7 +798,7 @@ namespace AlienInvasion.PlayerFunctions
           }
           // All weapon switching is ignored while Fire is held. Previous from slot 0 wraps to slot
           // 2 (5 - 3).
-          if (((PlayerInput) this.playerInput)[KeyIndex.PreviousWeapon] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.Fire] == 0)
+          if (((PlayerInput) this.playerInput)[KeyIndex.WeaponLeft] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
           {
             --this.weaponSelected;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
@@ -809,7 +809,7 @@ namespace AlienInvasion.PlayerFunctions
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.NextWeapon] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.Fire] == 0)
+          if (((PlayerInput) this.playerInput)[KeyIndex.WeaponRight] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
           {
             ++this.weaponSelected;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
@@ -819,21 +819,21 @@ namespace AlienInvasion.PlayerFunctions
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.SelectWeapon1] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.Fire] == 0)
+          if (((PlayerInput) this.playerInput)[KeyIndex.Weapon1] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
           {
             this.weaponSelected = 0;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.SelectWeapon2] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.Fire] == 0)
+          if (((PlayerInput) this.playerInput)[KeyIndex.Weapon2] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
           {
             this.weaponSelected = 1;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.SelectWeapon3] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.Fire] == 0)
+          if (((PlayerInput) this.playerInput)[KeyIndex.Weapon3] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
           {
             this.weaponSelected = 2;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
@@ -843,7 +843,7 @@ namespace AlienInvasion.PlayerFunctions
           // If the selected slot is owned and active, BuyPowerup refills ammo. Otherwise it tries
           // to buy that slot's weapon. Score is deducted only after the purchase function returns
           // true, so a refused purchase costs nothing.
-          if (((PlayerInput) this.playerInput)[KeyIndex.BuyPowerup] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.Fire] == 0)
+          if (((PlayerInput) this.playerInput)[KeyIndex.WeaponBuy] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
           {
             if (this.weaponInventory[this.weaponSelected] != null && object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[this.weaponSelected]))
             {
@@ -870,7 +870,7 @@ namespace AlienInvasion.PlayerFunctions
               Game1.soundBankSFX.PlayCue("PowerupFail");
           }
           // Unlike the other purchases, buying health is allowed while Fire is held.
-          if (((PlayerInput) this.playerInput)[KeyIndex.BuyHealth] == 1)
+          if (((PlayerInput) this.playerInput)[KeyIndex.PowerupHealth] == 1)
           {
             if (this.playerScore >= powerupList[0].powerupPrice && powerupList[0].powerupFunction(this))
             {

@@ -1,5 +1,4 @@
 using System;
-using AlienInvasion.IOFunctions;
 using Microsoft.Xna.Framework;
 using AlienInvasion.SpriteFunctions;
 using Microsoft.Xna.Framework.Graphics;

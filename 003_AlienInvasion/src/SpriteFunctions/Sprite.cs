@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Media;
 using AlienInvasion.SpriteFunctions;
 using AlienInvasion.PlayerFunctions;
 using AlienInvasion.CollisionPhysics;
-using AlienInvasion.DataContainers;
 using AlienInvasion.GameCore;
 
 namespace AlienInvasion.SpriteFunctions

@@ -1,0 +1,63 @@
+namespace AlienInvasion.GameCore
+{
+    /// <summary>
+    /// Index of each texture in Game1.gameGraphics, in the order LoadResources loads them; Player
+    /// reads some of them by these numbers.
+    /// </summary>
+    public enum GameTextures
+    {
+        TitleLogo,
+        GameOverText,
+        HUDHealthBG,
+        HUDLaserFill,
+        HUDLaserShape,
+        HUDPlasmaFill,
+        HUDPlasmaShape,
+        HUDScoreBG,
+        HUDSpreadFill,
+        HUDSpreadShape,
+        HUDWeaponActiveBG,
+        HUDWeaponBG1,
+        HUDWeaponBG2,
+        HUDWeaponBG3,
+        HUDWeaponBG4,
+        HUDWeaponBG5,
+        HUDHealthFill,
+        WhitePixel,
+        PauseTitle,
+        PauseResume,
+        PauseExit,
+        PauseQuit,
+        PauseYes,
+        PauseNo,
+        HUDLaserShapeBuy,
+        HUDPlasmaShapeBuy,
+        HUDSpreadShapeBuy,
+        PauseResumeSelect,
+        PauseExitSelect,
+        TitleStart,
+        TitleStartSelect,
+        TitleExit,
+        TitleExitSelect,
+        HUDIconPlasma,
+        HUDIconSpread,
+        HUDIconLaser,
+        HUDHealthHurt1,
+        HUDHealthHurt2,
+        HUDHealthHurt3,
+        HUDIconHealth,
+        PauseYesSelect,
+        PauseNoSelect,
+        StageClearText,
+        LoadingText,
+        StageClearHeader,
+        StageClearInitial,
+        StageClearEnemy,
+        StageClearSpread,
+        StageClearLaser,
+        StageClearAmmo,
+        StageClearHealth,
+        StageClearTotal,
+        TitleJetpack
+    }
+}

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using AlienInvasion.GameCore;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Game1")]
+    public class StartScreensTests
+    {
+        private const int SdlKeyDown = 0x300, SdlKeyUp = 0x301;
+        private const int Enter = 13, Down = 0x40000051;
+
+        /// <summary>
+        /// SDL_KeyboardEvent inside the 56-byte SDL_Event union: the parts MonoGame reads.
+        /// </summary>
+        [StructLayout(LayoutKind.Explicit, Size = 56)]
+        private struct SdlKeyEvent
+        {
+            [FieldOffset(0)] public int type;
+            [FieldOffset(12)] public byte state;
+            [FieldOffset(20)] public int sym;
+        }
+
+        [DllImport("libSDL2-2.0.so.0", EntryPoint = "SDL_PushEvent")]
+        private static extern int PushEvent(ref SdlKeyEvent ev);
+
+        private static void Key(int type, int sym)
+        {
+            SdlKeyEvent ev = new SdlKeyEvent { type = type, state = (byte)(type == SdlKeyDown ? 1 : 0), sym = sym };
+            PushEvent(ref ev);
+        }
+
+        /// <summary>
+        /// Runs the game as it runs for a player and presses the default menu keys through SDL's
+        /// event queue, which MonoGame's run loop turns into the keyboard state the game reads.
+        /// Each press comes after 40 updates in the screen that it is meant for.
+        /// </summary>
+        private class StartScreensGame : Game1
+        {
+            private static readonly (GameState state, int key)[] script =
+            {
+                (GameState.TeamLogos, Enter),       // first logo jumps to the second
+                (GameState.TeamLogos, Enter),       // second logo ends the logos
+                (GameState.IntroCutscene, Enter),   // skips the intro
+                (GameState.TitleScreen, Down),      // cursor from Start to Exit
+                (GameState.TitleScreen, Enter),     // Exit
+            };
+            public int step, waited, frames, heldKey;
+            public List<GameState> states = new List<GameState>();
+
+            public GameState State { get { return gameState; } }
+
+            protected override void Update(GameTime gameTime)
+            {
+                if (states.Count == 0 || states[states.Count - 1] != gameState)
+                    states.Add(gameState);
+                if (heldKey != 0)
+                {
+                    Key(SdlKeyUp, heldKey);
+                    heldKey = 0;
+                }
+                else if (step < script.Length && script[step].state == gameState && ++waited >= 40)
+                {
+                    heldKey = script[step++].key;
+                    waited = 0;
+                    Key(SdlKeyDown, heldKey);
+                }
+                if (++frames > 3000)
+                    Exit();
+                base.Update(gameTime);
+            }
+        }
+
+        [Fact]
+        public void ConfirmAndCursorKeysLeadThroughLogosIntroAndTitleToExit()
+        {
+            using (StartScreensGame game = new StartScreensGame())
+            {
+                game.Run();
+
+                Assert.Equal(new[] { GameState.TeamLogos, GameState.IntroCutscene, GameState.TitleScreen, GameState.ExitGame }, game.states);
+                Assert.Equal(GameState.ExitGame, game.State);
+            }
+        }
+    }
+}

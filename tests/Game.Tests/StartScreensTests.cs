@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using AlienInvasion.GameCore;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace Game.Tests
@@ -10,7 +11,6 @@ namespace Game.Tests
     public class StartScreensTests
     {
         private const int SdlKeyDown = 0x300, SdlKeyUp = 0x301;
-        private const int Enter = 13, Down = 0x40000051;
 
         /// <summary>
         /// SDL_KeyboardEvent inside the 56-byte SDL_Event union: the parts MonoGame reads.
@@ -26,8 +26,10 @@ namespace Game.Tests
         [DllImport("libSDL2-2.0.so.0", EntryPoint = "SDL_PushEvent")]
         private static extern int PushEvent(ref SdlKeyEvent ev);
 
-        private static void Key(int type, int sym)
+        private static void Key(int type, Keys key)
         {
+            // SDL's key codes: Return is '\r', the arrows are scancodes with bit 30 set.
+            int sym = key == Keys.Enter ? 13 : 0x40000051;
             SdlKeyEvent ev = new SdlKeyEvent { type = type, state = (byte)(type == SdlKeyDown ? 1 : 0), sym = sym };
             PushEvent(ref ev);
         }
@@ -35,19 +37,21 @@ namespace Game.Tests
         /// <summary>
         /// Runs the game as it runs for a player and presses the default menu keys through SDL's
         /// event queue, which MonoGame's run loop turns into the keyboard state the game reads.
-        /// Each press comes after 40 updates in the screen that it is meant for.
+        /// Each press comes after 40 updates in the screen that it is meant for, and the key is let
+        /// go once an update has seen it down.
         /// </summary>
         private class StartScreensGame : Game1
         {
-            private static readonly (GameState state, int key)[] script =
+            private static readonly (GameState state, Keys key)[] script =
             {
-                (GameState.TeamLogos, Enter),       // first logo jumps to the second
-                (GameState.TeamLogos, Enter),       // second logo ends the logos
-                (GameState.IntroCutscene, Enter),   // skips the intro
-                (GameState.TitleScreen, Down),      // cursor from Start to Exit
-                (GameState.TitleScreen, Enter),     // Exit
+                (GameState.TeamLogos, Keys.Enter),      // first logo jumps to the second
+                (GameState.TeamLogos, Keys.Enter),      // second logo ends the logos
+                (GameState.IntroCutscene, Keys.Enter),  // skips the intro
+                (GameState.TitleScreen, Keys.Down),     // cursor from Start to Exit
+                (GameState.TitleScreen, Keys.Enter),    // Exit
             };
-            public int step, waited, frames, heldKey;
+            public int step, waited, frames;
+            private Keys heldKey;
             public List<GameState> states = new List<GameState>();
 
             public GameState State { get { return gameState; } }
@@ -56,10 +60,13 @@ namespace Game.Tests
             {
                 if (states.Count == 0 || states[states.Count - 1] != gameState)
                     states.Add(gameState);
-                if (heldKey != 0)
+                if (heldKey != Keys.None)
                 {
-                    Key(SdlKeyUp, heldKey);
-                    heldKey = 0;
+                    if (Keyboard.GetState().IsKeyDown(heldKey))
+                    {
+                        Key(SdlKeyUp, heldKey);
+                        heldKey = Keys.None;
+                    }
                 }
                 else if (step < script.Length && script[step].state == gameState && ++waited >= 40)
                 {
@@ -76,13 +83,12 @@ namespace Game.Tests
         [Fact]
         public void ConfirmAndCursorKeysLeadThroughLogosIntroAndTitleToExit()
         {
-            using (StartScreensGame game = new StartScreensGame())
-            {
-                game.Run();
+            // Not disposed: MonoGame's Game.Dispose closes OpenAL for the rest of the process.
+            StartScreensGame game = new StartScreensGame();
+            game.Run();
 
-                Assert.Equal(new[] { GameState.TeamLogos, GameState.IntroCutscene, GameState.TitleScreen, GameState.ExitGame }, game.states);
-                Assert.Equal(GameState.ExitGame, game.State);
-            }
+            Assert.Equal(new[] { GameState.TeamLogos, GameState.IntroCutscene, GameState.TitleScreen, GameState.ExitGame }, game.states);
+            Assert.Equal(GameState.ExitGame, game.State);
         }
     }
 }

@@ -18,11 +18,10 @@ namespace Game.Tests
             settings.SaveSettings("config.xml");
             try
             {
-                using (Game1 game = new Game1())
-                {
-                    Assert.Equal(37, Game1.volumeBGM);
-                    Assert.Equal(42, Game1.volumeSFX);
-                }
+                // Not disposed: MonoGame's Game.Dispose closes OpenAL for the whole process.
+                new Game1();
+                Assert.Equal(37, Game1.volumeBGM);
+                Assert.Equal(42, Game1.volumeSFX);
             }
             finally
             {

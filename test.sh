@@ -13,3 +13,6 @@ if [ -z "${DISPLAY:-}" ]; then
 fi
 export ALSOFT_DRIVERS=null
 dotnet test AlienInvasion.slnx --no-build
+# The launcher's tests (net48) run under Mono with xunit's console runner; `dotnet test` skips them.
+mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+  tests/Launcher.Tests/bin/Debug/net48/Launcher.Tests.dll -parallel none

@@ -100,8 +100,8 @@ namespace CalleVo
         private Label labelTime;
         private Timer waitTimer;
         private Timer inputTimer;
-        public InputFunctions.ButtonConfig xInputEntry = new InputFunctions.ButtonConfig(InputFunctions.ButtonType.none, null, null, null, null);
-        public InputFunctions.DIButtonConfig directInputEntry = new InputFunctions.DIButtonConfig(InputFunctions.DIButtonType.none, 0, null, null, null);
+        public InputFunctions.ButtonConfig xInputEntry = new InputFunctions.ButtonConfig(InputFunctions.ButtonType.None, null, null, null, null);
+        public InputFunctions.DIButtonConfig directInputEntry = new InputFunctions.DIButtonConfig(InputFunctions.DIButtonType.None, 0, null, null, null);
         private SDXGamepad.GamepadDevice directInputDevice;
         public Keys keyboardEntry;
 

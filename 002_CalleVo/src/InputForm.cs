@@ -83,140 +83,140 @@ namespace CalleVo
                 if (gamePadState.Buttons.A == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.A, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.A, null, null, null);
                 }
                 else if (gamePadState.Buttons.B == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.B, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.B, null, null, null);
                 }
                 else if (gamePadState.Buttons.X == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.X, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.X, null, null, null);
                 }
                 else if (gamePadState.Buttons.Y == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.Y, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.Y, null, null, null);
                 }
                 else if (gamePadState.Buttons.LeftShoulder == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.LeftShoulder, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.LeftShoulder, null, null, null);
                 }
                 else if (gamePadState.Buttons.RightShoulder == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.RightShoulder, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.RightShoulder, null, null, null);
                 }
                 else if (gamePadState.Buttons.LeftStick == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.LeftStick, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.LeftStick, null, null, null);
                 }
                 else if (gamePadState.Buttons.RightStick == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.RightStick, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.RightStick, null, null, null);
                 }
                 else if (gamePadState.Buttons.Back == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.Back, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.Back, null, null, null);
                 }
                 else if (gamePadState.Buttons.Start == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.Start, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.Start, null, null, null);
                 }
                 else if (gamePadState.Buttons.BigButton == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.gamepad, InputFunctions.ButtonEnum.BigButton, null, null, null);
+                        InputFunctions.ButtonType.Button, InputFunctions.ButtonEnum.BigButton, null, null, null);
                 }
                 else if (gamePadState.ThumbSticks.Left.X > 0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.stickToButton, null, new InputFunctions.StickConfig(
-                        InputFunctions.StickIndex.left, InputFunctions.StickAxis.x, InputFunctions.StickDirection.Positive), null, null);
+                        InputFunctions.ButtonType.Stick, null, new InputFunctions.StickConfig(
+                        InputFunctions.StickIndex.Left, InputFunctions.StickAxis.X, InputFunctions.StickDirection.Positive), null, null);
                 }
                 else if (gamePadState.ThumbSticks.Left.X < -0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.stickToButton, null, new InputFunctions.StickConfig(
-                        InputFunctions.StickIndex.left, InputFunctions.StickAxis.x, InputFunctions.StickDirection.Negative), null, null);
+                        InputFunctions.ButtonType.Stick, null, new InputFunctions.StickConfig(
+                        InputFunctions.StickIndex.Left, InputFunctions.StickAxis.X, InputFunctions.StickDirection.Negative), null, null);
                 }
                 else if (gamePadState.ThumbSticks.Left.Y > 0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.stickToButton, null, new InputFunctions.StickConfig(
-                        InputFunctions.StickIndex.left, InputFunctions.StickAxis.y, InputFunctions.StickDirection.Positive), null, null);
+                        InputFunctions.ButtonType.Stick, null, new InputFunctions.StickConfig(
+                        InputFunctions.StickIndex.Left, InputFunctions.StickAxis.Y, InputFunctions.StickDirection.Positive), null, null);
                 }
                 else if (gamePadState.ThumbSticks.Left.Y < -0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.stickToButton, null, new InputFunctions.StickConfig(
-                        InputFunctions.StickIndex.left, InputFunctions.StickAxis.y, InputFunctions.StickDirection.Negative), null, null);
+                        InputFunctions.ButtonType.Stick, null, new InputFunctions.StickConfig(
+                        InputFunctions.StickIndex.Left, InputFunctions.StickAxis.Y, InputFunctions.StickDirection.Negative), null, null);
                 }
                 else if (gamePadState.ThumbSticks.Right.X > 0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.stickToButton, null, new InputFunctions.StickConfig(
-                        InputFunctions.StickIndex.right, InputFunctions.StickAxis.x, InputFunctions.StickDirection.Positive), null, null);
+                        InputFunctions.ButtonType.Stick, null, new InputFunctions.StickConfig(
+                        InputFunctions.StickIndex.Right, InputFunctions.StickAxis.X, InputFunctions.StickDirection.Positive), null, null);
                 }
                 else if (gamePadState.ThumbSticks.Right.X < -0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.stickToButton, null, new InputFunctions.StickConfig(
-                        InputFunctions.StickIndex.right, InputFunctions.StickAxis.x, InputFunctions.StickDirection.Negative), null, null);
+                        InputFunctions.ButtonType.Stick, null, new InputFunctions.StickConfig(
+                        InputFunctions.StickIndex.Right, InputFunctions.StickAxis.X, InputFunctions.StickDirection.Negative), null, null);
                 }
                 else if (gamePadState.ThumbSticks.Right.Y > 0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.stickToButton, null, new InputFunctions.StickConfig(
-                        InputFunctions.StickIndex.right, InputFunctions.StickAxis.y, InputFunctions.StickDirection.Positive), null, null);
+                        InputFunctions.ButtonType.Stick, null, new InputFunctions.StickConfig(
+                        InputFunctions.StickIndex.Right, InputFunctions.StickAxis.Y, InputFunctions.StickDirection.Positive), null, null);
                 }
                 else if (gamePadState.ThumbSticks.Right.Y < -0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.stickToButton, null, new InputFunctions.StickConfig(
-                        InputFunctions.StickIndex.right, InputFunctions.StickAxis.y, InputFunctions.StickDirection.Negative), null, null);
+                        InputFunctions.ButtonType.Stick, null, new InputFunctions.StickConfig(
+                        InputFunctions.StickIndex.Right, InputFunctions.StickAxis.Y, InputFunctions.StickDirection.Negative), null, null);
                 }
                 else if (gamePadState.Triggers.Left > 0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.triggerToButton, null, null, null, InputFunctions.TriggerEnum.left);
+                        InputFunctions.ButtonType.Trigger, null, null, null, InputFunctions.TriggerEnum.Left);
                 }
                 else if (gamePadState.Triggers.Right > 0.35f)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.triggerToButton, null, null, null, InputFunctions.TriggerEnum.right);
+                        InputFunctions.ButtonType.Trigger, null, null, null, InputFunctions.TriggerEnum.Right);
                 }
                 else if (gamePadState.DPad.Up == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.dPadToButton, null, null, InputFunctions.DPadDirection.up, null);
+                        InputFunctions.ButtonType.DPad, null, null, InputFunctions.DPadDirection.Up, null);
                 }
                 else if (gamePadState.DPad.Down == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.dPadToButton, null, null, InputFunctions.DPadDirection.down, null);
+                        InputFunctions.ButtonType.DPad, null, null, InputFunctions.DPadDirection.Down, null);
                 }
                 else if (gamePadState.DPad.Left == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.dPadToButton, null, null, InputFunctions.DPadDirection.left, null);
+                        InputFunctions.ButtonType.DPad, null, null, InputFunctions.DPadDirection.Left, null);
                 }
                 else if (gamePadState.DPad.Right == ButtonState.Pressed)
                 {
                     xInputEntry = new InputFunctions.ButtonConfig(
-                        InputFunctions.ButtonType.dPadToButton, null, null, InputFunctions.DPadDirection.right, null);
+                        InputFunctions.ButtonType.DPad, null, null, InputFunctions.DPadDirection.Right, null);
                 }
 
                 // The dialog closes only once something has been recorded. Otherwise polling
                 // continues on the next tick.
-                if (xInputEntry.buttonType != InputFunctions.ButtonType.none)
+                if (xInputEntry.buttonType != InputFunctions.ButtonType.None)
                 {
                     Close();
                     return;
@@ -237,11 +237,11 @@ namespace CalleVo
                 // loops share that condition, they are skipped after a button match. This gives
                 // buttons priority over axes, and axes over POV switches.
                 for (int i = 0; (i < directInputDevice.maxButtons) &&
-                    (directInputEntry.buttonType == InputFunctions.DIButtonType.none); i++)
+                    (directInputEntry.buttonType == InputFunctions.DIButtonType.None); i++)
                 {
                     if (directInputDevice.GetButton(i))
                     {
-                        directInputEntry.buttonType = InputFunctions.DIButtonType.button;
+                        directInputEntry.buttonType = InputFunctions.DIButtonType.Button;
                         directInputEntry.objectIndex = i;
                         // The device is released before Close, because nothing else in this form
                         // releases it.
@@ -250,7 +250,7 @@ namespace CalleVo
                     }
                 }
                 for (int i = 0; (i < directInputDevice.maxAxes) &&
-                    (directInputEntry.buttonType == InputFunctions.DIButtonType.none); i++)
+                    (directInputEntry.buttonType == InputFunctions.DIButtonType.None); i++)
                 {
                     float axisValue = directInputDevice.GetAxis(i);
                     // Axes are ignored until about 0.2 s, or two waitTimer ticks, have passed. An
@@ -263,7 +263,7 @@ namespace CalleVo
                         {
                             // The sign of the axis value picks the direction. Values exactly at
                             // ±0.35 do not count.
-                            directInputEntry.buttonType = InputFunctions.DIButtonType.axisToButton;
+                            directInputEntry.buttonType = InputFunctions.DIButtonType.Axis;
                             directInputEntry.objectIndex = i;
                             if (axisValue > 0.35f)
                             {
@@ -279,14 +279,14 @@ namespace CalleVo
                     }
                 }
                 for (int i = 0; (i < directInputDevice.maxSwitchesPOV) &&
-                    (directInputEntry.buttonType == InputFunctions.DIButtonType.none); i++)
+                    (directInputEntry.buttonType == InputFunctions.DIButtonType.None); i++)
                 {
                     // Each POV switch is read in turn, and the first one that is not centred is
                     // recorded.
                     float switchPOVAngle = directInputDevice.GetSwitchPOV(i);
                     if (switchPOVAngle >= 0)
                     {
-                        directInputEntry.buttonType = InputFunctions.DIButtonType.switchPOVToButton;
+                        directInputEntry.buttonType = InputFunctions.DIButtonType.SwitchPOV;
                         directInputEntry.objectIndex = i;
                         // A negative angle means the hat is centred. The four ranges overlap by 2
                         // degrees at each diagonal, and the first matching branch wins: 45 becomes
@@ -294,19 +294,19 @@ namespace CalleVo
                         // is down.
                         if (switchPOVAngle >= 314f || switchPOVAngle <= 46f)
                         {
-                            directInputEntry.switchPOVDirection = InputFunctions.DPadDirection.up;
+                            directInputEntry.switchPOVDirection = InputFunctions.DPadDirection.Up;
                         }
                         else if (switchPOVAngle >= 44f && switchPOVAngle <= 136f)
                         {
-                            directInputEntry.switchPOVDirection = InputFunctions.DPadDirection.right;
+                            directInputEntry.switchPOVDirection = InputFunctions.DPadDirection.Right;
                         }
                         else if (switchPOVAngle >= 134f && switchPOVAngle <= 226f)
                         {
-                            directInputEntry.switchPOVDirection = InputFunctions.DPadDirection.down;
+                            directInputEntry.switchPOVDirection = InputFunctions.DPadDirection.Down;
                         }
                         else if (switchPOVAngle >= 224f && switchPOVAngle <= 316f)
                         {
-                            directInputEntry.switchPOVDirection = InputFunctions.DPadDirection.left;
+                            directInputEntry.switchPOVDirection = InputFunctions.DPadDirection.Left;
                         }
                         directInputDevice.Release();
                         Close();

@@ -8,8 +8,6 @@ namespace CalleVo
     using System.Windows.Forms;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Input;
-    using SlimDX;
-    using SlimDX.DirectInput;
     using SDXGamepad;
     using Keys = Microsoft.Xna.Framework.Input.Keys;
 
@@ -171,8 +169,10 @@ namespace CalleVo
                 "\\par \\pard\\plain \\ltrpar\\s1\\cf0{\\*\\hyphen2\\hyphlead2\\hyphtrail2\\hyphmax0}\\rtlch\\af6\\afs24\\lang1081\\ltrch\\dbch\\af4\\langfe1041\\hich\\f0\\fs24\\lang1031\\loch\\f0\\fs24\\lang1031 {\\rtlch \\ltrch\\loch\\f3\\fs16\\lang1031\\i0\\b0 http://soundbible.com/}\r\n" +
                 "\\par \\pard\\plain \\ltrpar\\s1\\cf0{\\*\\hyphen2\\hyphlead2\\hyphtrail2\\hyphmax0}\\rtlch\\af6\\afs24\\lang1081\\ltrch\\dbch\\af4\\langfe1041\\hich\\f0\\fs24\\lang1031\\loch\\f0\\fs24\\lang1031 {\\rtlch \\ltrch\\loch\\f3\\fs16\\lang1031\\i0\\b0 Contributor A, Contributor B, Contributor C, Contributor D, Contributor E, Contributor F, Contributor G, Contributor H}\r\n" +
                 "\\par }";
-            // Restores the designer font that the RTF assignment replaced.
-            richTextBoxCredits.Font = creditsFont;
+            // Restores the designer font that the RTF assignment replaced, as a selection font:
+            // Mono's text layout throws on the Font setter after the RTF.
+            richTextBoxCredits.SelectAll();
+            richTextBoxCredits.SelectionFont = creditsFont;
         }
         #endregion
         #region Initialization Helpers
@@ -337,7 +337,7 @@ namespace CalleVo
                 for (int i = 0; i < buttonConfigs.Count; i++)
                 {
                     //if button entry
-                    if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].buttonType != InputFunctions.ButtonType.NONE)
+                    if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].buttonType != InputFunctions.ButtonType.None)
                     {
                         // Stays empty for a button, stick or trigger value not named below. The
                         // entry is still added so item positions keep matching the bound rows.
@@ -345,7 +345,7 @@ namespace CalleVo
                         //write string for button
                         switch (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].buttonType)
                         {
-                            case InputFunctions.ButtonType.BUTTON:
+                            case InputFunctions.ButtonType.Button:
                                 switch (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].buttonIndex)
                                 {
                                     case InputFunctions.ButtonEnum.A:
@@ -360,25 +360,25 @@ namespace CalleVo
                                     case InputFunctions.ButtonEnum.Y:
                                         buttonString = "Y";
                                         break;
-                                    case InputFunctions.ButtonEnum.BACK:
+                                    case InputFunctions.ButtonEnum.Back:
                                         buttonString = "Back";
                                         break;
-                                    case InputFunctions.ButtonEnum.BIG_BUTTON:
+                                    case InputFunctions.ButtonEnum.BigButton:
                                         buttonString = "Big Button";
                                         break;
-                                    case InputFunctions.ButtonEnum.LEFT_SHOULDER:
+                                    case InputFunctions.ButtonEnum.LeftShoulder:
                                         buttonString = "Left Shoulder";
                                         break;
-                                    case InputFunctions.ButtonEnum.RIGHT_SHOULDER:
+                                    case InputFunctions.ButtonEnum.RightShoulder:
                                         buttonString = "Right Shoulder";
                                         break;
-                                    case InputFunctions.ButtonEnum.LEFT_STICK:
+                                    case InputFunctions.ButtonEnum.LeftStick:
                                         buttonString = "Left Stick Button";
                                         break;
-                                    case InputFunctions.ButtonEnum.RIGHT_STICK:
+                                    case InputFunctions.ButtonEnum.RightStick:
                                         buttonString = "Right Stick Button";
                                         break;
-                                    case InputFunctions.ButtonEnum.START:
+                                    case InputFunctions.ButtonEnum.Start:
                                         buttonString = "Start";
                                         break;
                                     default:
@@ -387,13 +387,13 @@ namespace CalleVo
                                 break;
                             // A stick binding is one half of one axis. For example, left stick, Y
                             // axis, negative direction shows as "Left Stick Y -".
-                            case InputFunctions.ButtonType.STICK:
+                            case InputFunctions.ButtonType.Stick:
                                 switch (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].stickConfig.stickIndex)
                                 {
-                                    case InputFunctions.StickIndex.LEFT_STICK:
+                                    case InputFunctions.StickIndex.Left:
                                         buttonString = "Left Stick";
                                         break;
-                                    case InputFunctions.StickIndex.RIGHT_STICK:
+                                    case InputFunctions.StickIndex.Right:
                                         buttonString = "Right Stick";
                                         break;
                                     default:
@@ -411,36 +411,36 @@ namespace CalleVo
                                         break;
                                 }
                                 // Any direction other than POS is shown as "-".
-                                if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].stickConfig.stickDirection == InputFunctions.StickDirection.POS)
+                                if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].stickConfig.stickDirection == InputFunctions.StickDirection.Positive)
                                     buttonString += " +";
                                 else
                                     buttonString += " -";
                                 break;
-                            case InputFunctions.ButtonType.DPAD:
+                            case InputFunctions.ButtonType.DPad:
                                 InputFunctions.DPadDirection tempEnum = buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].dPadIndex;
                                 switch (tempEnum)
                                 {
-                                    case InputFunctions.DPadDirection.UP:
+                                    case InputFunctions.DPadDirection.Up:
                                         buttonString = "D-Pad Up";
                                         break;
-                                    case InputFunctions.DPadDirection.DOWN:
+                                    case InputFunctions.DPadDirection.Down:
                                         buttonString = "D-Pad Down";
                                         break;
-                                    case InputFunctions.DPadDirection.LEFT:
+                                    case InputFunctions.DPadDirection.Left:
                                         buttonString = "D-Pad Left";
                                         break;
-                                    case InputFunctions.DPadDirection.RIGHT:
+                                    case InputFunctions.DPadDirection.Right:
                                         buttonString = "D-Pad Right";
                                         break;
                                 }
                                 break;
-                            case InputFunctions.ButtonType.TRIGGER:
+                            case InputFunctions.ButtonType.Trigger:
                                 switch (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].triggerIndex)
                                 {
-                                    case InputFunctions.TriggerEnum.LEFT:
+                                    case InputFunctions.TriggerEnum.Left:
                                         buttonString = "Left Trigger";
                                         break;
-                                    case InputFunctions.TriggerEnum.RIGHT:
+                                    case InputFunctions.TriggerEnum.Right:
                                         buttonString = "Right Trigger";
                                         break;
                                 }
@@ -484,7 +484,7 @@ namespace CalleVo
                     for (int i = 0; i < buttonConfigs.Count; i++)
                     {
                         //if button configuration entry (16)
-                        if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].buttonType != InputFunctions.DIButtonType.NONE)
+                        if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].buttonType != InputFunctions.DIButtonType.None)
                         {
                             // Only meaningful for buttons, axes without a default axis, and POV
                             // switches. Axes bound through a default axis are named from
@@ -498,71 +498,71 @@ namespace CalleVo
                                 //write down the mapping string
                                 switch (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].buttonType)
                                 {
-                                    case InputFunctions.DIButtonType.BUTTON:
+                                    case InputFunctions.DIButtonType.Button:
                                         buttonString = directInputDevices[gameSettings.directInputIndex].GetButtonName(objectIndex);
                                         break;
-                                    case InputFunctions.DIButtonType.STICK:
+                                    case InputFunctions.DIButtonType.Axis:
                                         // NONE means the axis was stored by object index. Any
                                         // other value names the axis through the device's default
                                         // axis names.
-                                        if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].defaultAxis == InputFunctions.DIDefaultAxis.NONE)
+                                        if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].defaultAxis == InputFunctions.DIDefaultAxis.None)
                                             buttonString = directInputDevices[gameSettings.directInputIndex].GetAxisName(objectIndex);
                                         else
                                         {
                                             InputFunctions.DIDefaultAxis tempEnum = buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].defaultAxis;
                                             // Starts at X, so a defaultAxis value not listed below
                                             // is shown as the X axis name.
-                                            DirectInputDefaultValue diValue = DirectInputDefaultValue.AXIS_X;
+                                            DirectInputDefaultValue diValue = DirectInputDefaultValue.X;
                                             switch (tempEnum)
                                             {
                                                 case InputFunctions.DIDefaultAxis.X:
-                                                    diValue = DirectInputDefaultValue.AXIS_X;
+                                                    diValue = DirectInputDefaultValue.X;
                                                     break;
                                                 case InputFunctions.DIDefaultAxis.Y:
-                                                    diValue = DirectInputDefaultValue.AXIS_Y;
+                                                    diValue = DirectInputDefaultValue.Y;
                                                     break;
                                                 case InputFunctions.DIDefaultAxis.Z:
-                                                    diValue = DirectInputDefaultValue.AXIS_Z;
+                                                    diValue = DirectInputDefaultValue.Z;
                                                     break;
-                                                case InputFunctions.DIDefaultAxis.ROTX:
-                                                    diValue = DirectInputDefaultValue.ROTATION_X;
+                                                case InputFunctions.DIDefaultAxis.RotationX:
+                                                    diValue = DirectInputDefaultValue.RotationX;
                                                     break;
-                                                case InputFunctions.DIDefaultAxis.ROTY:
-                                                    diValue = DirectInputDefaultValue.ROTATION_Y;
+                                                case InputFunctions.DIDefaultAxis.RotationY:
+                                                    diValue = DirectInputDefaultValue.RotationY;
                                                     break;
-                                                case InputFunctions.DIDefaultAxis.ROTZ:
-                                                    diValue = DirectInputDefaultValue.ROTATION_Z;
+                                                case InputFunctions.DIDefaultAxis.RotationZ:
+                                                    diValue = DirectInputDefaultValue.RotationZ;
                                                     break;
-                                                case InputFunctions.DIDefaultAxis.SLIDER1:
-                                                    diValue = DirectInputDefaultValue.SLIDER2;
+                                                case InputFunctions.DIDefaultAxis.SliderLeft:
+                                                    diValue = DirectInputDefaultValue.SliderRight;
                                                     break;
-                                                case InputFunctions.DIDefaultAxis.SLIDER2:
-                                                    diValue = DirectInputDefaultValue.SLIDER1;
+                                                case InputFunctions.DIDefaultAxis.SliderRight:
+                                                    diValue = DirectInputDefaultValue.SliderLeft;
                                                     break;
                                             }
                                             buttonString = directInputDevices[gameSettings.directInputIndex].GetDefaultName(diValue);
                                         }
-                                        if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].stickDirection == InputFunctions.StickDirection.POS)
+                                        if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].stickDirection == InputFunctions.StickDirection.Positive)
                                             buttonString += " +";
                                         else
                                             buttonString += " -";
                                         break;
                                     // A POV switch binding stores one of its four directions,
                                     // shown as an arrow after the switch name.
-                                    case InputFunctions.DIButtonType.SWITCH_POV:
+                                    case InputFunctions.DIButtonType.SwitchPOV:
                                         buttonString = directInputDevices[gameSettings.directInputIndex].GetSwitchPOVName(objectIndex);
                                         switch (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].switchPOVDirection)
                                         {
-                                            case InputFunctions.DPadDirection.UP:
+                                            case InputFunctions.DPadDirection.Up:
                                                 buttonString += " ↑";
                                                 break;
-                                            case InputFunctions.DPadDirection.DOWN:
+                                            case InputFunctions.DPadDirection.Down:
                                                 buttonString += " ↓";
                                                 break;
-                                            case InputFunctions.DPadDirection.LEFT:
+                                            case InputFunctions.DPadDirection.Left:
                                                 buttonString += " ←";
                                                 break;
-                                            case InputFunctions.DPadDirection.RIGHT:
+                                            case InputFunctions.DPadDirection.Right:
                                                 buttonString += " →";
                                                 break;
                                         }
@@ -837,7 +837,7 @@ namespace CalleVo
                     //poll the input, one of it should be set
                     InputFunctions.ButtonConfig tempEntry = inputForm.xInputEntry;
                     // NONE means the dialog closed without a captured input, so nothing is stored.
-                    if (tempEntry.buttonType != InputFunctions.ButtonType.NONE && comboBoxFunctionGamepad.SelectedIndex >= 0)
+                    if (tempEntry.buttonType != InputFunctions.ButtonType.None && comboBoxFunctionGamepad.SelectedIndex >= 0)
                     {
                         //correct offset
                         int buttonIndex = 0;
@@ -861,7 +861,7 @@ namespace CalleVo
                         {
                             //...find an empty slot, or alter the existing one
                             while (buttonIndex < buttonConfigs.Count &&
-                                buttonConfigs[buttonIndex][functionOffset].buttonType != InputFunctions.ButtonType.NONE)
+                                buttonConfigs[buttonIndex][functionOffset].buttonType != InputFunctions.ButtonType.None)
                                 buttonIndex++;
                             if (buttonIndex < buttonConfigs.Count)
                             {
@@ -871,7 +871,7 @@ namespace CalleVo
                             {
                                 // A new row starts with all 16 columns NONE, so other functions
                                 // see no binding from it.
-                                InputFunctions.ButtonConfig bConfig = new InputFunctions.ButtonConfig(InputFunctions.ButtonType.NONE, null, null, null, null);
+                                InputFunctions.ButtonConfig bConfig = new InputFunctions.ButtonConfig(InputFunctions.ButtonType.None, null, null, null, null);
                                 buttonConfigs.Add(Enumerable.Repeat(bConfig, 16).ToArray());
                                 buttonConfigs[buttonConfigs.Count - 1][functionOffset] = tempEntry;
                             }
@@ -901,7 +901,7 @@ namespace CalleVo
                     //input was given?
                     InputFunctions.DIButtonConfig tempEntry = inputForm.directInputEntry;
                     // NONE means nothing was captured.
-                    if (tempEntry.buttonType != InputFunctions.DIButtonType.NONE && comboBoxFunctionGamepad.SelectedIndex >= 0)
+                    if (tempEntry.buttonType != InputFunctions.DIButtonType.None && comboBoxFunctionGamepad.SelectedIndex >= 0)
                     {
                         int buttonIndex = 0;
                         //menu or game button
@@ -922,7 +922,7 @@ namespace CalleVo
 
                             //find an empty slot or alter the existing one
                             while (buttonIndex < buttonConfigs.Count &&
-                                buttonConfigs[buttonIndex][functionOffset].buttonType != InputFunctions.DIButtonType.NONE)
+                                buttonConfigs[buttonIndex][functionOffset].buttonType != InputFunctions.DIButtonType.None)
                                 buttonIndex++;
                             if (buttonIndex < buttonConfigs.Count)
                             {
@@ -931,7 +931,7 @@ namespace CalleVo
                             else
                             {
                                 // New row of 16 NONE entries with object index 0.
-                                InputFunctions.DIButtonConfig bConfig = new InputFunctions.DIButtonConfig(InputFunctions.DIButtonType.NONE, 0, null, null, null);
+                                InputFunctions.DIButtonConfig bConfig = new InputFunctions.DIButtonConfig(InputFunctions.DIButtonType.None, 0, null, null, null);
                                 buttonConfigs.Add(Enumerable.Repeat(bConfig, 16).ToArray());
                                 buttonConfigs[buttonConfigs.Count - 1][functionOffset] = tempEntry;
                             }
@@ -978,16 +978,16 @@ namespace CalleVo
                 {
                     // Clears the chosen binding's column only. Other functions bound in the same
                     // row keep their entries.
-                    buttonConfigs[comboBoxMapGamepad.SelectedIndex][functionOffset] = new InputFunctions.ButtonConfig(InputFunctions.ButtonType.NONE, null, null, null, null);
+                    buttonConfigs[comboBoxMapGamepad.SelectedIndex][functionOffset] = new InputFunctions.ButtonConfig(InputFunctions.ButtonType.None, null, null, null, null);
                     // Moves later bindings up one row into the freed slot, so the column stays
                     // gap-free from row 0 and list positions keep matching rows. Stopping at Count
                     // - 1 keeps i + 1 in range.
                     for (int i = 0; i < buttonConfigs.Count - 1; i++)
                     {
-                        if (buttonConfigs[i][functionOffset].buttonType == InputFunctions.ButtonType.NONE)
+                        if (buttonConfigs[i][functionOffset].buttonType == InputFunctions.ButtonType.None)
                         {
                             buttonConfigs[i][functionOffset] = buttonConfigs[i + 1][functionOffset];
-                            buttonConfigs[i + 1][functionOffset].buttonType = InputFunctions.ButtonType.NONE;
+                            buttonConfigs[i + 1][functionOffset].buttonType = InputFunctions.ButtonType.None;
                         }
                     }
 
@@ -1015,14 +1015,14 @@ namespace CalleVo
                 if (comboBoxMapGamepad.SelectedIndex >= 0 && comboBoxMapGamepad.SelectedIndex < buttonConfigs.Count && functionOffset < 16)
                 {
                     // Empty entry with object index 0, as in the add handler.
-                    buttonConfigs[comboBoxMapGamepad.SelectedIndex][functionOffset] = new InputFunctions.DIButtonConfig(InputFunctions.DIButtonType.NONE, 0, null, null, null);
+                    buttonConfigs[comboBoxMapGamepad.SelectedIndex][functionOffset] = new InputFunctions.DIButtonConfig(InputFunctions.DIButtonType.None, 0, null, null, null);
                     // Same one-row shift as for XInput.
                     for (int i = 0; i < buttonConfigs.Count - 1; i++)
                     {
-                        if (buttonConfigs[i][functionOffset].buttonType == InputFunctions.DIButtonType.NONE)
+                        if (buttonConfigs[i][functionOffset].buttonType == InputFunctions.DIButtonType.None)
                         {
                             buttonConfigs[i][functionOffset] = buttonConfigs[i + 1][functionOffset];
-                            buttonConfigs[i + 1][functionOffset].buttonType = InputFunctions.DIButtonType.NONE;
+                            buttonConfigs[i + 1][functionOffset].buttonType = InputFunctions.DIButtonType.None;
                         }
                     }
 

@@ -733,9 +733,8 @@ namespace AlienInvasion.LevelFunctions
 		{
 			gfxDevice.Clear(backgroundColor);
 			
-			// FrontToBack sorts by layer depth inside the batch; the priority loop adds its own
-			// ordering by priority.
-			spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
+			// Drawn in call order, so the priority loop below decides what covers what.
+			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
 
 			Vector2 resolution = new Vector2(1280, 720);
 			

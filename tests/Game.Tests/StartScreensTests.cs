@@ -80,11 +80,14 @@ namespace Game.Tests
             }
         }
 
+        private static StartScreensGame ran;
+
         [Fact]
         public void ConfirmAndCursorKeysLeadThroughLogosIntroAndTitleToExit()
         {
             // Not disposed: MonoGame's Game.Dispose closes OpenAL for the rest of the process.
-            StartScreensGame game = new StartScreensGame();
+            // Kept referenced: finalized while a later game draws, it crashes the graphics driver.
+            StartScreensGame game = ran = new StartScreensGame();
             game.Run();
 
             Assert.Equal(new[] { GameState.TeamLogos, GameState.IntroCutscene, GameState.TitleScreen, GameState.ExitGame }, game.states);

@@ -157,9 +157,10 @@ namespace Game.Tests
                 return data[0];
             };
 
-            // Drawn in priority order: the player's body over the ground layer over the sky, and
-            // the HUD's health bar on top.
-            Assert.Equal(new Color(40, 90, 200), pixel(240 + 80, 640 - 50));
+            // Drawn in priority order: the player's body (hurt, if the agent's first shot has just
+            // hit) over the ship layer, the ground layer over the sky, and the HUD's health bar on
+            // top.
+            Assert.Contains(pixel(240 + 80, 640 - 50), new[] { new Color(40, 90, 200), new Color(220, 60, 60) });
             Assert.Equal(new Color(96, 64, 40), pixel(100, 700));
             Assert.Equal(new Color(110, 160, 220), pixel(640, 300));
             Assert.Equal(new Color(5, 230, 232), pixel(200, 40));
@@ -197,6 +198,18 @@ namespace Game.Tests
         private static void Hold(HeldKeys keys, KeyIndex key, bool held)
         {
             keys.held[(int)key] = held;
+        }
+
+        /// <summary>
+        /// A press and release, each seen by one update of a player out of any level.
+        /// </summary>
+        private static void Press(Player player, HeldKeys keys, KeyIndex key)
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                Hold(keys, key, i == 0);
+                player.UpdatePlayer(new GameTime(TimeSpan.FromSeconds(1), Frame), new List<Sprite>(), Vector2.Zero, new Vector2(1280, 720), null);
+            }
         }
 
         [Fact]
@@ -246,22 +259,14 @@ namespace Game.Tests
             player.PreparePlayer(0);
             player.playerReady = true;
             player.GetScore(6000);
-            List<Sprite> sprites = new List<Sprite>();
-            Action<KeyIndex> press = key =>
-            {
-                Hold(keys, key, true);
-                player.UpdatePlayer(new GameTime(TimeSpan.FromSeconds(1), Frame), sprites, Vector2.Zero, new Vector2(1280, 720), null);
-                Hold(keys, key, false);
-                player.UpdatePlayer(new GameTime(TimeSpan.FromSeconds(1), Frame), sprites, Vector2.Zero, new Vector2(1280, 720), null);
-            };
 
-            press(KeyIndex.ShootWeapon);
-            press(KeyIndex.WeaponBuy);      // refills the plasma gun it has just fired
-            press(KeyIndex.Weapon2);
-            press(KeyIndex.WeaponBuy);
-            press(KeyIndex.Weapon3);
-            press(KeyIndex.WeaponBuy);
-            press(KeyIndex.PowerupHealth);
+            Press(player, keys, KeyIndex.ShootWeapon);
+            Press(player, keys, KeyIndex.WeaponBuy);      // refills the plasma gun it has just fired
+            Press(player, keys, KeyIndex.Weapon2);
+            Press(player, keys, KeyIndex.WeaponBuy);
+            Press(player, keys, KeyIndex.Weapon3);
+            Press(player, keys, KeyIndex.WeaponBuy);
+            Press(player, keys, KeyIndex.PowerupHealth);
 
             Assert.Equal(6000 - LuaDebug.powerupAmmoCost - LuaDebug.powerupSpreadCost - LuaDebug.powerupLaserCost - LuaDebug.powerupHealthCost, player.playerScore);
             Assert.IsType<LaserWeapon>(Get(player, "activeWeapon"));
@@ -440,18 +445,11 @@ namespace Game.Tests
             player.PreparePlayer(0);
             player.playerReady = true;
             player.GetScore(LuaDebug.powerupSpreadCost - 1);
-            Action<KeyIndex> press = key =>
-            {
-                Hold(keys, key, true);
-                player.UpdatePlayer(new GameTime(TimeSpan.FromSeconds(1), Frame), new List<Sprite>(), Vector2.Zero, new Vector2(1280, 720), null);
-                Hold(keys, key, false);
-                player.UpdatePlayer(new GameTime(TimeSpan.FromSeconds(1), Frame), new List<Sprite>(), Vector2.Zero, new Vector2(1280, 720), null);
-            };
 
-            press(KeyIndex.PowerupHealth);  // health is full
-            press(KeyIndex.WeaponBuy);      // the plasma gun is full
-            press(KeyIndex.Weapon2);
-            press(KeyIndex.WeaponBuy);      // one short of the spread gun
+            Press(player, keys, KeyIndex.PowerupHealth);  // health is full
+            Press(player, keys, KeyIndex.WeaponBuy);      // the plasma gun is full
+            Press(player, keys, KeyIndex.Weapon2);
+            Press(player, keys, KeyIndex.WeaponBuy);      // one short of the spread gun
 
             Assert.Equal(LuaDebug.powerupSpreadCost - 1, player.playerScore);
             Assert.Null(((Weapon[])Get(player, "weaponInventory"))[1]);

@@ -63,6 +63,8 @@ namespace Game.Tests
                 Set(this, "menuInput", new InputWrapper(new PlayerInput[] { menuKeys }));
                 // Not disposed: MonoGame's Game.Dispose closes OpenAL for the rest of the process.
                 made.Add(this);
+                // The agents fire at random: a fixed seed makes every run of a test play the same.
+                typeof(Sprite).GetField("randomGenerator", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new Random(1));
                 // The software renderer draws each frame in full when the next game starts: a small
                 // back buffer keeps that cheap, while the game still draws its 1280x720 view.
                 GraphicsDeviceManager graphics = (GraphicsDeviceManager)Services.GetService(typeof(IGraphicsDeviceManager));

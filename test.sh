@@ -6,9 +6,11 @@ cd "$(dirname "$0")"
 dotnet tool restore
 dotnet build AlienInvasion.slnx
 if [ -z "${DISPLAY:-}" ]; then
-  Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
-  trap 'kill $!' EXIT
-  export DISPLAY=:97
+  n=97
+  while [ -e /tmp/.X11-unix/X$n ] || [ -e /tmp/.X$n-lock ]; do n=$((n + 1)); done
+  Xvfb :$n -screen 0 1280x1024x24 >/dev/null 2>&1 &
+  trap "kill $! 2>/dev/null || true" EXIT
+  export DISPLAY=:$n
   sleep 1
 fi
 export ALSOFT_DRIVERS=null

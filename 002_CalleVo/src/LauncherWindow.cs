@@ -8,6 +8,8 @@ namespace CalleVo
     using System.Windows.Forms;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Input;
+    using SlimDX;
+    using SlimDX.DirectInput;
     using SDXGamepad;
     using Keys = Microsoft.Xna.Framework.Input.Keys;
 

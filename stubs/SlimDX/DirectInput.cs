@@ -15,23 +15,20 @@ namespace SlimDX
 
 namespace SlimDX.DirectInput
 {
-    public enum DeviceClass { All = 0, Device = 1, Pointer = 2, Keyboard = 3, GameController = 4 }
+    public enum DeviceClass { GameController = 4 }
 
     [Flags]
-    public enum DeviceEnumerationFlags { AllDevices = 0, AttachedOnly = 1 }
+    public enum DeviceEnumerationFlags { AttachedOnly = 1 }
 
     [Flags]
-    public enum CooperativeLevel { Exclusive = 1, Nonexclusive = 2, Foreground = 4, Background = 8 }
+    public enum CooperativeLevel { Exclusive = 1, Foreground = 4 }
 
     [Flags]
     public enum ObjectDeviceType
     {
-        All = 0,
-        RelativeAxis = 1,
         AbsoluteAxis = 2,
         Axis = 3,
         PushButton = 4,
-        ToggleButton = 8,
         Button = 12,
         PointOfViewController = 16,
     }
@@ -56,14 +53,7 @@ namespace SlimDX.DirectInput
 
     public class ObjectProperties
     {
-        public int LowerRange { get; private set; }
-        public int UpperRange { get; private set; }
-
-        public void SetRange(int lowerRange, int upperRange)
-        {
-            LowerRange = lowerRange;
-            UpperRange = upperRange;
-        }
+        public void SetRange(int lowerRange, int upperRange) { }
     }
 
     public class JoystickState

@@ -2,7 +2,6 @@
 // implement (it throws NotImplementedException). Compiled into the game, where it shadows
 // MonoGame's type. It holds only the video's length; no frames are decoded.
 using System;
-using Microsoft.Xna.Framework.Content;
 
 namespace Microsoft.Xna.Framework.Media
 {

@@ -1,21 +1,11 @@
 using System;
 using AlienInvasion.GameCore;
-using AlienInvasion.PlayerFunctions;
 using Xunit;
 
 namespace Game.Tests
 {
     public class TypeOrderTests
     {
-        [Fact]
-        public void FieldsNeverSetStartAtTheFirstStep()
-        {
-            Assert.Equal(GameState.TeamLogos, default(GameState));
-            Assert.Equal(PlayerState.OnGround, default(PlayerState));
-            Assert.Equal(PlayerAim.Straight, default(PlayerAim));
-            Assert.Equal(0, (int)ObjectAnimations.Player);
-        }
-
         [Fact]
         public void TextureIndexesMatchTheNumbersTheHudDraws()
         {

@@ -132,8 +132,9 @@ namespace Launcher.Tests
                 ComboBox names = Find<ComboBox>(window, "comboBoxNameGamepad");
                 ComboBox mappings = Find<ComboBox>(window, "comboBoxMapGamepad");
                 Assert.Equal(new[] { "1: <Not Connected>" }, names.Items.Cast<string>());
+                DIButtonConfig[][] rows = settings.directInputGame.Concat(settings.directInputMenu).Select(row => (DIButtonConfig[])row.Clone()).ToArray();
                 Find<Button>(window, "buttonAddGamepad").PerformClick();
-                Assert.Empty(mappings.Items);
+                Assert.Equal(rows, settings.directInputGame.Concat(settings.directInputMenu));
 
                 Find<RadioButton>(window, "radioButtonXInput").PerformClick();
                 Assert.True(settings.xInput);

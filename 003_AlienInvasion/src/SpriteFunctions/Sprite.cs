@@ -53,7 +53,7 @@ namespace AlienInvasion.SpriteFunctions
         /// <summary>
         /// Same depth for all sprites.
         /// </summary>
-        protected float spriteLayer = 1.0f; //Used for sorting, isn't changed
+        protected float spriteLayer = 1.0f; //Layer depth handed to Draw; no batch sorts by it, isn't changed
         protected bool addBlend = false;
 
         //Collision physics

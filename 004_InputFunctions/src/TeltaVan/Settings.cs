@@ -5,6 +5,8 @@ using System.Linq;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using SlimDX;
+using SlimDX.DirectInput;
 using SDXGamepad;
 using InputFunctions;
 using XmlFiles;

@@ -2,12 +2,13 @@
 // not implement (it throws NotImplementedException). Compiled into the game, where it shadows
 // MonoGame's type. It shows no frames: it reports Playing for the video's duration in real time,
 // then Stopped.
+using System;
 using System.Diagnostics;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Microsoft.Xna.Framework.Media
 {
-    public sealed class VideoPlayer
+    public sealed class VideoPlayer : IDisposable
     {
         private Video video;
         private readonly Stopwatch playTime = new Stopwatch();
@@ -37,6 +38,14 @@ namespace Microsoft.Xna.Framework.Media
         public void Stop()
         {
             playTime.Reset();
+        }
+
+        /// <summary>
+        /// Stops playback; there is no decoder to release.
+        /// </summary>
+        public void Dispose()
+        {
+            Stop();
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Reflection;
 using AlienInvasion;
 using AlienInvasion.FileTypes;
@@ -144,7 +145,11 @@ namespace Game.Tests
         public void LoadingOpensTheLevelAndThePlayerJumpsOutOntoTheGroundWithItsHud()
         {
             LevelGame game = new LevelGame();
+            // Loaded where the decimal separator is a comma: the level file's numbers still read.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             game.LoadLevel();
+            CultureInfo.CurrentCulture = culture;
             Player player = game.ThePlayer;
             game.StepUntil(() => player.playerReady, 400);
             // One frame drawn full size, with the depth buffer the game asks for.
@@ -172,6 +177,7 @@ namespace Game.Tests
             // On its spawn column, its feet (151 below its position) on the ground, whose top is
             // row 20 of the collision map.
             Assert.Equal(new Vector2(240, 20 * 32 - 151), (Vector2)Get(player, "spritePosition"));
+            Assert.Equal(new Vector2(0.1f), (Vector2)Get(((LevelLayer[])Get(game.CurrentLevel, "levelLayers"))[1], "layerSpeed"));
         }
 
         /// <summary>
@@ -184,7 +190,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Updates and draws the level as Game1 does, whose clock advances at both.
+        /// Updates and draws the level as Game1 does: the clock advances at the update, and the
+        /// draw sees it one step on.
         /// </summary>
         private static void Run(Level level, ref GameTime time, int updates)
         {
@@ -192,8 +199,7 @@ namespace Game.Tests
             {
                 time = new GameTime(time.TotalGameTime + Frame, Frame);
                 level.UpdateLevel(ref time);
-                time = new GameTime(time.TotalGameTime + Frame, Frame);
-                level.DrawLevel(time);
+                level.DrawLevel(new GameTime(time.TotalGameTime + Frame, Frame));
             }
         }
 
@@ -309,10 +315,13 @@ namespace Game.Tests
             LevelGame game = new LevelGame();
             game.LoadLevel();
             Level level = game.CurrentLevel;
+            game.StepUntil(() => game.ThePlayer.playerReady, 400);
             Set(level, "autoScrollStep", ((CameraElement[])Get(level, "autoScroll")).Length - 1);
 
-            game.StepUntil(() => level.levelWon, 200);
+            // The player blinks from a hit up to the update that clears the stage, and is shown.
+            game.StepUntil(() => { Set(game.ThePlayer, "flashTimer", 3); return level.levelWon; }, 200);
             Assert.True(level.levelWon);
+            Assert.False((bool)Get(game.ThePlayer, "spriteInvisible"));
             game.StepUntil(() => game.State == GameState.TitleScreen, 2000);
 
             Assert.Equal(new[] { GameState.LoadingLevel, GameState.InsideLevel, GameState.CountScore, GameState.EndingScreen, GameState.TitleScreen }, game.states.ToArray());
@@ -455,6 +464,83 @@ namespace Game.Tests
 
             Assert.Equal(LuaDebug.powerupSpreadCost - 1, player.playerScore);
             Assert.Null(((Weapon[])Get(player, "weaponInventory"))[1]);
+        }
+
+        [Fact]
+        public void WalkingAgentsTurnBackAtWalls()
+        {
+            LevelGame game = new LevelGame();
+            SpriteAnimationSequence[] enemy = FileReader.LoadSpriteAnimation("WELTEVIA.Levels.EnemyAnimations.xml");
+            List<SpriteSpawn> spawns = new List<SpriteSpawn>
+            {
+                new SpriteSpawn(SpriteType.BaseAgent, new Vector2(800, 110), 1, new Vector2(-100, 0), null, enemy, 2, false, 0, 0),
+                new SpriteSpawn(SpriteType.RunningAgent, new Vector2(800, 110), 1, new Vector2(-300, 0), null, enemy, 2, false, 0, 0),
+            };
+            // Walls at columns 20 and 30: the agents' hit boxes fit between them from x 592 to 848.
+            Level level = FloorLevel(game, NewPlayer(game, new HeldKeys(), 100), map =>
+            {
+                for (int y = 0; y < 10; y++)
+                    map[y, 20] = map[y, 30] = TileType.Rectangle;
+            }, spawns, null, null);
+            List<Sprite> agents = new List<Sprite>((List<Sprite>)Get(level, "spriteList"));
+            float[] lowest = { 800, 800 }, highest = { 800, 800 };
+            GameTime time = new GameTime();
+            for (int i = 0; i < 300; i++)
+            {
+                Run(level, ref time, 1);
+                for (int a = 0; a < 2; a++)
+                {
+                    float x = ((Vector2)Get(agents[a], "spritePosition")).X;
+                    lowest[a] = Math.Min(lowest[a], x);
+                    highest[a] = Math.Max(highest[a], x);
+                }
+            }
+
+            Assert.All(lowest, x => Assert.InRange(x, 580, 600));
+            Assert.All(highest, x => Assert.InRange(x, 840, 860));
+        }
+
+        [Fact]
+        public void SpreadShotsLeaveTheirLaunchForTheFlightLoop()
+        {
+            LevelGame game = new LevelGame();
+            HeldKeys keys = new HeldKeys();
+            Player player = NewPlayer(game, keys, 100);
+            Level level = FloorLevel(game, player, null, new List<SpriteSpawn>(), null, null);
+            player.GetScore(LuaDebug.powerupSpreadCost);
+            // Late enough for the first shot: a gun fires only once its shot interval has passed.
+            GameTime time = new GameTime(TimeSpan.FromSeconds(10), Frame);
+            foreach (KeyIndex key in new[] { KeyIndex.Weapon2, KeyIndex.WeaponBuy, KeyIndex.ShootWeapon })
+            {
+                Hold(keys, key, true);
+                Run(level, ref time, 1);
+                Hold(keys, key, false);
+                Run(level, ref time, 1);
+            }
+            Run(level, ref time, 6);
+
+            List<Sprite> shots = ((List<Sprite>)Get(level, "spriteList")).FindAll(sprite => sprite is SpreadProjectile);
+            Assert.NotEmpty(shots);
+            Assert.All(shots, shot => Assert.Equal(17, (int)Get(shot, "spriteState")));
+        }
+
+        [Fact]
+        public void ALayerFirstDrawnLateStartsItsAnimationAtTheFirstFrame()
+        {
+            LevelGame game = new LevelGame();
+            // Two frames of a second each; past the end it loops from the second.
+            SpriteAnimationSequence frames = new SpriteAnimationSequence(2, 1, new[] { new SpriteAnimationFrame(0, 0), new SpriteAnimationFrame(1, 1) });
+            Rectangle pixel = new Rectangle(0, 0, 1, 1);
+            LevelLayer layer = new LevelLayer(new SpriteSheet(Game1.gameGraphics[(int)GameTextures.WhitePixel], new[] { pixel, pixel }, new[] { Vector2.Zero, Vector2.Zero }),
+                frames, new LevelLayer.LayerRepeat(1, 1, 0, 0), Vector2.Zero, Vector2.One, 0, 1.0, false, Vector2.Zero, 0, 0, 0);
+            SpriteBatch batch = new SpriteBatch(game.GraphicsDevice);
+
+            // First drawn a minute into the game, as in a level loaded after the menus.
+            batch.Begin();
+            layer.DrawLayer(new GameTime(TimeSpan.FromSeconds(60), Frame), batch, Vector2.Zero, new Vector2(1280, 720));
+            batch.End();
+
+            Assert.Equal(0.0, (double)Get(layer, "elapsedAnimationTime"));
         }
 
         [Fact]

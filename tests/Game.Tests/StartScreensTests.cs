@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using AlienInvasion.GameCore;
 using Microsoft.Xna.Framework;
@@ -92,6 +93,10 @@ namespace Game.Tests
 
             Assert.Equal(new[] { GameState.TeamLogos, GameState.IntroCutscene, GameState.TitleScreen, GameState.ExitGame }, game.states);
             Assert.Equal(GameState.ExitGame, game.State);
+            // The screens' clock has moved one update's time for each update after the first,
+            // which MonoGame runs at time zero.
+            GameTime clock = (GameTime)typeof(Game1).GetField("gameTime", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game);
+            Assert.Equal((game.frames - 1) * game.TargetElapsedTime.Ticks, clock.TotalGameTime.Ticks);
         }
     }
 }

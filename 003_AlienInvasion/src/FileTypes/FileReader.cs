@@ -1,6 +1,7 @@
 #region Using
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.IO;
@@ -37,8 +38,8 @@ namespace AlienInvasion.FileTypes
             List<Vector2> offsetList = new List<Vector2>();
 
             /* Open the file and find SpriteSheet block to read from */
-            Stream fileStream = typeof(FileReader).Assembly.GetManifestResourceStream(fileName);
-            XmlReader reader = XmlReader.Create(fileStream);
+            using Stream fileStream = typeof(FileReader).Assembly.GetManifestResourceStream(fileName);
+            using XmlReader reader = XmlReader.Create(fileStream);
 
             /* Begin reading the file */
             while (reader.Read())
@@ -76,22 +77,22 @@ namespace AlienInvasion.FileTypes
                                 h = reader.GetAttribute("height");
 
                                 if (x != null)
-                                    drawRect.X = (int)Convert.ToDouble(x);
+                                    drawRect.X = (int)Convert.ToDouble(x, CultureInfo.InvariantCulture);
                                 else
                                     drawRect.X = 0;
 
                                 if (y != null)
-                                    drawRect.Y = (int)Convert.ToDouble(y);
+                                    drawRect.Y = (int)Convert.ToDouble(y, CultureInfo.InvariantCulture);
                                 else
                                     drawRect.Y = 0;
 
                                 if (w != null)
-                                    drawRect.Width = (int)Convert.ToDouble(w);
+                                    drawRect.Width = (int)Convert.ToDouble(w, CultureInfo.InvariantCulture);
                                 else
                                     drawRect.Width = 0;
 
                                 if (h != null)
-                                    drawRect.Height = (int)Convert.ToDouble(h);
+                                    drawRect.Height = (int)Convert.ToDouble(h, CultureInfo.InvariantCulture);
                                 else
                                     drawRect.Height = 0;
 
@@ -111,12 +112,12 @@ namespace AlienInvasion.FileTypes
                                 y2 = reader.GetAttribute("y");
 
                                 if (x2 != null)
-                                    drawOffset.X = (int)Convert.ToDouble(x2);
+                                    drawOffset.X = (int)Convert.ToDouble(x2, CultureInfo.InvariantCulture);
                                 else
                                     drawOffset.X = 0;
 
                                 if (y2 != null)
-                                    drawOffset.Y = (int)Convert.ToDouble(y2);
+                                    drawOffset.Y = (int)Convert.ToDouble(y2, CultureInfo.InvariantCulture);
                                 else
                                     drawOffset.Y = 0;
 
@@ -160,8 +161,8 @@ namespace AlienInvasion.FileTypes
             List<Vector2> offsetList = new List<Vector2>();
 
             /* Open the file and find SpriteOffsets block to read from */
-            Stream fileStream = typeof(FileReader).Assembly.GetManifestResourceStream(fileName);
-            XmlReader reader = XmlReader.Create(fileStream);
+            using Stream fileStream = typeof(FileReader).Assembly.GetManifestResourceStream(fileName);
+            using XmlReader reader = XmlReader.Create(fileStream);
 
             /* Begin reading the file */
             while (reader.Read())
@@ -187,22 +188,22 @@ namespace AlienInvasion.FileTypes
                                 h = reader.GetAttribute("height");
 
                                 if (x != null)
-                                    drawRect.X = (int)Convert.ToDouble(x);
+                                    drawRect.X = (int)Convert.ToDouble(x, CultureInfo.InvariantCulture);
                                 else
                                     drawRect.X = 0;
 
                                 if (y != null)
-                                    drawRect.Y = (int)Convert.ToDouble(y);
+                                    drawRect.Y = (int)Convert.ToDouble(y, CultureInfo.InvariantCulture);
                                 else
                                     drawRect.Y = 0;
 
                                 if (w != null)
-                                    drawRect.Width = (int)Convert.ToDouble(w);
+                                    drawRect.Width = (int)Convert.ToDouble(w, CultureInfo.InvariantCulture);
                                 else
                                     drawRect.Width = 0;
 
                                 if (h != null)
-                                    drawRect.Height = (int)Convert.ToDouble(h);
+                                    drawRect.Height = (int)Convert.ToDouble(h, CultureInfo.InvariantCulture);
                                 else
                                     drawRect.Height = 0;
 
@@ -218,12 +219,12 @@ namespace AlienInvasion.FileTypes
                                 y2 = reader.GetAttribute("y");
 
                                 if (x2 != null)
-                                    drawOffset.X = (int)Convert.ToDouble(x2);
+                                    drawOffset.X = (int)Convert.ToDouble(x2, CultureInfo.InvariantCulture);
                                 else
                                     drawOffset.X = 0;
 
                                 if (y2 != null)
-                                    drawOffset.Y = (int)Convert.ToDouble(y2);
+                                    drawOffset.Y = (int)Convert.ToDouble(y2, CultureInfo.InvariantCulture);
                                 else
                                     drawOffset.Y = 0;
 
@@ -270,8 +271,8 @@ namespace AlienInvasion.FileTypes
             int currentLoop = 0;
 
             /* Open the file and find SpriteAnimations block to read from */
-            Stream fileStream = typeof(FileReader).Assembly.GetManifestResourceStream(fileName);
-            XmlReader reader = XmlReader.Create(fileStream);
+            using Stream fileStream = typeof(FileReader).Assembly.GetManifestResourceStream(fileName);
+            using XmlReader reader = XmlReader.Create(fileStream);
 
             /* Begin reading the file */
             while (reader.Read())
@@ -302,12 +303,12 @@ namespace AlienInvasion.FileTypes
                                     loop = reader.GetAttribute("loop");
 
                                     if (length != null)
-                                        currentLength = Convert.ToDouble(length);
+                                        currentLength = Convert.ToDouble(length, CultureInfo.InvariantCulture);
                                     else
                                         currentLength = 0;
 
                                     if (loop != null)
-                                        currentLoop = (int)Convert.ToDouble(loop);
+                                        currentLoop = (int)Convert.ToDouble(loop, CultureInfo.InvariantCulture);
                                     else
                                         currentLoop = 0;
                                 }
@@ -329,9 +330,9 @@ namespace AlienInvasion.FileTypes
                                     int index = 0;
 
                                     if (startCount != null)
-                                        start = Convert.ToDouble(startCount);
+                                        start = Convert.ToDouble(startCount, CultureInfo.InvariantCulture);
                                     if (graphicIndex != null)
-                                        index = (int)Convert.ToDouble(graphicIndex);
+                                        index = (int)Convert.ToDouble(graphicIndex, CultureInfo.InvariantCulture);
 
                                     /* Add it to the frame list */
                                     currentFrames.Add(new SpriteAnimationFrame(index, start));
@@ -478,8 +479,8 @@ namespace AlienInvasion.FileTypes
             string ambienceBGMTrackToLoad = null;
             string backgroundBGMTrackToLoad = null;
             /* Open the file for reading */
-            Stream fileStream = typeof(FileReader).Assembly.GetManifestResourceStream(fileName);
-            XmlReader reader = XmlReader.Create(fileStream);
+            using Stream fileStream = typeof(FileReader).Assembly.GetManifestResourceStream(fileName);
+            using XmlReader reader = XmlReader.Create(fileStream);
 
 
             /* Begin reading the level file */
@@ -527,10 +528,10 @@ namespace AlienInvasion.FileTypes
                                     // Camera coordinates have no default here; a missing one keeps
                                     // the zero it started with.
                                     if (camX != null)
-                                        cameraPos.X = (float)Convert.ToDouble(camX);
+                                        cameraPos.X = (float)Convert.ToDouble(camX, CultureInfo.InvariantCulture);
 
                                     if (camY != null)
-                                        cameraPos.Y = (float)Convert.ToDouble(camY);
+                                        cameraPos.Y = (float)Convert.ToDouble(camY, CultureInfo.InvariantCulture);
 
                                     //Level files for sound
                                     if(soundBankName != null)
@@ -646,13 +647,13 @@ namespace AlienInvasion.FileTypes
                                 // each layer reads its own attributes and defaults to zero where
                                 // they are missing.
                                 currentBlock = "layer";
+                                // Each layer starts with its own image and frame lists and no
+                                // animation.
+                                gfxFrames = new List<SpriteAnimationFrame>();
+                                layerImageList = new List<LayerImage>();
+                                layerAnimation = new SpriteAnimationSequence(0, 0, null);
                                 if (reader.HasAttributes)
                                 {
-                                    // The image and frame lists are created only when the layer
-                                    // tag has attributes; a layer with none keeps the lists from
-                                    // the previous layer, or null if it is the first.
-                                    gfxFrames = new List<SpriteAnimationFrame>();
-                                    layerImageList = new List<LayerImage>();
                                     string sx, sy, prio, blend, eventtype, eventprop1, eventprop2;
                                     sx = reader.GetAttribute("scrollx");
                                     sy = reader.GetAttribute("scrolly");
@@ -663,29 +664,29 @@ namespace AlienInvasion.FileTypes
                                     eventprop2 = reader.GetAttribute("eventprop2");
 
                                     if (sx != null)
-                                        scrollSpeed.X = (float)Convert.ToDouble(sx);
+                                        scrollSpeed.X = (float)Convert.ToDouble(sx, CultureInfo.InvariantCulture);
                                     else
                                         scrollSpeed.X = 0;
 
                                     if (sy != null)
-                                        scrollSpeed.Y = (float)Convert.ToDouble(sy);
+                                        scrollSpeed.Y = (float)Convert.ToDouble(sy, CultureInfo.InvariantCulture);
                                     else
                                         scrollSpeed.Y = 0;
 
                                     // The trigger fields are kept as numbers and passed straight
                                     // to each LevelLayer; what they mean is decided there.
                                     if (eventtype != null)
-                                        backgroundTrigger = (int)Convert.ToDouble(eventtype);
+                                        backgroundTrigger = (int)Convert.ToDouble(eventtype, CultureInfo.InvariantCulture);
                                     else
                                         backgroundTrigger = 0;
 
                                     if (eventprop1 != null)
-                                        backgroundTriggerPositionX = (float)Convert.ToDouble(eventprop1);
+                                        backgroundTriggerPositionX = (float)Convert.ToDouble(eventprop1, CultureInfo.InvariantCulture);
                                     else
                                         backgroundTriggerPositionX = 0.0f;
 
                                     if (eventprop2 != null)
-                                        backgroundTriggerPositionY = (float)Convert.ToDouble(eventprop2);
+                                        backgroundTriggerPositionY = (float)Convert.ToDouble(eventprop2, CultureInfo.InvariantCulture);
                                     else
                                         backgroundTriggerPositionY = 0.0f;
 
@@ -693,7 +694,7 @@ namespace AlienInvasion.FileTypes
                                     {
                                         // Only 0 and 1 are recognised; any other number leaves
                                         // layerAutoMove at its value from the previous layer.
-                                        switch ((int)Convert.ToDouble(blend))
+                                        switch ((int)Convert.ToDouble(blend, CultureInfo.InvariantCulture))
                                         {
                                             case 0:
                                                 layerAutoMove = false;
@@ -710,7 +711,7 @@ namespace AlienInvasion.FileTypes
 
                                     if (prio != null)
                                     {
-                                        layerPriority = (int)Convert.ToDouble(prio);
+                                        layerPriority = (int)Convert.ToDouble(prio, CultureInfo.InvariantCulture);
                                         // maxLayer tracks the highest priority used by layers,
                                         // player spawns and sprite spawns, and the level is given
                                         // maxLayer + 5 draw layers at the end.
@@ -738,12 +739,12 @@ namespace AlienInvasion.FileTypes
                                         loopAmount = reader.GetAttribute("loop");
 
                                         if (gfxTotal != null)
-                                            gfxLength = Convert.ToDouble(gfxTotal);
+                                            gfxLength = Convert.ToDouble(gfxTotal, CultureInfo.InvariantCulture);
                                         else
                                             gfxLength = 0;
 
                                         if (loopAmount != null)
-                                            gfxLoop = (int)Convert.ToDouble(loopAmount);
+                                            gfxLoop = (int)Convert.ToDouble(loopAmount, CultureInfo.InvariantCulture);
                                         else
                                             gfxLoop = 0;
                                     }
@@ -764,9 +765,9 @@ namespace AlienInvasion.FileTypes
                                     int gfxIndex = 0;
                                     
                                     if (startTime != null)
-                                        start = Convert.ToDouble(startTime);
+                                        start = Convert.ToDouble(startTime, CultureInfo.InvariantCulture);
                                     if (frameIndex != null)
-                                        gfxIndex = (int)Convert.ToDouble(frameIndex);
+                                        gfxIndex = (int)Convert.ToDouble(frameIndex, CultureInfo.InvariantCulture);
 
                                     gfxFrames.Add(new SpriteAnimationFrame(gfxIndex, start));
                                 }
@@ -803,28 +804,28 @@ namespace AlienInvasion.FileTypes
                                         // Repeat counts and gaps are truncated to whole numbers;
                                         // start and automatic movement keep fractions.
                                         if (xRepeat != null)
-                                            preferences.X = (int)Convert.ToDouble(xRepeat);
+                                            preferences.X = (int)Convert.ToDouble(xRepeat, CultureInfo.InvariantCulture);
 
                                        if (yRepeat != null)
-                                            preferences.Y = (int)Convert.ToDouble(yRepeat);
+                                            preferences.Y = (int)Convert.ToDouble(yRepeat, CultureInfo.InvariantCulture);
 
                                         if (xOff != null)
-                                            preferences.distX = (int)Convert.ToDouble(xOff);
+                                            preferences.distX = (int)Convert.ToDouble(xOff, CultureInfo.InvariantCulture);
 
                                         if (yOff != null)
-                                            preferences.distY = (int)Convert.ToDouble(yOff);
+                                            preferences.distY = (int)Convert.ToDouble(yOff, CultureInfo.InvariantCulture);
 
                                         if (startX != null)
-                                            start.X = (float)Convert.ToDouble(startX);
+                                            start.X = (float)Convert.ToDouble(startX, CultureInfo.InvariantCulture);
 
                                         if (startY != null)
-                                            start.Y = (float)Convert.ToDouble(startY);
+                                            start.Y = (float)Convert.ToDouble(startY, CultureInfo.InvariantCulture);
 
                                         if (autoX != null)
-                                            autoMove.X = (float)Convert.ToDouble(autoX);
+                                            autoMove.X = (float)Convert.ToDouble(autoX, CultureInfo.InvariantCulture);
 
                                         if (autoY != null)
-                                            autoMove.Y = (float)Convert.ToDouble(autoY);
+                                            autoMove.Y = (float)Convert.ToDouble(autoY, CultureInfo.InvariantCulture);
 
                                         layerImageList.Add(new LayerImage(texture, offsets, preferences, start, autoMove));
                                     }
@@ -850,16 +851,16 @@ namespace AlienInvasion.FileTypes
                                     int pindex = 0, prio = 0;
 
                                     if (x != null)
-                                        pos.X = (float)Convert.ToDouble(x);
+                                        pos.X = (float)Convert.ToDouble(x, CultureInfo.InvariantCulture);
                                     if (y != null)
-                                        pos.Y = (float)Convert.ToDouble(y);
+                                        pos.Y = (float)Convert.ToDouble(y, CultureInfo.InvariantCulture);
                                     if(index != null)
-                                        pindex = (int)Convert.ToDouble(index);
+                                        pindex = (int)Convert.ToDouble(index, CultureInfo.InvariantCulture);
                                     if (priority != null)
                                     {
                                         if(priority != null)
                                         {
-                                            prio = (int)Convert.ToDouble(priority);
+                                            prio = (int)Convert.ToDouble(priority, CultureInfo.InvariantCulture);
                                             if (prio > maxLayer)
                                                 maxLayer = prio;
                                         }
@@ -962,24 +963,24 @@ namespace AlienInvasion.FileTypes
                                                     eventTrigger = reader.GetAttribute("activation");
 
                                                     if (sHealth != null)
-                                                        health = (float)Convert.ToDouble(sHealth);
+                                                        health = (float)Convert.ToDouble(sHealth, CultureInfo.InvariantCulture);
 
                                                     if (sx != null)
-                                                        position.X = (float)Convert.ToDouble(sx);
+                                                        position.X = (float)Convert.ToDouble(sx, CultureInfo.InvariantCulture);
 
                                                     if (sy != null)
-                                                        position.Y = (float)Convert.ToDouble(sy);
+                                                        position.Y = (float)Convert.ToDouble(sy, CultureInfo.InvariantCulture);
 
                                                     if (sSpeedx != null)
-                                                        speed.X = (float)Convert.ToDouble(sSpeedx);
+                                                        speed.X = (float)Convert.ToDouble(sSpeedx, CultureInfo.InvariantCulture);
 
                                                     if (sSpeedy != null)
-                                                        speed.Y = (float)Convert.ToDouble(sSpeedy);
+                                                        speed.Y = (float)Convert.ToDouble(sSpeedy, CultureInfo.InvariantCulture);
 
                                                     if(priority != null)
                                                     {
                                                         if (priority != null)
-                                                            priorityLevel = (int)Convert.ToDouble(priority);
+                                                            priorityLevel = (int)Convert.ToDouble(priority, CultureInfo.InvariantCulture);
 
                                                             if (priorityLevel > maxLayer)
                                                                 maxLayer = priorityLevel;
@@ -989,7 +990,7 @@ namespace AlienInvasion.FileTypes
                                                     {
                                                         // Only 0 and 1 change blended; any other value
                                                         // leaves it false.
-                                                        switch ((int)Convert.ToDouble(blend))
+                                                        switch ((int)Convert.ToDouble(blend, CultureInfo.InvariantCulture))
                                                         {
                                                             case 0:
                                                                 blended = false;
@@ -1002,11 +1003,11 @@ namespace AlienInvasion.FileTypes
 
                                                     if (animstate != null)
                                                     {
-                                                        spawnState = (int)Convert.ToDouble(animstate);
+                                                        spawnState = (int)Convert.ToDouble(animstate, CultureInfo.InvariantCulture);
                                                     }
 
                                                     if (eventTrigger != null)
-                                                        spawnEventTrigger = (double)Convert.ToDouble(eventTrigger);
+                                                        spawnEventTrigger = (double)Convert.ToDouble(eventTrigger, CultureInfo.InvariantCulture);
 
                                                     /* Make sse sprite sheet to create */
                                                     SpriteSheet sSheet = (!spawnSpriteSheet.HasValue) ?
@@ -1086,13 +1087,13 @@ namespace AlienInvasion.FileTypes
                                                     int duration = 0;
 
                                                     if(sx != null)
-                                                        cameraScroll.X = (float)Convert.ToDouble(sx);
+                                                        cameraScroll.X = (float)Convert.ToDouble(sx, CultureInfo.InvariantCulture);
                                                     if (sy != null)
-                                                        cameraScroll.Y = (float)Convert.ToDouble(sy);
+                                                        cameraScroll.Y = (float)Convert.ToDouble(sy, CultureInfo.InvariantCulture);
                                                     // Duration is truncated to a whole number; 2.9
                                                     // becomes 2.
                                                     if (dur != null)
-                                                        duration = (int)Convert.ToDouble(dur);
+                                                        duration = (int)Convert.ToDouble(dur, CultureInfo.InvariantCulture);
 
                                                     /* Make this into a camera event */
                                                     cameraActionList.Add(new CameraElement(
@@ -1111,7 +1112,7 @@ namespace AlienInvasion.FileTypes
                                                     // The wait is kept as a double, so fractional waits
                                                     // such as 1.5 are preserved.
                                                     if (time != null)
-                                                        waitLength =  Convert.ToDouble(time);
+                                                        waitLength =  Convert.ToDouble(time, CultureInfo.InvariantCulture);
                                                     
                                                     cameraActionList.Add(new CameraElement(
                                                         LevelFunctions.CameraAction.WaitElapsed,

@@ -58,6 +58,7 @@ namespace AlienInvasion.GameCore
                 if (fadeOut <= 0.0)
                 {
                     gameStateDone = true;
+                    spriteBatch.Dispose();
                 }
                 else
                 {
@@ -112,6 +113,7 @@ namespace AlienInvasion.GameCore
                 // state before the level loads.
                 System.GC.Collect(System.GC.MaxGeneration, GCCollectionMode.Forced);
                 gameStateDone = true;
+                spriteBatch.Dispose();
             }
         }
 
@@ -325,6 +327,7 @@ namespace AlienInvasion.GameCore
                     break;
                 case 7://finished
                     gameStateDone = true;
+                    spriteBatch.Dispose();
                     break;
             }
         }
@@ -431,6 +434,7 @@ namespace AlienInvasion.GameCore
         public override void Update(GameTime gameTime, InputWrapper playerInput)
         {
             gameStateDone = true;
+            spriteBatch.Dispose();
         }
 
         public override void Draw(GameTime gameTime, Vector2 screenDimensions)

@@ -585,8 +585,9 @@ namespace AlienInvasion.GameCore
         /// </summary>
         protected override void Draw(GameTime gameTime)
         {
-            // Draw advances the same clock as Update, so a frame with both adds the elapsed time
-            // twice.
+            // Screens draw one elapsed step after the last update, which is how far sprite
+            // animations advance; the clock is put back after, so only Update moves it.
+            GameTime updateTime = this.gameTime;
             this.gameTime = new GameTime(this.gameTime.TotalGameTime + gameTime.ElapsedGameTime, gameTime.ElapsedGameTime);
             GraphicsDevice.Clear(Color.Black);
 
@@ -648,6 +649,7 @@ namespace AlienInvasion.GameCore
 
             // Called last so game components draw over the current screen.
             base.Draw(gameTime);
+            this.gameTime = updateTime;
         }
     }
 }

@@ -21,8 +21,8 @@ namespace AlienInvasion.GameCore
         // Our all-uber sprite batch.
         protected SpriteBatch spriteBatch = null;
 
-        // Fade out variables.
-        protected double fadeIn, fadeOut;
+        // Fade out variables; fadeOutStart is the length of the fade out under way.
+        protected double fadeIn, fadeOut, fadeOutStart = fadeOutDuration;
         /// <summary>
         /// See the class comment for the meaning of each value.
         /// </summary>
@@ -81,7 +81,7 @@ namespace AlienInvasion.GameCore
                 if (videoPlayer.State == MediaState.Stopped)
                 {
                     // Fade out before finishing the game state.
-                    fadeOut = fadeOutLong;
+                    fadeOut = fadeOutStart = fadeOutLong;
                     fadingState = 2;
                 }
                 else
@@ -90,7 +90,7 @@ namespace AlienInvasion.GameCore
                     if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1)
                     {
                         // Fade out before skipping the video.
-                        fadeOut = fadeOutDuration;
+                        fadeOut = fadeOutStart = fadeOutDuration;
                         fadingState = 2;
                     }
                 }
@@ -131,14 +131,15 @@ namespace AlienInvasion.GameCore
                         videoPlayer.Stop();
                     }
 
+                    // The screen is dropped once done, so its player and batch are released here.
+                    videoPlayer.Dispose();
+                    spriteBatch.Dispose();
+
                     // End the step.
                     gameStateDone = true;
                 }
                 else
                 {
-                    // The long end-of-video fade starts at 2.0, but Draw divides by
-                    // fadeOutDuration, which is 0.5. The overlay goes below zero alpha until
-                    // fadeOut drops under 0.5.
                     fadeOut -= (1.0 / 60.0);
                 }
             }
@@ -179,10 +180,10 @@ namespace AlienInvasion.GameCore
             else if (fadingState == 2)
             {
                 // The overlay's alpha climbs from 0 to 1 as fadeOut counts down from
-                // fadeOutDuration.
+                // fadeOutStart.
                 spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.WhitePixel],
                                  new Rectangle(0, 0, (int)screenDimensions.X, (int)screenDimensions.Y),
-                                 Color.Black * (float)((fadeOutDuration - fadeOut) / fadeOutDuration));
+                                 Color.Black * (float)((fadeOutStart - fadeOut) / fadeOutStart));
             }
 
             // Close the sprite batch.

@@ -132,8 +132,13 @@ namespace AlienInvasion.GameCore
                         nextGameState = GameState.OptionsScreen;
                     }
 
-                    // Drops the audio references once the screen is finished; the music was
-                    // already stopped when Select was pressed.
+                    // Releases the batch and the sound bank once the screen is finished; the music
+                    // was already stopped when Select was pressed. The streaming wave bank holds no
+                    // sounds to release, and MonoGame fails to dispose one.
+                    spriteBatch.Dispose();
+                    if (titleMusic != null)
+                        titleMusic.Dispose();
+                    soundBank.Dispose();
                     titleMusic = null;
                     waveBank = null;
                     soundBank = null;

@@ -579,6 +579,8 @@ namespace AlienInvasion.LevelFunctions
 					else if (pauseMenu == 1 && pauseChoice == 0)
 					{
 						exitLevel = true;
+						// The level is dropped on exit, so its batch is released here.
+						spriteBatch.Dispose();
 					}
 				}
 				if (((PlayerInput)menuInput)[MenuKeyIndex.CancelKey] == KeyStatus.JustPressed && pauseMenu == 1)
@@ -724,6 +726,7 @@ namespace AlienInvasion.LevelFunctions
 					if (fadeOut <= 0d)
 					{
 						exitLevel = true;
+						spriteBatch.Dispose();
 					}
 				}
 			}

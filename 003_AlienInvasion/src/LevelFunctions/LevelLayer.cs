@@ -40,7 +40,7 @@ namespace AlienInvasion.LevelFunctions
         protected double elapsedAnimationTime;
         /// <summary>
         /// Total game time at the last draw; the animation clock only advances while the layer is
-        /// drawn.
+        /// drawn. Negative until the first draw, which starts the clock.
         /// </summary>
         protected double lastLayerUpdate;
         protected double layerAnimationSpeed;
@@ -77,6 +77,7 @@ namespace AlienInvasion.LevelFunctions
 
             //Set Animation Info
             this.elapsedAnimationTime = 0.0;
+            this.lastLayerUpdate = -1.0;
             this.layerAnimationSpeed = layerAnimationSpeed;
 
             //Set Miscellaneous Data
@@ -271,7 +272,7 @@ namespace AlienInvasion.LevelFunctions
             
 
             //Get Animation Time
-            double timeElapsed = gameTime.TotalGameTime.TotalSeconds - lastLayerUpdate;
+            double timeElapsed = lastLayerUpdate < 0 ? 0 : gameTime.TotalGameTime.TotalSeconds - lastLayerUpdate;
 
             //Determine which graphic to draw by using the elapsed time as a basis
             // - Begin with spriteIndex=0 so that if all animation times exceed the elapsed play time

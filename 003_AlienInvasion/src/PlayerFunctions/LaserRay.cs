@@ -387,6 +387,7 @@ namespace AlienInvasion.PlayerFunctions
                                 screenDimensions, endIndex);
 
                 //Draw feedback particles
+                spriteTint = randomColor;
                 spriteOrigin = new Vector2(spriteSheet.spriteOffsets[impactIndex].Width / 2,
                                     spriteSheet.spriteOffsets[impactIndex].Height / 2);
 

@@ -46,14 +46,13 @@ namespace AlienInvasion.PlayerFunctions
         public override void UpdateWeapon(GameTime gameTime, Vector2 drawPos, SpriteFacing weaponFacing, int inputTimer, System.Collections.Generic.List<Sprite> spriteList, Vector2 cameraPos, Vector2 screenDimensions, LevelFunctions.TileType[,] collisionMap)
         {
             // Check if we are holding down the fire button.
-            if (inputTimer == 0 || buttonHold || currentAmmo == 0)
+            if (inputTimer == 0 || buttonHold || currentAmmo < 1)
             {
-                // Releasing the button clears the lockout. Hitting zero ammo while holding sets
-                // it. A value of exactly zero is what triggers this; the idle refill can leave a
-                // fraction that never lands on zero.
+                // Releasing the button clears the lockout. Holding with less than the one whole
+                // unit of ammo a beam update costs sets it; the idle refill can leave a fraction.
                 if (inputTimer == 0)
                     buttonHold = false;
-                else if (currentAmmo == 0)
+                else if (currentAmmo < 1)
                     buttonHold = true;
 
                 // Charge the weapon back up if we aren't shooting.

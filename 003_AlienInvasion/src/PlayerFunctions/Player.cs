@@ -323,8 +323,8 @@ namespace AlienInvasion.PlayerFunctions
 
     /// <summary>
     /// Setting levelWon stops all input handling and damage in UpdatePlayer and CollisionTest. The
-    /// standing pose is chosen per weapon. flashTimer 1 reaches 0 on the next tick, so the player
-    /// is left visible.
+    /// standing pose is chosen per weapon. The blink no longer counts down, so the player is shown
+    /// here.
     /// </summary>
     public virtual void StageClear()
     {
@@ -336,6 +336,7 @@ namespace AlienInvasion.PlayerFunctions
       else
         this.SetState(0, true);
       this.flashTimer = 1;
+      this.spriteInvisible = false;
       this.spriteTint = Color.White;
       this.playerState = PlayerState.Victory;
     }

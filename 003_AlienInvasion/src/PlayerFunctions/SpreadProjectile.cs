@@ -38,9 +38,9 @@ namespace AlienInvasion.PlayerFunctions
         {
             base.UpdateSprite(gameTime, spriteList, cameraPos, screenDimensions);
 
-            // Skips straight to the spread flight loop (17), whether or not the base class has
-            // just switched to 16.
-            if ((spriteState == 6 && animationDone) || spriteState == 16)
+            // Moves from the spread launch (18) to the spread flight loop (17), and from 16
+            // should the base class have switched to it.
+            if ((spriteState == 18 && animationDone) || spriteState == 16)
             {
                 SetState(17, true);
             }

@@ -369,8 +369,8 @@ namespace AlienInvasion.SpriteCollection
             {
                 this.SetState(1, true);
 
-                // Touching a wall nudges the sprite 2 pixels back along its motion and 2 up. Speed
-                // is then reset to baseSpeed, so a blocked runner keeps its original direction.
+                // Touching a wall nudges the sprite 2 pixels back along its motion and 2 up.
+                // baseSpeed then turns away from the wall, and the sprite walks back at it.
                 if (blockSettings.blockedLeft || blockSettings.blockedRight)
                 {
                     Vector2 reverseSpeed = this.spriteSpeed;
@@ -390,6 +390,7 @@ namespace AlienInvasion.SpriteCollection
                         reverseSpeed.Y = 2;
                     }
                     this.spritePosition -= reverseSpeed;
+                    this.baseSpeed.X = blockSettings.blockedLeft ? Math.Abs(this.baseSpeed.X) : -Math.Abs(this.baseSpeed.X);
                     this.spriteSpeed.X = this.baseSpeed.X;
                 }
 

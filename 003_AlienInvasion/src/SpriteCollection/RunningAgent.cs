@@ -70,8 +70,8 @@ namespace AlienInvasion.SpriteCollection
                 this.AdjustAnimationSpeed(Math.Abs(this.baseSpeed.X / 150.0f));
                 this.SetState(0, true);
 
-                // Wall contact nudges the sprite back 2 pixels, lifts it 2 and resets it to
-                // baseSpeed. Normalize is applied to baseSpeed when stopped to avoid zero.
+                // Wall contact nudges the sprite back 2 pixels, lifts it 2 and turns baseSpeed away
+                // from the wall. Normalize is applied to baseSpeed when stopped to avoid zero.
                 if (blockSettings.blockedLeft || blockSettings.blockedRight)
                 {
                     Vector2 reverseSpeed = this.spriteSpeed;
@@ -89,6 +89,7 @@ namespace AlienInvasion.SpriteCollection
                         reverseSpeed.Y = 2;
                     }
                     this.spritePosition -= reverseSpeed;
+                    this.baseSpeed.X = blockSettings.blockedLeft ? Math.Abs(this.baseSpeed.X) : -Math.Abs(this.baseSpeed.X);
                     this.spriteSpeed.X = this.baseSpeed.X;
                 }
 

@@ -5,6 +5,7 @@ using InputFunctions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using TeltaVan;
+using XmlFiles;
 using Xunit;
 
 namespace Libraries.Tests
@@ -102,6 +103,16 @@ namespace Libraries.Tests
             Assert.Empty(settings.keyboardInputMenu);
             Assert.Equal(new DIButtonConfig(DIButtonType.SwitchPOV, 1, null, null, DPadDirection.Left), Assert.Single(settings.directInputGame)[15]);
             Assert.Equal(new[] { DefaultConfigs.defaultDIMenuGamepad, DefaultConfigs.defaultDIGamepadStick }, settings.directInputMenu);
+        }
+
+        /// <summary>Content given as a CDATA section is kept in the buffer like plain text.</summary>
+        [Fact]
+        public void CDataContentIsKept()
+        {
+            Settings settings = Load(@"<config><game bgmvolume=""40""><![CDATA[x < y & z]]></game></config>");
+            XmlBuffer buffer = new XmlBuffer(Path.Combine(dir, "config.xml"), XmlType.File);
+
+            Assert.Equal((40, "x < y & z"), (settings.volumeBGM, buffer["config"]["game"][0]?.elementContent));
         }
 
         /// <summary>

@@ -264,7 +264,7 @@ namespace TeltaVan
                                             // WriteXInputConfig writes. For a stick, the writer
                                             // builds "LeftStick" plus "X", which arrives here as
                                             // "leftstickx".
-                                            switch (deviceString.ToLower())
+                                            switch (deviceString?.ToLower())
                                             {
                                                 case "a":
                                                     configList[buttonCountXIn[index] - 1][index] = new ButtonConfig(ButtonType.Button, ButtonEnum.A, null, null, null);
@@ -305,7 +305,7 @@ namespace TeltaVan
                                                 // counted for this function.
                                                 case "leftstickx":
                                                     temp = mapping.GetAttribute("direction");
-                                                    deviceString = temp.attributeValue.ToLower();
+                                                    deviceString = temp.attributeValue?.ToLower();
                                                     if (deviceString == "positive")
                                                     {
                                                         configList[buttonCountXIn[index] - 1][index] = new ButtonConfig(ButtonType.Stick, null, new StickConfig(StickIndex.Left, StickAxis.X, StickDirection.Positive), null, null);
@@ -317,7 +317,7 @@ namespace TeltaVan
                                                     break;
                                                 case "leftsticky":
                                                     temp = mapping.GetAttribute("direction");
-                                                    deviceString = temp.attributeValue.ToLower();
+                                                    deviceString = temp.attributeValue?.ToLower();
                                                     if (deviceString == "positive")
                                                     {
                                                         configList[buttonCountXIn[index] - 1][index] = new ButtonConfig(ButtonType.Stick, null, new StickConfig(StickIndex.Left, StickAxis.Y, StickDirection.Positive), null, null);
@@ -329,7 +329,7 @@ namespace TeltaVan
                                                     break;
                                                 case "rightstickx":
                                                     temp = mapping.GetAttribute("direction");
-                                                    deviceString = temp.attributeValue.ToLower();
+                                                    deviceString = temp.attributeValue?.ToLower();
                                                     if (deviceString == "positive")
                                                     {
                                                         configList[buttonCountXIn[index] - 1][index] = new ButtonConfig(ButtonType.Stick, null, new StickConfig(StickIndex.Right, StickAxis.X, StickDirection.Positive), null, null);
@@ -341,7 +341,7 @@ namespace TeltaVan
                                                     break;
                                                 case "rightsticky":
                                                     temp = mapping.GetAttribute("direction");
-                                                    deviceString = temp.attributeValue.ToLower();
+                                                    deviceString = temp.attributeValue?.ToLower();
                                                     if (deviceString == "positive")
                                                     {
                                                         configList[buttonCountXIn[index] - 1][index] = new ButtonConfig(ButtonType.Stick, null, new StickConfig(StickIndex.Right, StickAxis.Y, StickDirection.Positive), null, null);
@@ -469,7 +469,7 @@ namespace TeltaVan
                                                     break;
                                                 case 1:
                                                     temp = mapping.GetAttribute("direction");
-                                                    deviceString = temp.attributeValue.ToLower();
+                                                    deviceString = temp.attributeValue?.ToLower();
                                                     DIDefaultAxis defaultAxisEnum = DIDefaultAxis.None;
                                                     // Any direction other than "negative" is treated as
                                                     // positive.
@@ -509,7 +509,7 @@ namespace TeltaVan
                                                     break;
                                                 case 2:
                                                     temp = mapping.GetAttribute("direction");
-                                                    deviceString = temp.attributeValue.ToLower();
+                                                    deviceString = temp.attributeValue?.ToLower();
                                                     // The POV direction falls back to Up when the value
                                                     // is not down, left or right.
                                                     DPadDirection dpDir = DPadDirection.Up;
@@ -686,7 +686,7 @@ namespace TeltaVan
             output.AppendLine();
 
             //<directinput index="x" name="y">
-            output.AppendLine("        <directinput index=\"" + directInputIndex + "\" name=\"" + directInputName
+            output.AppendLine("        <directinput index=\"" + directInputIndex + "\" name=\"" + System.Security.SecurityElement.Escape(directInputName)
                     + "\">");
 
             //<ingame>

@@ -369,6 +369,7 @@ namespace XmlFiles
                         curElement.subElements.Add(GetNextElement(ref fileReader)); //add to subelements
                         break;
                     case XmlNodeType.Text: //if text found -> add as content
+                    case XmlNodeType.CDATA: //CDATA section -> add as content like text
                         // Text is kept as a nameless child element, so mixed content keeps its
                         // order among the child elements.
                         curElement.subElements.Add(new XmlElement(null, fileReader.Value, null));
@@ -419,7 +420,7 @@ namespace XmlFiles
                         // XmlReader.Create then throws; that error is wrapped below like any
                         // other.
                         Stream e = (typeof(XmlBuffer).Assembly).GetManifestResourceStream(fileName);
-                        fileReader = XmlReader.Create(e); //initialize XMLBuffer reading the resource stream
+                        fileReader = XmlReader.Create(e, new XmlReaderSettings { CloseInput = true }); //initialize XMLBuffer reading the resource stream
                     } catch (Exception e)
                     {
                         throw new XmlBufFileException("XmlBufFileException: An error occured while trying to open XML document from stream", e);
@@ -433,26 +434,31 @@ namespace XmlFiles
 
             // Only top-level elements and the declaration are recorded; comments and processing
             // instructions are passed over.
-            while (fileReader.Read()) //while there are nodes left, read
+            try
             {
-                switch (fileReader.NodeType)
+                while (fileReader.Read()) //while there are nodes left, read
                 {
-                    case XmlNodeType.Element: //if "new" Element (subelement) found; build XmlElement-Buffer-Tree
-                        _elementList.Add(GetNextElement(ref fileReader)); //call Recursive Function GetNextElement
-                        break;
+                    switch (fileReader.NodeType)
+                    {
+                        case XmlNodeType.Element: //if "new" Element (subelement) found; build XmlElement-Buffer-Tree
+                            _elementList.Add(GetNextElement(ref fileReader)); //call Recursive Function GetNextElement
+                            break;
 
-                    case XmlNodeType.XmlDeclaration:
-                        // Stays null when the declaration has no encoding attribute or there is no
-                        // declaration.
-                        _fileEncoding = fileReader.GetAttribute("encoding");
-                        break;
-                } //Switch currentnode
+                        case XmlNodeType.XmlDeclaration:
+                            // Stays null when the declaration has no encoding attribute or there is no
+                            // declaration.
+                            _fileEncoding = fileReader.GetAttribute("encoding");
+                            break;
+                    } //Switch currentnode
 
-            }  //while
-
-            // The reader is closed only after a successful parse; if reading throws, it stays
-            // open.
-            fileReader.Close();
+                }  //while
+            }
+            finally
+            {
+                // The reader, and with it the file or resource stream, is closed also when
+                // reading throws.
+                fileReader.Close();
+            }
 
             
 

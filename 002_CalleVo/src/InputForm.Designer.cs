@@ -25,6 +25,11 @@ namespace CalleVo
             {
                 components.Dispose();
             }
+            // However the dialog ended, the DirectInput device it opened is let go.
+            if (disposing && directInputDevice != null)
+            {
+                directInputDevice.Release();
+            }
             base.Dispose(disposing);
         }
 

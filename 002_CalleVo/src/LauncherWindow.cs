@@ -838,6 +838,7 @@ namespace CalleVo
 
                     //poll the input, one of it should be set
                     InputFunctions.ButtonConfig tempEntry = inputForm.xInputEntry;
+                    inputForm.Dispose();
                     // NONE means the dialog closed without a captured input, so nothing is stored.
                     if (tempEntry.buttonType != InputFunctions.ButtonType.None && comboBoxFunctionGamepad.SelectedIndex >= 0)
                     {
@@ -902,6 +903,7 @@ namespace CalleVo
 
                     //input was given?
                     InputFunctions.DIButtonConfig tempEntry = inputForm.directInputEntry;
+                    inputForm.Dispose();
                     // NONE means nothing was captured.
                     if (tempEntry.buttonType != InputFunctions.DIButtonType.None && comboBoxFunctionGamepad.SelectedIndex >= 0)
                     {
@@ -1072,6 +1074,7 @@ namespace CalleVo
             // Modal. Keys.None is passed to select keyboard capture.
             inputForm.ShowDialog();
             Keys tempEntry = inputForm.keyboardEntry;
+            inputForm.Dispose();
             // Keys.None means no key was captured.
             if(tempEntry != Keys.None && comboBoxFunctionKeyboard.SelectedIndex >= 0)
             {

@@ -92,8 +92,8 @@ namespace AlienInvasion.GameCore
         // XNA Related
         GraphicsDeviceManager graphics = null;
         /// <summary>
-        /// Running clock kept separately from XNA's, rebuilt each Update and Draw from the elapsed
-        /// time and passed by ref into the level.
+        /// Running clock kept separately from XNA's, advanced at each Update by the elapsed time
+        /// and passed by ref into the level.
         /// </summary>
         GameTime gameTime = new GameTime();
 

@@ -19,8 +19,8 @@ namespace CalleVo
             TeltaVan.Settings WELTEVIAConfig = new TeltaVan.Settings();
             WELTEVIAConfig.LoadSettings("config.xml");
             
-            LauncherWindow Launcher=new LauncherWindow(WELTEVIAConfig);
-            Application.Run(Launcher);
+            LauncherWindow launcher=new LauncherWindow(WELTEVIAConfig);
+            Application.Run(launcher);
 
             // Settings are saved after Run returns, so they are written whenever the window
             // closes, whether or not the user chose to play; a failed save only shows a message
@@ -31,7 +31,7 @@ namespace CalleVo
             
             // Relative paths resolve against the current working directory, which is checked
             // before its WELTEVIA subfolder.
-            if (Launcher.startGame)
+            if (launcher.startGame)
                 if (System.IO.File.Exists("WELTEVIA.exe")) System.Diagnostics.Process.Start("WELTEVIA.exe");
                 else if (System.IO.File.Exists("WELTEVIA\\WELTEVIA.exe")) System.Diagnostics.Process.Start("WELTEVIA\\WELTEVIA.exe");
                 else MessageBox.Show("Error!\nApplication file \"WELTEVIA.exe\" not found!", "File Not Found", MessageBoxButtons.OK, MessageBoxIcon.Error);

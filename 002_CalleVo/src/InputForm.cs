@@ -33,7 +33,7 @@ namespace CalleVo
                     // Created here rather than in the constructor because it needs this.Handle. It
                     // is passed null for the DirectInput instance and opened by the index in
                     // inputSource.
-                    directInputDevice = new SDXGamepad.GamepadDevice((SlimDX.DirectInput.DirectInput)null, this.Handle, (int)inputSource);
+                    directInputDevice = new SDXGamepad.GamepadDevice(null, this.Handle, (int)inputSource);
                 }
                 catch (Exception)
                 {

@@ -419,8 +419,7 @@ namespace CalleVo
                                     buttonString += " -";
                                 break;
                             case InputFunctions.ButtonType.DPad:
-                                InputFunctions.DPadDirection tempEnum = buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].dPadIndex;
-                                switch (tempEnum)
+                                switch (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].dPadIndex)
                                 {
                                     case InputFunctions.DPadDirection.Up:
                                         buttonString = "D-Pad Up";
@@ -511,11 +510,10 @@ namespace CalleVo
                                             buttonString = directInputDevices[gameSettings.directInputIndex].GetAxisName(objectIndex);
                                         else
                                         {
-                                            InputFunctions.DIDefaultAxis tempEnum = buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].defaultAxis;
                                             // Starts at X, so a defaultAxis value not listed below
                                             // is shown as the X axis name.
                                             DirectInputDefaultValue diValue = DirectInputDefaultValue.X;
-                                            switch (tempEnum)
+                                            switch (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].defaultAxis)
                                             {
                                                 case InputFunctions.DIDefaultAxis.X:
                                                     diValue = DirectInputDefaultValue.X;
@@ -1105,9 +1103,8 @@ namespace CalleVo
                     }
                     else
                     {
-                        Keys kEntry = Keys.None;
                         // New row with all 16 keys set to None.
-                        keyboardConfigs.Add(Enumerable.Repeat(kEntry, 16).ToArray());
+                        keyboardConfigs.Add(Enumerable.Repeat(Keys.None, 16).ToArray());
                         keyboardConfigs[keyboardConfigs.Count - 1][functionOffset] = tempEntry;
                     }
 

@@ -858,7 +858,7 @@ namespace CalleVo
 
                         // Every binding row built here has 16 columns, so a larger column would be
                         // out of range.
-                        if(functionOffset < 16)
+                        if(functionOffset < InputFunctions.PlayerInput.numKeys)
                         {
                             //...find an empty slot, or alter the existing one
                             while (buttonIndex < buttonConfigs.Count &&
@@ -873,7 +873,7 @@ namespace CalleVo
                                 // A new row starts with all 16 columns NONE, so other functions
                                 // see no binding from it.
                                 InputFunctions.ButtonConfig bConfig = new InputFunctions.ButtonConfig(InputFunctions.ButtonType.None, null, null, null, null);
-                                buttonConfigs.Add(Enumerable.Repeat(bConfig, 16).ToArray());
+                                buttonConfigs.Add(Enumerable.Repeat(bConfig, InputFunctions.PlayerInput.numKeys).ToArray());
                                 buttonConfigs[buttonConfigs.Count - 1][functionOffset] = tempEntry;
                             }
 
@@ -919,7 +919,7 @@ namespace CalleVo
                         }
 
                         // Rows have 16 columns, as in the XInput branch.
-                        if (functionOffset < 16)
+                        if (functionOffset < InputFunctions.PlayerInput.numKeys)
                         {     
 
                             //find an empty slot or alter the existing one
@@ -934,7 +934,7 @@ namespace CalleVo
                             {
                                 // New row of 16 NONE entries with object index 0.
                                 InputFunctions.DIButtonConfig bConfig = new InputFunctions.DIButtonConfig(InputFunctions.DIButtonType.None, 0, null, null, null);
-                                buttonConfigs.Add(Enumerable.Repeat(bConfig, 16).ToArray());
+                                buttonConfigs.Add(Enumerable.Repeat(bConfig, InputFunctions.PlayerInput.numKeys).ToArray());
                                 buttonConfigs[buttonConfigs.Count - 1][functionOffset] = tempEntry;
                             }
 
@@ -976,7 +976,7 @@ namespace CalleVo
                 // The mapping list position is used as the row index. This relies on the bound
                 // rows for this function lying contiguously from row 0, which the shifting below
                 // keeps up.
-                if (comboBoxMapGamepad.SelectedIndex >= 0 && comboBoxMapGamepad.SelectedIndex < buttonConfigs.Count && functionOffset < 16)
+                if (comboBoxMapGamepad.SelectedIndex >= 0 && comboBoxMapGamepad.SelectedIndex < buttonConfigs.Count && functionOffset < InputFunctions.PlayerInput.numKeys)
                 {
                     // Clears the chosen binding's column only. Other functions bound in the same
                     // row keep their entries.
@@ -1014,7 +1014,7 @@ namespace CalleVo
                             typeof(InputFunctions.MenuKeyIndex)).GetLength(0);
                 }
 
-                if (comboBoxMapGamepad.SelectedIndex >= 0 && comboBoxMapGamepad.SelectedIndex < buttonConfigs.Count && functionOffset < 16)
+                if (comboBoxMapGamepad.SelectedIndex >= 0 && comboBoxMapGamepad.SelectedIndex < buttonConfigs.Count && functionOffset < InputFunctions.PlayerInput.numKeys)
                 {
                     // Empty entry with object index 0, as in the add handler.
                     buttonConfigs[comboBoxMapGamepad.SelectedIndex][functionOffset] = new InputFunctions.DIButtonConfig(InputFunctions.DIButtonType.None, 0, null, null, null);
@@ -1089,7 +1089,7 @@ namespace CalleVo
                 }
 
                 // Keyboard rows have 16 columns, like the gamepad rows.
-                if(functionOffset < 16)
+                if(functionOffset < InputFunctions.PlayerInput.numKeys)
                 {
 
                     // First row with Keys.None in this function's column, or Count when all rows
@@ -1104,7 +1104,7 @@ namespace CalleVo
                     else
                     {
                         // New row with all 16 keys set to None.
-                        keyboardConfigs.Add(Enumerable.Repeat(Keys.None, 16).ToArray());
+                        keyboardConfigs.Add(Enumerable.Repeat(Keys.None, InputFunctions.PlayerInput.numKeys).ToArray());
                         keyboardConfigs[keyboardConfigs.Count - 1][functionOffset] = tempEntry;
                     }
 
@@ -1137,7 +1137,7 @@ namespace CalleVo
             }
 
             // The list position maps directly to a row, relying on contiguous bindings from row 0.
-            if (comboBoxMapKeyboard.SelectedIndex >= 0 && comboBoxMapKeyboard.SelectedIndex < keyboardConfigs.Count && functionOffset < 16)
+            if (comboBoxMapKeyboard.SelectedIndex >= 0 && comboBoxMapKeyboard.SelectedIndex < keyboardConfigs.Count && functionOffset < InputFunctions.PlayerInput.numKeys)
             {
                 // Clears only this function's key. The row's other columns stay.
                 keyboardConfigs[comboBoxMapKeyboard.SelectedIndex][functionOffset] = Keys.None;

@@ -412,7 +412,7 @@ namespace CalleVo
                                     default:
                                         break;
                                 }
-                                // Any direction other than POS is shown as "-".
+                                // Any direction other than Positive is shown as "-".
                                 if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].stickConfig.stickDirection == InputFunctions.StickDirection.Positive)
                                     buttonString += " +";
                                 else
@@ -481,7 +481,7 @@ namespace CalleVo
                     }
 
                     // Same row and column layout as the XInput tables: a row contributes an item
-                    // only when this function's column is not NONE.
+                    // only when this function's column is not None.
                     for (int i = 0; i < buttonConfigs.Count; i++)
                     {
                         //if button configuration entry (16)
@@ -503,7 +503,7 @@ namespace CalleVo
                                         buttonString = directInputDevices[gameSettings.directInputIndex].GetButtonName(objectIndex);
                                         break;
                                     case InputFunctions.DIButtonType.Axis:
-                                        // NONE means the axis was stored by object index. Any
+                                        // None means the axis was stored by object index. Any
                                         // other value names the axis through the device's default
                                         // axis names.
                                         if (buttonConfigs[i][comboBoxFunctionGamepad.SelectedIndex - functionOffset].defaultAxis == InputFunctions.DIDefaultAxis.None)
@@ -837,7 +837,7 @@ namespace CalleVo
                     //poll the input, one of it should be set
                     InputFunctions.ButtonConfig tempEntry = inputForm.xInputEntry;
                     inputForm.Dispose();
-                    // NONE means the dialog closed without a captured input, so nothing is stored.
+                    // None means the dialog closed without a captured input, so nothing is stored.
                     if (tempEntry.buttonType != InputFunctions.ButtonType.None && comboBoxFunctionGamepad.SelectedIndex >= 0)
                     {
                         //correct offset
@@ -870,7 +870,7 @@ namespace CalleVo
                             }
                             else
                             {
-                                // A new row starts with all 16 columns NONE, so other functions
+                                // A new row starts with all 16 columns None, so other functions
                                 // see no binding from it.
                                 InputFunctions.ButtonConfig bConfig = new InputFunctions.ButtonConfig(InputFunctions.ButtonType.None, null, null, null, null);
                                 buttonConfigs.Add(Enumerable.Repeat(bConfig, InputFunctions.PlayerInput.numKeys).ToArray());
@@ -902,7 +902,7 @@ namespace CalleVo
                     //input was given?
                     InputFunctions.DIButtonConfig tempEntry = inputForm.directInputEntry;
                     inputForm.Dispose();
-                    // NONE means nothing was captured.
+                    // None means nothing was captured.
                     if (tempEntry.buttonType != InputFunctions.DIButtonType.None && comboBoxFunctionGamepad.SelectedIndex >= 0)
                     {
                         int buttonIndex = 0;
@@ -932,7 +932,7 @@ namespace CalleVo
                             }
                             else
                             {
-                                // New row of 16 NONE entries with object index 0.
+                                // New row of 16 None entries with object index 0.
                                 InputFunctions.DIButtonConfig bConfig = new InputFunctions.DIButtonConfig(InputFunctions.DIButtonType.None, 0, null, null, null);
                                 buttonConfigs.Add(Enumerable.Repeat(bConfig, InputFunctions.PlayerInput.numKeys).ToArray());
                                 buttonConfigs[buttonConfigs.Count - 1][functionOffset] = tempEntry;

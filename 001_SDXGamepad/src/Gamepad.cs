@@ -280,13 +280,13 @@ namespace SDXGamepad
         {
             // This starts as true so that an exception from Acquire or Poll is treated as a failed
             // read, not a good one.
-            bool comerr = true;
+            bool readFailed = true;
             try
             {
                 if (this.joystick.Acquire().IsFailure || this.joystick.Poll().IsFailure)
-                    comerr = true;
+                    readFailed = true;
                 else
-                    comerr = false;
+                    readFailed = false;
             }
             catch (Exception)
             {
@@ -295,7 +295,7 @@ namespace SDXGamepad
             // If acquiring or polling failed, or threw, every control is reset to its rest value
             // (released, 0, or -1 for hats). The stored state is left unchanged, so
             // GetDefaultValue still returns the last good reading.
-            if (comerr)
+            if (readFailed)
             {
                 for (int i = 0; i < this.buttons.GetLength(0); i++)
                     this.buttons[i] = false;

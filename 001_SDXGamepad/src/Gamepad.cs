@@ -375,7 +375,7 @@ namespace SDXGamepad
                                 // division by precision below a slider lies in 0..1 rather than
                                 // -1..1. Example: a raw slider value of 0 gives (0 + 10000) / 2 =
                                 // 5000, which becomes 0.5.
-                                value = (float)(((float)sliders[sliderindex] + precision) / 2);
+                                value = ((float)sliders[sliderindex] + precision) / 2;
                                 sliderindex++;
                                 break;
                         }
@@ -389,7 +389,7 @@ namespace SDXGamepad
                             case UsageSimulationThrottle:
                                 if (sliderindex >= sliders.GetLength(0))
                                     break;
-                                value = (float)(((float)sliders[sliderindex] + precision) / 2);
+                                value = ((float)sliders[sliderindex] + precision) / 2;
                                 sliderindex++;
                                 break;
                         }
@@ -458,23 +458,23 @@ namespace SDXGamepad
             switch (valueType)
             {
                 case DirectInputDefaultValue.X:
-                    return (float)this.state.X / (float)precision;
+                    return (float)this.state.X / precision;
                 case DirectInputDefaultValue.Y:
-                    return (float)this.state.Y / (float)precision;
+                    return (float)this.state.Y / precision;
                 case DirectInputDefaultValue.Z:
-                    return (float)this.state.Z / (float)precision;
+                    return (float)this.state.Z / precision;
                 case DirectInputDefaultValue.RotationX:
-                    return (float)this.state.RotationX / (float)precision;
+                    return (float)this.state.RotationX / precision;
                 case DirectInputDefaultValue.RotationY:
-                    return (float)this.state.RotationY / (float)precision;
+                    return (float)this.state.RotationY / precision;
                 case DirectInputDefaultValue.RotationZ:
-                    return (float)this.state.RotationZ / (float)precision;
+                    return (float)this.state.RotationZ / precision;
                 case DirectInputDefaultValue.SliderRight:
                     // This assumes the state reports at least two sliders. The same 0..1 slider
                     // scaling is used as in Update.
-                    return ((float)(this.state.GetSliders()[0] + precision) / 2) / (float)precision;
+                    return ((float)(this.state.GetSliders()[0] + precision) / 2) / precision;
                 case DirectInputDefaultValue.SliderLeft:
-                    return ((float)(this.state.GetSliders()[1] + precision) / 2) / (float)precision;
+                    return ((float)(this.state.GetSliders()[1] + precision) / 2) / precision;
                 default:
                     return 0;
             }

@@ -335,7 +335,7 @@ namespace InputFunctions
             {
                 // Any failure while opening the device leaves it null, and UpdateState then
                 // reports every action as released instead of throwing.
-                gamepadDevice = new SDXGamepad.GamepadDevice((SlimDX.DirectInput.DirectInput)null, windowHandle, gamepadIndex);
+                gamepadDevice = new SDXGamepad.GamepadDevice(null, windowHandle, gamepadIndex);
             }
             catch (Exception)
             {

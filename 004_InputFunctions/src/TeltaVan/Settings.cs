@@ -168,11 +168,11 @@ namespace TeltaVan
                         // The volume falls back to its current value when the attribute is missing
                         // or unreadable. It is then clamped to 0 to 100 and truncated, so "150"
                         // gives 100 and "37.9" gives 37.
-                        volumeBGM = (int)MathHelper.Clamp((float)GetAttributeDouble(temp, (float)volumeBGM),
+                        volumeBGM = (int)MathHelper.Clamp((float)GetAttributeDouble(temp, volumeBGM),
                             0f, 100f);
                         //sfxvolume
                         temp = gameBlock.GetAttribute("sfxvolume");
-                        volumeSFX = (int)MathHelper.Clamp((float)GetAttributeDouble(temp, (float)volumeSFX),
+                        volumeSFX = (int)MathHelper.Clamp((float)GetAttributeDouble(temp, volumeSFX),
                             0f, 100f);
                     }
                     //controller settings

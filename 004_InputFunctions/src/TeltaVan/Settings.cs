@@ -74,8 +74,7 @@ namespace TeltaVan
 
             // xInput is switched on if any of the four XInput slots reports a connected pad.
             // Nothing here switches it off, so with no pad it keeps its earlier value.
-            GamePadState gamePadState = new GamePadState();
-            gamePadState = GamePad.GetState(PlayerIndex.One);
+            GamePadState gamePadState = GamePad.GetState(PlayerIndex.One);
             if (gamePadState.IsConnected == true)
                 xInput = true;
             gamePadState = GamePad.GetState(PlayerIndex.Two);
@@ -602,8 +601,7 @@ namespace TeltaVan
             {
                 try
                 {
-                    double val = Convert.ToDouble(attribute.attributeValue);
-                    return val;
+                    return Convert.ToDouble(attribute.attributeValue);
                 }
                 catch (Exception e)
                 {

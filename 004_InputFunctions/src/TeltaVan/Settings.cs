@@ -224,7 +224,7 @@ namespace TeltaVan
 
                                     for (int j = 0; j < controller.subElements.Count; j++)
                                     {
-                                        int[] buttonCountXIn = Enumerable.Repeat<int>(0, 16).ToArray();
+                                        int[] buttonCountXIn = Enumerable.Repeat<int>(0, PlayerInput.numKeys).ToArray();
                                         XmlBuffer.XmlElement phase = controller.subElements[j];
                                         List<ButtonConfig[]> configList = new List<ButtonConfig[]>();
 
@@ -253,7 +253,7 @@ namespace TeltaVan
                                                 // entry, and the code below only ever replaces a
                                                 // slot with a new ButtonConfig. Keep it that way and
                                                 // never mutate a slot in place.
-                                                configList.Add(Enumerable.Repeat<ButtonConfig>(newConfigXIn, 16).ToArray());
+                                                configList.Add(Enumerable.Repeat<ButtonConfig>(newConfigXIn, PlayerInput.numKeys).ToArray());
                                             }
                                             //get button to bind
                                             temp = mapping.GetAttribute("index");
@@ -412,7 +412,7 @@ namespace TeltaVan
                                     }
                                     for (int j = 0; j < controller.subElements.Count; j++)
                                     {
-                                        int[] buttonCountDI = Enumerable.Repeat<int>(0, 16).ToArray();
+                                        int[] buttonCountDI = Enumerable.Repeat<int>(0, PlayerInput.numKeys).ToArray();
                                         XmlBuffer.XmlElement phase = controller.subElements[j];
                                         List<DIButtonConfig[]> configList = new List<DIButtonConfig[]>();
                                         int buttonType = 0;
@@ -434,7 +434,7 @@ namespace TeltaVan
                                             if (buttonCountDI[index] > configList.Count)
                                             {
                                                 DIButtonConfig newConfigDI = new DIButtonConfig(DIButtonType.None, 0, null, null, null);
-                                                configList.Add(Enumerable.Repeat<DIButtonConfig>(newConfigDI, 16).ToArray());
+                                                configList.Add(Enumerable.Repeat<DIButtonConfig>(newConfigDI, PlayerInput.numKeys).ToArray());
                                             }
                                             //get button to bind
                                             temp = mapping.GetAttribute("index");
@@ -542,7 +542,7 @@ namespace TeltaVan
                                 case "keyboard":
                                     for (int j = 0; j < controller.subElements.Count; j++)
                                     {
-                                        int[] buttonCountK = Enumerable.Repeat<int>(0, 16).ToArray();
+                                        int[] buttonCountK = Enumerable.Repeat<int>(0, PlayerInput.numKeys).ToArray();
                                         XmlBuffer.XmlElement phase = controller.subElements[j];
                                         List<Keys[]> configList = new List<Keys[]>();
 
@@ -562,8 +562,8 @@ namespace TeltaVan
                                                 // A new keyboard row starts with every slot at 0.
                                                 // The writer skips Keys.None, so these slots are not
                                                 // written back out.
-                                                Keys newConfigK = 0;
-                                                configList.Add(Enumerable.Repeat<Keys>(newConfigK, 16).ToArray());
+                                                Keys newConfigK = Keys.None;
+                                                configList.Add(Enumerable.Repeat<Keys>(newConfigK, PlayerInput.numKeys).ToArray());
                                             }
                                             //get key to bind
                                             temp = mapping.GetAttribute("index");

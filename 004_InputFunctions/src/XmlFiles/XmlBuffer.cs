@@ -419,8 +419,8 @@ namespace XmlFiles
                         // GetManifestResourceStream returns null for an unknown name, and
                         // XmlReader.Create then throws; that error is wrapped below like any
                         // other.
-                        Stream e = (typeof(XmlBuffer).Assembly).GetManifestResourceStream(fileName);
-                        fileReader = XmlReader.Create(e, new XmlReaderSettings { CloseInput = true }); //initialize XMLBuffer reading the resource stream
+                        Stream resourceStream = (typeof(XmlBuffer).Assembly).GetManifestResourceStream(fileName);
+                        fileReader = XmlReader.Create(resourceStream, new XmlReaderSettings { CloseInput = true }); //initialize XMLBuffer reading the resource stream
                     } catch (Exception e)
                     {
                         throw new XmlBufFileException("XmlBufFileException: An error occured while trying to open XML document from stream", e);

@@ -1007,7 +1007,7 @@ namespace AlienInvasion.FileTypes
                                                     }
 
                                                     if (eventTrigger != null)
-                                                        spawnEventTrigger = (double)Convert.ToDouble(eventTrigger, CultureInfo.InvariantCulture);
+                                                        spawnEventTrigger = Convert.ToDouble(eventTrigger, CultureInfo.InvariantCulture);
 
                                                     /* Make sse sprite sheet to create */
                                                     SpriteSheet sSheet = (!spawnSpriteSheet.HasValue) ?

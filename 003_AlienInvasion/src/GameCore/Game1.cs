@@ -391,9 +391,9 @@ namespace AlienInvasion.GameCore
                         // Real volumes are applied here, ending the mute set in LoadResources;
                         // later title screens do not set them again.
                         AudioCategory audio = audioEngine.GetCategory("Default");
-                        audio.SetVolume((float)Game1.volumeSFX / 100f);
+                        audio.SetVolume(Game1.volumeSFX / 100f);
                         AudioCategory music = audioEngine.GetCategory("Music");
-                        music.SetVolume((float)Game1.volumeBGM / 100f);
+                        music.SetVolume(Game1.volumeBGM / 100f);
 
                         gameStateClass = null;
 
@@ -596,25 +596,25 @@ namespace AlienInvasion.GameCore
                 case GameState.TeamLogos:
                     if (gameStateClass != null)
                     {
-                        gameStateClass.Draw(this.gameTime, new Vector2((float)windowWidth, (float)windowHeight));
+                        gameStateClass.Draw(this.gameTime, new Vector2(windowWidth, windowHeight));
                     }
                     break;
                 case GameState.IntroCutscene:
                     if (gameStateClass != null)
                     {
-                        gameStateClass.Draw(this.gameTime, new Vector2((float)windowWidth, (float)windowHeight));
+                        gameStateClass.Draw(this.gameTime, new Vector2(windowWidth, windowHeight));
                     }
                     break;
                 case GameState.TitleScreen:
                     if (gameStateClass != null)
                     {
-                        gameStateClass.Draw(this.gameTime, new Vector2((float)windowWidth, (float)windowHeight));
+                        gameStateClass.Draw(this.gameTime, new Vector2(windowWidth, windowHeight));
                     }
                     break;
                 case GameState.LoadingLevel:
                     if (gameStateClass != null)
                     {
-                        gameStateClass.Draw(this.gameTime, new Vector2((float)windowWidth, (float)windowHeight));
+                        gameStateClass.Draw(this.gameTime, new Vector2(windowWidth, windowHeight));
                     }
                     break;
                 case GameState.InsideLevel:
@@ -626,19 +626,19 @@ namespace AlienInvasion.GameCore
                 case GameState.CountScore:
                     if (gameStateClass != null)
                     {
-                        gameStateClass.Draw(this.gameTime, new Vector2((float)windowWidth, (float)windowHeight));
+                        gameStateClass.Draw(this.gameTime, new Vector2(windowWidth, windowHeight));
                     }
                     break;
                 case GameState.EndingScreen:
                     if (gameStateClass != null)
                     {
-                        gameStateClass.Draw(this.gameTime, new Vector2((float)windowWidth, (float)windowHeight));
+                        gameStateClass.Draw(this.gameTime, new Vector2(windowWidth, windowHeight));
                     }
                     break;
                 case GameState.GameOverScreen:
                     if (gameStateClass != null)
                     {
-                        gameStateClass.Draw(this.gameTime, new Vector2((float)windowWidth, (float)windowHeight));
+                        gameStateClass.Draw(this.gameTime, new Vector2(windowWidth, windowHeight));
                     }
                     break;
                 case GameState.ExitGame:

@@ -107,7 +107,7 @@ namespace AlienInvasion.GameCore
                 }
                 else if (timeElapsed < stepTwo)
                 {
-                    alphaValue = (float)1.0;
+                    alphaValue = 1.0f;
                 }
                 else if (timeElapsed < stepThree)
                 {
@@ -119,7 +119,7 @@ namespace AlienInvasion.GameCore
                 }
                 else if (timeElapsed < stepFive)
                 {
-                    alphaValue = (float)1.0;
+                    alphaValue = 1.0f;
                 }
                 else if (timeElapsed < stepSix)
                 {

@@ -54,8 +54,8 @@ namespace AlienInvasion.LevelFunctions
 		protected List<Sprite> spriteTable;
 		protected CollisionPhysics.CollisionRectangle tileRectangle = new CollisionPhysics.CollisionRectangle(new Rectangle(0, 0, tileSize, tileSize));
 		protected CollisionPhysics.CollisionAbove tileAbove = new CollisionPhysics.CollisionAbove(new Rectangle(0, 0, tileSize, tileSize));
-		protected CollisionPhysics.CollisionSlope tileSlope0to32 = new CollisionPhysics.CollisionSlope(new Rectangle(0, 0, tileSize, tileSize), 0f, (int)tileSize);
-		protected CollisionPhysics.CollisionSlope tileSlope32to0 = new CollisionPhysics.CollisionSlope(new Rectangle(0, 0, tileSize, tileSize), (int)tileSize, 0f);
+		protected CollisionPhysics.CollisionSlope tileSlope0to32 = new CollisionPhysics.CollisionSlope(new Rectangle(0, 0, tileSize, tileSize), 0f, tileSize);
+		protected CollisionPhysics.CollisionSlope tileSlope32to0 = new CollisionPhysics.CollisionSlope(new Rectangle(0, 0, tileSize, tileSize), tileSize, 0f);
 		protected SoundBank levelBank;
 		protected WaveBank levelAmbience;
 		protected WaveBank levelBGM;

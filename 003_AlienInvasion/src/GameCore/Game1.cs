@@ -160,8 +160,8 @@ namespace AlienInvasion.GameCore
 
             graphics = new GraphicsDeviceManager(this);
             // Matches windowWidth and windowHeight, which every screen is told to draw into.
-            graphics.PreferredBackBufferHeight = 720;
-            graphics.PreferredBackBufferWidth = 1280;
+            graphics.PreferredBackBufferHeight = windowHeight;
+            graphics.PreferredBackBufferWidth = windowWidth;
             // Sprites are layered by draw order and sort depth alone; a depth buffer would hide
             // every sprite drawn at depth 1 behind the level layers drawn at depth 0.
             graphics.PreferredDepthStencilFormat = DepthFormat.None;
@@ -462,7 +462,7 @@ namespace AlienInvasion.GameCore
 
                         // Single player starts above the top of the screen at (320, -100) with
                         // zero speed and 100 as the fourth argument.
-                        playerSprite = new Player[] { new Player(levelInput, new Vector2(320f, -100f), new Vector2(0f, 0f), 100, spriteSheets[0], gameAnimations[(int)ObjectAnimations.Player], GraphicsDevice, 0) };
+                        playerSprite = new Player[] { new Player(levelInput, new Vector2(320f, -100f), new Vector2(0f, 0f), 100, spriteSheets[(int)ObjectAnimations.Player], gameAnimations[(int)ObjectAnimations.Player], GraphicsDevice, 0) };
                         int levelNumberCheck = levelNumber;
 
                         switch (levelNumberCheck)

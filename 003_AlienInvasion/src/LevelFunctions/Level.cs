@@ -603,7 +603,7 @@ namespace AlienInvasion.LevelFunctions
 				PauseAllSounds();
 			}
 			
-			Vector2 resolution = new Vector2(1280, 720);
+			Vector2 resolution = new Vector2(Game1.windowWidth, Game1.windowHeight);
 			
 			for (int i = 0; i < levelLayers.GetLength(0); i++)
 			{
@@ -739,7 +739,7 @@ namespace AlienInvasion.LevelFunctions
 			// Drawn in call order, so the priority loop below decides what covers what.
 			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
 
-			Vector2 resolution = new Vector2(1280, 720);
+			Vector2 resolution = new Vector2(Game1.windowWidth, Game1.windowHeight);
 			
 			GameTime tempGameTime = null;
 			

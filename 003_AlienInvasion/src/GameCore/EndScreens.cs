@@ -3,6 +3,7 @@ using InputFunctions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using AlienInvasion.LevelFunctions;
 using AlienInvasion.PlayerFunctions;
 
 namespace AlienInvasion.GameCore
@@ -36,7 +37,7 @@ namespace AlienInvasion.GameCore
             {
                 ((PlayerInput)playerInput).UpdateState();
                 // Either key ends the screen; input is read only once the fade-in has finished.
-                if (((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == 1)
+                if (((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == KeyStatus.JustPressed || ((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == KeyStatus.JustPressed)
                 {
                     fadeOut = fadeOutDuration;
                     fadingState = 2;

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
+using AlienInvasion.LevelFunctions;
 
 namespace AlienInvasion.GameCore
 {
@@ -87,7 +88,7 @@ namespace AlienInvasion.GameCore
                 else
                 {
                     // Allow the player to skip the video.
-                    if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1)
+                    if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == KeyStatus.JustPressed || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == KeyStatus.JustPressed)
                     {
                         // Fade out before skipping the video.
                         fadeOut = fadeOutStart = fadeOutDuration;
@@ -113,7 +114,7 @@ namespace AlienInvasion.GameCore
                 }
 
                 // Check if the player would like to skip faster.
-                if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1)
+                if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == KeyStatus.JustPressed || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == KeyStatus.JustPressed)
                 {
                     // Skipping during the fade in does not set fadeOut. It still holds its default
                     // of 0, so the state ends on the next update.

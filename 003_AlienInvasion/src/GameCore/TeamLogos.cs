@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using AlienInvasion.LevelFunctions;
 
 namespace AlienInvasion.GameCore
 {
@@ -59,7 +60,7 @@ namespace AlienInvasion.GameCore
 
             // Pressing during the first logo jumps to the start of the second. Pressing during the
             // second ends the whole state.
-            if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == 1 || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1)
+            if (((PlayerInput)playerInput)[MenuKeyIndex.CancelKey] == KeyStatus.JustPressed || ((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == KeyStatus.JustPressed)
             {
                 if (timeElapsed >= stepThree)
                 {

@@ -3,6 +3,7 @@ using InputFunctions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
+using AlienInvasion.LevelFunctions;
 
 namespace AlienInvasion.GameCore
 {
@@ -64,7 +65,7 @@ namespace AlienInvasion.GameCore
                 ((PlayerInput)playerInput).UpdateState();
                 // A value of 1 is treated as a fresh press, so holding a key moves the cursor only
                 // once per press.
-                if (((PlayerInput)playerInput)[MenuKeyIndex.UpKey] == 1)
+                if (((PlayerInput)playerInput)[MenuKeyIndex.UpKey] == KeyStatus.JustPressed)
                 {
                     currentSelection -= 1;
                     Game1.soundBankSFX.PlayCue("CursorMove");
@@ -73,7 +74,7 @@ namespace AlienInvasion.GameCore
                         currentSelection = maxSelection;
                     }
                 }
-                else if (((PlayerInput)playerInput)[MenuKeyIndex.DownKey] == 1)
+                else if (((PlayerInput)playerInput)[MenuKeyIndex.DownKey] == KeyStatus.JustPressed)
                 {
                     currentSelection += 1;
                     Game1.soundBankSFX.PlayCue("CursorMove");
@@ -82,7 +83,7 @@ namespace AlienInvasion.GameCore
                         currentSelection = 0;
                     }
                 }
-                else if (((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == 1)
+                else if (((PlayerInput)playerInput)[MenuKeyIndex.ConfirmKey] == KeyStatus.JustPressed)
                 {
                     Game1.soundBankSFX.PlayCue("CursorSelect");
                     fadeOut = fadeOutDuration;

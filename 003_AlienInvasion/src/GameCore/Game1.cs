@@ -230,7 +230,6 @@ namespace AlienInvasion.GameCore
             soundBankSFX.PlayCue("SpreadShot");
             // Looping sounds are fetched and stopped instead of played so they do not keep running
             // while the categories are muted and then become audible.
-            sfxCue = null;
             sfxCue = soundBankSFX.GetCue("EnemyWalking");
             sfxCue.Stop(AudioStopOptions.AsAuthored);
             sfxCue = soundBankSFX.GetCue("JetPackEngine");
@@ -463,9 +462,8 @@ namespace AlienInvasion.GameCore
                         // Single player starts above the top of the screen at (320, -100) with
                         // zero speed and 100 as the fourth argument.
                         playerSprite = new Player[] { new Player(levelInput, new Vector2(320f, -100f), new Vector2(0f, 0f), 100, spriteSheets[(int)ObjectAnimations.Player], gameAnimations[(int)ObjectAnimations.Player], GraphicsDevice, 0) };
-                        int levelNumberCheck = levelNumber;
 
-                        switch (levelNumberCheck)
+                        switch (levelNumber)
                         {
                             case 1:
                                 for (int i = 0; i < playerSprite.GetLength(0); i++)

@@ -468,11 +468,11 @@ namespace AlienInvasion.FileTypes
             List<LayerImage> layerImageList = null;
             /* The list of layers in this level */
             List<LevelLayer> layerList = new List<LevelLayer>();
-            /* Used to move the background layers */
-            bool layerAutoMove = false;
+            /* Layer blending and the layer's event trigger */
+            bool layerBlend = false;
             int backgroundTrigger = 0;
-            float backgroundTriggerPositionX = 0.0f;
-            float backgroundTriggerPositionY = 0.0f;
+            float backgroundTriggerProp1 = 0.0f;
+            float backgroundTriggerProp2 = 0.0f;
             SoundBank soundBank = null;
             WaveBank ambienceWaveBank = null;
             WaveBank musicWaveBank = null;
@@ -681,32 +681,32 @@ namespace AlienInvasion.FileTypes
                                         backgroundTrigger = 0;
 
                                     if (eventprop1 != null)
-                                        backgroundTriggerPositionX = (float)Convert.ToDouble(eventprop1, CultureInfo.InvariantCulture);
+                                        backgroundTriggerProp1 = (float)Convert.ToDouble(eventprop1, CultureInfo.InvariantCulture);
                                     else
-                                        backgroundTriggerPositionX = 0.0f;
+                                        backgroundTriggerProp1 = 0.0f;
 
                                     if (eventprop2 != null)
-                                        backgroundTriggerPositionY = (float)Convert.ToDouble(eventprop2, CultureInfo.InvariantCulture);
+                                        backgroundTriggerProp2 = (float)Convert.ToDouble(eventprop2, CultureInfo.InvariantCulture);
                                     else
-                                        backgroundTriggerPositionY = 0.0f;
+                                        backgroundTriggerProp2 = 0.0f;
 
                                     if (blend != null)
                                     {
                                         // Only 0 and 1 are recognised; any other number leaves
-                                        // layerAutoMove at its value from the previous layer.
+                                        // layerBlend at its value from the previous layer.
                                         switch ((int)Convert.ToDouble(blend, CultureInfo.InvariantCulture))
                                         {
                                             case 0:
-                                                layerAutoMove = false;
+                                                layerBlend = false;
                                                 break;
                                             case 1:
-                                                layerAutoMove = true;
+                                                layerBlend = true;
                                                 break;
                                         }
                                     }
                                     else
                                     {
-                                        layerAutoMove = false;
+                                        layerBlend = false;
                                     }
 
                                     if (prio != null)
@@ -1214,8 +1214,8 @@ namespace AlienInvasion.FileTypes
                                     if (gfxTex != null && gfxOffsets != null && gfxQuadOffset != null)
                                         layerList.Add(new LevelLayer(new SpriteSheet(gfxTex, gfxOffsets, gfxQuadOffset),
                                             layerAnimation, layerImageList[i].layerRepeat, layerImageList[i].layerStart, 
-                                            scrollSpeed, layerPriority, 1.0, layerAutoMove, layerImageList[i].layerAutoMove,
-                                            backgroundTrigger, backgroundTriggerPositionX, backgroundTriggerPositionY));
+                                            scrollSpeed, layerPriority, 1.0, layerBlend, layerImageList[i].layerAutoMove,
+                                            backgroundTrigger, backgroundTriggerProp1, backgroundTriggerProp2));
                                 }
                                 break;
 

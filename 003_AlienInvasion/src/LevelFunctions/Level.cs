@@ -187,21 +187,21 @@ namespace AlienInvasion.LevelFunctions
 								{
 									if (x >= 0 && y >= 0)
 									{
-										bool foundSprite = false;
+										bool foundCell = false;
 										
 										// Linear search for an existing cell, so one cell holds
 										// every sprite overlapping it and no cell appears twice.
-										for (int i = 0; i < spatialHash.Count && !foundSprite; i++)
+										for (int i = 0; i < spatialHash.Count && !foundCell; i++)
 										{
 											if (spatialHash[i].levelPos.X == x && spatialHash[i].levelPos.Y == y)
 											{
-												foundSprite = true;
+												foundCell = true;
 												
 												spatialHash[i].spriteList.Add(playerList[p]);
 											}
 										}
 										
-										if (!foundSprite)
+										if (!foundCell)
 										{
 											spatialHash.Add(new PosType(new Vector2(x, y)));
 											
@@ -235,19 +235,19 @@ namespace AlienInvasion.LevelFunctions
 									{
 										if (x >= 0 && y >= 0)
 										{
-											bool foundSprite = false;
+											bool foundCell = false;
 											
-											for (int i = 0; i < spatialHash.Count && !foundSprite; i++)
+											for (int i = 0; i < spatialHash.Count && !foundCell; i++)
 											{
 												if (spatialHash[i].levelPos.X == x && spatialHash[i].levelPos.Y == y)
 												{
-													foundSprite = true;
+													foundCell = true;
 													
 													spatialHash[i].spriteList.Add(spriteList[e]);
 												}
 											}
 											
-											if (!foundSprite)
+											if (!foundCell)
 											{
 												spatialHash.Add(new PosType(new Vector2(x, y)));
 												
@@ -384,19 +384,19 @@ namespace AlienInvasion.LevelFunctions
 					case CameraAction.WaitClear:
 						{
 							//Only Enemies need to be checked - no other sprites
-							bool onlyOneActiveEnemy = false;
+							bool activeEnemyFound = false;
 							if (spriteList != null)
 							{
 								for (int i = 0; i < spriteList.Count; i++)
 								{
 									if (spriteList[i] is EnemySprite && spriteList[i].spriteActivated && !spriteList[i].spriteKilled)
 									{
-										onlyOneActiveEnemy = true;
+										activeEnemyFound = true;
 									}
 								}
 							}
 							
-							if (!onlyOneActiveEnemy)
+							if (!activeEnemyFound)
 							{
 								finished = true;
 							}

@@ -51,55 +51,55 @@ namespace AlienInvasion.CollisionPhysics
 		public override bool CollisionTest(CollisionObject otherObject, Vector2 movementSpeed, Vector2 oldSpeed, bool allowPushback, ref Vector2 intersectionPoint)
 		{
 			if (otherObject is CollisionLine) { //from collisionline
-				CollisionLine secondA = (CollisionLine)otherObject;
+				CollisionLine otherLine = (CollisionLine)otherObject;
 
-				Vector2 nullA = Vector2.Zero; //create new CollisionLine objects matching each side of the collision box
-				Vector2 nullB = Vector2.Zero;
-				Vector2 nullC = Vector2.Zero;
-				Vector2 nullD = Vector2.Zero;
-				CollisionLine firstA = new CollisionLine(levelPos, new Vector2(levelPos.X + boxSize.X, levelPos.Y));
-				CollisionLine firstB = new CollisionLine(new Vector2(levelPos.X + boxSize.X, levelPos.Y), new Vector2(levelPos.X + boxSize.X, levelPos.Y + boxSize.Y));
-				CollisionLine firstC = new CollisionLine(new Vector2(levelPos.X + boxSize.X, levelPos.Y + boxSize.Y), new Vector2(levelPos.X, levelPos.Y + boxSize.Y));
-				CollisionLine firstD = new CollisionLine(new Vector2(levelPos.X, levelPos.Y + boxSize.Y), levelPos);
+				Vector2 leftHit = Vector2.Zero; //create new CollisionLine objects matching each side of the collision box
+				Vector2 rightHit = Vector2.Zero;
+				Vector2 topHit = Vector2.Zero;
+				Vector2 bottomHit = Vector2.Zero;
+				CollisionLine topSide = new CollisionLine(levelPos, new Vector2(levelPos.X + boxSize.X, levelPos.Y));
+				CollisionLine rightSide = new CollisionLine(new Vector2(levelPos.X + boxSize.X, levelPos.Y), new Vector2(levelPos.X + boxSize.X, levelPos.Y + boxSize.Y));
+				CollisionLine bottomSide = new CollisionLine(new Vector2(levelPos.X + boxSize.X, levelPos.Y + boxSize.Y), new Vector2(levelPos.X, levelPos.Y + boxSize.Y));
+				CollisionLine leftSide = new CollisionLine(new Vector2(levelPos.X, levelPos.Y + boxSize.Y), levelPos);
 
 				// The non-short-circuit | is used so that all four side tests run and fill their
 				// out points. With || the later points would stay at zero.
-				if ( (CollisionLine.LineIntersection(secondA.levelPos, secondA.endPos, firstA.levelPos, firstA.endPos, ref nullC)) |
-				    (CollisionLine.LineIntersection(secondA.levelPos, secondA.endPos, firstB.levelPos, firstB.endPos, ref nullB)) |
-				    (CollisionLine.LineIntersection(secondA.levelPos, secondA.endPos, firstC.levelPos, firstC.endPos, ref nullD)) |
-				    (CollisionLine.LineIntersection(secondA.levelPos, secondA.endPos, firstD.levelPos, firstD.endPos, ref nullA)))
+				if ( (CollisionLine.LineIntersection(otherLine.levelPos, otherLine.endPos, topSide.levelPos, topSide.endPos, ref topHit)) |
+				    (CollisionLine.LineIntersection(otherLine.levelPos, otherLine.endPos, rightSide.levelPos, rightSide.endPos, ref rightHit)) |
+				    (CollisionLine.LineIntersection(otherLine.levelPos, otherLine.endPos, bottomSide.levelPos, bottomSide.endPos, ref bottomHit)) |
+				    (CollisionLine.LineIntersection(otherLine.levelPos, otherLine.endPos, leftSide.levelPos, leftSide.endPos, ref leftHit)))
 				{ //test whether the line intersects one of the four lines that make up the CollisionRectangle box
 					// Vector2.Zero is treated as "no hit", so an intersection lying exactly at the
 					// world origin is ignored here.
-					Vector2 firstIntersect = nullA != Vector2.Zero ? nullA : (nullB != Vector2.Zero ? nullB : (nullC != Vector2.Zero ? nullC : nullD)); //get the first point where the line intersected with the rectangle
+					Vector2 firstIntersect = leftHit != Vector2.Zero ? leftHit : (rightHit != Vector2.Zero ? rightHit : (topHit != Vector2.Zero ? topHit : bottomHit)); //get the first point where the line intersected with the rectangle
 					// The order is reversed from the line above, so the two picks only differ when
 					// two or more sides were hit.
-					Vector2 secondIntersect = nullD != Vector2.Zero ? nullD : (nullC != Vector2.Zero ? nullC : (nullB != Vector2.Zero ? nullB : nullA)); //get the second point where the line intersected with the rectangle (note that this intersection point is the first point, should the line have only intersected once) 
+					Vector2 secondIntersect = bottomHit != Vector2.Zero ? bottomHit : (topHit != Vector2.Zero ? topHit : (rightHit != Vector2.Zero ? rightHit : leftHit)); //get the second point where the line intersected with the rectangle (note that this intersection point is the first point, should the line have only intersected once) 
 					intersectionPoint = (firstIntersect + (0.5f * (secondIntersect - firstIntersect))); //the intersectionPoint is the midpoint between the two intersection points (basically where the line is in the rectangle)
 					return true;
 				}
 				return false;
 			}
 			else if (otherObject is CollisionSlope) { //from collisionslope
-				CollisionSlope secondA = (CollisionSlope)otherObject;
+				CollisionSlope otherSlope = (CollisionSlope)otherObject;
 
 				blockSettings.blockedRight = false; //reset boolean checks for movement blocks
 				blockSettings.blockedLeft = false;
 				blockSettings.blockedUp = false;
 				blockSettings.blockedDown = false;
-				if (Intersects(levelPos, boxSize, secondA)) { //if there's a rough collision (collision boxes overlapping)
+				if (Intersects(levelPos, boxSize, otherSlope)) { //if there's a rough collision (collision boxes overlapping)
 					float localIntersectX = 0; //placeholders
 					// When the slope rises to the right, the box's right corner is the one that
 					// meets the surface first, so that corner is measured instead of the left.
-					if (secondA.heightLeft < secondA.heightRight) { //if the left height is lower than the right (check the right corner of the CollisionRectangle box instead of the left)
-						localIntersectX = levelPos.X + boxSize.X - secondA.levelPos.X; //gets the amount of the slope the box is sitting on top of (NOTE: This value is flipped relative to the collision box)
+					if (otherSlope.heightLeft < otherSlope.heightRight) { //if the left height is lower than the right (check the right corner of the CollisionRectangle box instead of the left)
+						localIntersectX = levelPos.X + boxSize.X - otherSlope.levelPos.X; //gets the amount of the slope the box is sitting on top of (NOTE: This value is flipped relative to the collision box)
 					}
 					else {
-						localIntersectX = levelPos.X - secondA.levelPos.X; //gets the amount of the slope the box is sitting on top of
+						localIntersectX = levelPos.X - otherSlope.levelPos.X; //gets the amount of the slope the box is sitting on top of
 					}
 					// The result is the world Y of the slope surface under the chosen corner. Y
 					// grows downward, so the height is subtracted from the slope's bottom edge.
-					float intersectLineY = secondA.levelPos.Y + secondA.boxSize.Y - GetLineY (localIntersectX, secondA); //calculation to get how high up the side of the slope it is
+					float intersectLineY = otherSlope.levelPos.Y + otherSlope.boxSize.Y - GetLineY (localIntersectX, otherSlope); //calculation to get how high up the side of the slope it is
 
 					// The 1-unit tolerance keeps a box resting exactly on the surface counted as
 					// standing on it.
@@ -109,10 +109,10 @@ namespace AlienInvasion.CollisionPhysics
 						// used. Extrapolating the line there would pull the box up the outside of
 						// the slope.
 						if ((int)localIntersectX <= 0) { //prevent the object from snapping up when pushed onto a side of the slope (part 1)
-							maxMove.Y = (secondA.levelPos.Y + secondA.boxSize.Y - secondA.heightLeft) - (oldPos.Y + boxSize.Y); //prevent the object from snapping up when pushed onto a side of the slope (part 2)
+							maxMove.Y = (otherSlope.levelPos.Y + otherSlope.boxSize.Y - otherSlope.heightLeft) - (oldPos.Y + boxSize.Y); //prevent the object from snapping up when pushed onto a side of the slope (part 2)
 						}
-						else if ((int)(localIntersectX + 1) >= secondA.boxSize.X) { //prevent the object from snapping up when pushed onto a side of the slope (part 1)
-							maxMove.Y = (secondA.levelPos.Y + secondA.boxSize.Y - secondA.heightRight) - (oldPos.Y + boxSize.Y); //prevent the object from snapping up when pushed onto a side of the slope (part 2)
+						else if ((int)(localIntersectX + 1) >= otherSlope.boxSize.X) { //prevent the object from snapping up when pushed onto a side of the slope (part 1)
+							maxMove.Y = (otherSlope.levelPos.Y + otherSlope.boxSize.Y - otherSlope.heightRight) - (oldPos.Y + boxSize.Y); //prevent the object from snapping up when pushed onto a side of the slope (part 2)
 						} else {
 							maxMove.Y = intersectLineY - (oldPos.Y + boxSize.Y);
 						}
@@ -132,13 +132,13 @@ namespace AlienInvasion.CollisionPhysics
 			}
 			else if (otherObject is CollisionRectangle)
 			{
-				CollisionRectangle secondA = (CollisionRectangle)otherObject;
+				CollisionRectangle otherRectangle = (CollisionRectangle)otherObject;
 
 				blockSettings.blockedRight = false; //reset boolean checks for movement blocks
 				blockSettings.blockedLeft = false;
 				blockSettings.blockedUp = false;
 				blockSettings.blockedDown = false;
-				if (Intersects(levelPos, boxSize, secondA)) //if there's a rough collision (collision boxes overlapping)
+				if (Intersects(levelPos, boxSize, otherRectangle)) //if there's a rough collision (collision boxes overlapping)
 				{
 					if (allowPushback == false) { //if the player isn't allowed to be pushed back (like CollisionAbove)
 						maxMove = movementSpeed;
@@ -156,10 +156,10 @@ namespace AlienInvasion.CollisionPhysics
 					if (movementSpeed.X != 0f) {
 						if (movementSpeed.X > 0) {
 							nextPointX = oldPos.X + boxSize.X; //x position of the other side of the movement box (in terms of horizontal velocity)
-							intersectX = secondA.levelPos.X; //location of the collision we will hit
+							intersectX = otherRectangle.levelPos.X; //location of the collision we will hit
 						} else {
 							nextPointX = oldPos.X; //x position of the other side of the movement box (in terms of horizontal velocity)
-							intersectX = secondA.levelPos.X + secondA.boxSize.X; //location of the collision we will hit
+							intersectX = otherRectangle.levelPos.X + otherRectangle.boxSize.X; //location of the collision we will hit
 						}
 						// This is the fraction of this frame's X move at which the leading edge
 						// reaches the other box's facing edge. For example, a gap of 3 while
@@ -176,10 +176,10 @@ namespace AlienInvasion.CollisionPhysics
 					if (movementSpeed.Y != 0f) { //if not moving vertically or completely vertically or horizontally, account for vertical collisions as well
 						if (movementSpeed.Y > 0) {
 							nextPointY = oldPos.Y + boxSize.Y; //y position of the other side of the movement box (in terms of vertical velocity)
-							intersectY = secondA.levelPos.Y; //location of the collision we will hit
+							intersectY = otherRectangle.levelPos.Y; //location of the collision we will hit
 						} else {
 							nextPointY = oldPos.Y; //y position of the other side of the movement box (in terms of vertical velocity)
-							intersectY = secondA.levelPos.Y + secondA.boxSize.Y; //location of the collision we will hit
+							intersectY = otherRectangle.levelPos.Y + otherRectangle.boxSize.Y; //location of the collision we will hit
 						}
 						yCollideMag = (intersectY - nextPointY) / movementSpeed.Y;
 					} else if (movementSpeed.X == 0) {
@@ -249,7 +249,7 @@ namespace AlienInvasion.CollisionPhysics
 						// whatever the actual direction. A Y push overwrites any X push.
 						if (movementSpeed.X != 0f) {
 							nextPointX = oldPos.X + boxSize.X; //x position of the other side of the movement box (in terms of horizontal velocity)
-							intersectX = secondA.levelPos.X; //location of the collision we will hit
+							intersectX = otherRectangle.levelPos.X; //location of the collision we will hit
 							maxMove.X = intersectX - nextPointX;
 							maxMove.Y = 0;
 							blockSettings.blockedRight = true;
@@ -257,7 +257,7 @@ namespace AlienInvasion.CollisionPhysics
 						if (movementSpeed.Y != 0f || movementSpeed.X == 0) {
 							maxMove.X = 0;
 							nextPointY = oldPos.Y + boxSize.Y; //y position of the other side of the movement box (in terms of vertical velocity)
-							intersectY = secondA.levelPos.Y; //location of the collision we will hit
+							intersectY = otherRectangle.levelPos.Y; //location of the collision we will hit
 							maxMove.Y = intersectY - nextPointY;
 							blockSettings.blockedDown = true;
 						}

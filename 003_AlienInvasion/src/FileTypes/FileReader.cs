@@ -930,7 +930,7 @@ namespace AlienInvasion.FileTypes
                                             // a spawn without animations is dropped.
                                             SpriteAnimationSequence[] spawnAnimations = GameResource.FindAnimations(resourceList, animKey);
 
-                                            if(spawnTexture != null && spawnRect != null && spawnOffset != null || (spawnSpriteSheet.HasValue && spawnSpriteSheet.HasValue))
+                                            if(spawnTexture != null && spawnRect != null && spawnOffset != null || spawnSpriteSheet.HasValue)
                                             {
                                                 if (spawnAnimations != null)
                                                 {

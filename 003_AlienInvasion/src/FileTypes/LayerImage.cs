@@ -16,7 +16,8 @@ namespace AlienInvasion.FileTypes
     {
         public string layerTexture;
         /// <summary>
-        /// A name, presumably resolved through the resource lookups, not the offsets themselves.
+        /// The name of an offsets resource, looked up with GameResource.FindOffsets, not the offsets
+        /// themselves.
         /// </summary>
         public string layerOffsets;
         public LevelLayer.LayerRepeat layerRepeat;

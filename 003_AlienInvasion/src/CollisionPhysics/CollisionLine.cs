@@ -21,27 +21,27 @@ namespace AlienInvasion.CollisionPhysics
 
 		public static bool LineIntersection(Vector2 startLine1, Vector2 endLine1, Vector2 startLine2, Vector2 endLine2, ref Vector2 intersectionPoint)
 		{
-			float DistanceSShapeA = (endLine1.Y - startLine1.Y) * (startLine2.X - endLine2.X) - (startLine2.Y - endLine2.Y) * (endLine1.X - startLine1.X);
-			float DistanceSShapeB = (endLine1.Y - startLine1.Y) * (startLine2.X - startLine1.X) - (startLine2.Y - startLine1.Y) * (endLine1.X - startLine1.X);
-			float DistanceSShapeC1 = (startLine2.Y - startLine1.Y) * (startLine2.X - endLine2.X) - (startLine2.Y - endLine2.Y) * (startLine2.X - startLine1.X);
+			float denominator = (endLine1.Y - startLine1.Y) * (startLine2.X - endLine2.X) - (startLine2.Y - endLine2.Y) * (endLine1.X - startLine1.X);
+			float numeratorS1 = (endLine1.Y - startLine1.Y) * (startLine2.X - startLine1.X) - (startLine2.Y - startLine1.Y) * (endLine1.X - startLine1.X);
+			float numeratorS2 = (startLine2.Y - startLine1.Y) * (startLine2.X - endLine2.X) - (startLine2.Y - endLine2.Y) * (startLine2.X - startLine1.X);
 			// Collinear segments are rejected along with parallel ones, even if they overlap.
-			if (DistanceSShapeA == 0f && DistanceSShapeB == 0f && DistanceSShapeC1 == 0f) { //if lines are the same, then there can't be an intersection point
+			if (denominator == 0f && numeratorS1 == 0f && numeratorS2 == 0f) { //if lines are the same, then there can't be an intersection point
 				return false;
 			}
-			if (DistanceSShapeA == 0f) { //if the lines are parallel
+			if (denominator == 0f) { //if the lines are parallel
 				return false;
 			}
 			// These are the parameters along each segment. Because S2 scales line 1's direction,
 			// S2 places the point on line 1 and S1 places it on line 2.
-			float S1 = DistanceSShapeB / DistanceSShapeA;
-			float S2 = DistanceSShapeC1 / DistanceSShapeA;
-			Vector2 IntersectionPointS1 = Vector2.Zero;
-			IntersectionPointS1.X = startLine1.X + (endLine1.X - startLine1.X) * S2;
-			IntersectionPointS1.Y = startLine1.Y + (endLine1.Y - startLine1.Y) * S2; //find the intersection point on one of the lines
+			float S1 = numeratorS1 / denominator;
+			float S2 = numeratorS2 / denominator;
+			Vector2 pointOnLine1 = Vector2.Zero;
+			pointOnLine1.X = startLine1.X + (endLine1.X - startLine1.X) * S2;
+			pointOnLine1.Y = startLine1.Y + (endLine1.Y - startLine1.Y) * S2; //find the intersection point on one of the lines
 			// The endpoints are inclusive, so segments that touch only at an end still count. On a
 			// miss, intersectionPoint is left unchanged.
 			if (S1 >= 0f && S1 <= 1f && S2 >= 0f && S2 <= 1f) { //if the intersection point actually lies on both line segments
-				intersectionPoint = IntersectionPointS1; //set the intersection point
+				intersectionPoint = pointOnLine1; //set the intersection point
 				return true;
 			}
 			return false;

@@ -301,13 +301,13 @@ namespace AlienInvasion.GameCore
 
             // Load in the animations
             SpriteAnimationSequence[][] gameAnimationsBuild = new SpriteAnimationSequence[1][];
-            gameAnimationsBuild[(int)(ObjectAnimations.Player)] = FileReader.LoadSpriteAnimation("WELTEVIA.Graphics.PlayerAnimations.xml");
+            gameAnimationsBuild[(int)ObjectAnimations.Player] = FileReader.LoadSpriteAnimation("WELTEVIA.Graphics.PlayerAnimations.xml");
             gameAnimations = gameAnimationsBuild;
 
             // Load in the spritesheets
             SpriteSheet[] spriteSheetsTemp = new SpriteSheet[1];
             // LoadSpriteSheet returns a nullable; .Value throws if the sheet failed to load.
-            spriteSheetsTemp[(int)(ObjectAnimations.Player)] = (FileReader.LoadSpriteSheet(Content, "WELTEVIA.Graphics.PlayerSpritesheet.xml")).Value;
+            spriteSheetsTemp[(int)ObjectAnimations.Player] = FileReader.LoadSpriteSheet(Content, "WELTEVIA.Graphics.PlayerSpritesheet.xml").Value;
             spriteSheets = spriteSheetsTemp;
 
             scoreDigits = Content.Load<SpriteFont>("Graphics\\HUDScoreFont");
@@ -473,7 +473,7 @@ namespace AlienInvasion.GameCore
                                 currentLevel = FileReader.LoadLevel(GraphicsDevice, Services, "WELTEVIA.Levels.LevelForrest.xml", playerSprite, audioEngine);
                                 break;
                         }
-                        (currentLevel).menuInput = menuInput;
+                        currentLevel.menuInput = menuInput;
                         gameState = GameState.InsideLevel;
                     }
                     break;

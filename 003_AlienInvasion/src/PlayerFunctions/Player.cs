@@ -174,9 +174,9 @@ namespace AlienInvasion.PlayerFunctions
       // The additive pass runs twice, so every panel piece is layered twice and looks brighter.
       for (int index = 0; index < 2; ++index)
       {
-        spriteBatch.Draw(Game1.gameGraphics[7], displayPos, new Color(5, 230, 232) * num);
-        spriteBatch.Draw(Game1.gameGraphics[2], displayPos + new Vector2((float) Game1.gameGraphics[7].Width, 10f), new Color(5, 230, 232) * num);
-        Texture2D gameGraphic = Game1.gameGraphics[2];
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDScoreBG], displayPos, new Color(5, 230, 232) * num);
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthBG], displayPos + new Vector2((float) Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * num);
+        Texture2D gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthBG];
         // Low-health flashing runs only between 0 and 25 health. The timer moves on once per pass,
         // so twice per frame. The four frames therefore change every 5 frames, and the cycle
         // restarts when the timer reaches 40.
@@ -184,22 +184,22 @@ namespace AlienInvasion.PlayerFunctions
         {
           ++this.healthHUDTimer;
           if (this.healthHUDTimer < 10)
-            gameGraphic = Game1.gameGraphics[2];
+            gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthBG];
           else if (this.healthHUDTimer < 20)
-            gameGraphic = Game1.gameGraphics[36];
+            gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt1];
           else if (this.healthHUDTimer < 30)
-            gameGraphic = Game1.gameGraphics[37];
+            gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt2];
           else if (this.healthHUDTimer < 40)
-            gameGraphic = Game1.gameGraphics[38];
+            gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt3];
           else
             this.healthHUDTimer = 0;
-          spriteBatch.Draw(gameGraphic, displayPos + new Vector2((float) Game1.gameGraphics[7].Width, 10f), new Color(5, 230, 232) * num);
+          spriteBatch.Draw(gameGraphic, displayPos + new Vector2((float) Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * num);
         }
         else
           this.healthHUDTimer = 0;
         // The health buy icon is full strength only when health can be bought (enough score and
         // below max health). Otherwise it is drawn at 75%.
-        spriteBatch.Draw(Game1.gameGraphics[11], displayPos + new Vector2(20f, 67f), this.playerScore >= powerupList[0].powerupPrice && (double) this.spriteHealth < (double) this.maxHealth ? new Color(byte.MaxValue, (byte) 0, (byte) 0) * num : new Color(byte.MaxValue, (byte) 0, (byte) 0) * num * 0.75f);
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponBG1], displayPos + new Vector2(20f, 67f), this.playerScore >= powerupList[0].powerupPrice && (double) this.spriteHealth < (double) this.maxHealth ? new Color(byte.MaxValue, (byte) 0, (byte) 0) * num : new Color(byte.MaxValue, (byte) 0, (byte) 0) * num * 0.75f);
         // Before the first update has built the inventory, only the frame is drawn. The batch is
         // restored to alpha blending before returning so the caller can keep drawing.
         if (this.weaponInventory == null)
@@ -208,22 +208,22 @@ namespace AlienInvasion.PlayerFunctions
           spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
           return;
         }
-        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 120f), spriteBatch, 0, Game1.gameGraphics[12], num);
-        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 160f), spriteBatch, 1, Game1.gameGraphics[13], num);
-        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 200f), spriteBatch, 2, Game1.gameGraphics[14], num);
+        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 120f), spriteBatch, 0, Game1.gameGraphics[(int)GameTextures.HUDWeaponBG2], num);
+        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 160f), spriteBatch, 1, Game1.gameGraphics[(int)GameTextures.HUDWeaponBG3], num);
+        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 200f), spriteBatch, 2, Game1.gameGraphics[(int)GameTextures.HUDWeaponBG4], num);
         Color color = new Color(14, 234, 21);
         // Grey marks that the selected slot is not the active weapon, that is, an empty slot that
         // can be bought.
         if (!object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[this.weaponSelected]))
           color = Color.Gray;
-        spriteBatch.Draw(Game1.gameGraphics[10], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 5), 50f), color * num);
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponActiveBG], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 50f), color * num);
       }
       spriteBatch.End();
       spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
       // Bar width is proportional to the displayed health. Example: 50 of 100 health with a 200 px
       // texture gives a 100 px crop.
-      Rectangle sourceRectangle1 = new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.currentHealth, 0.0f, this.maxHealth) / (double) this.maxHealth * (double) Game1.gameGraphics[16].Width), Game1.gameGraphics[16].Height);
-      spriteBatch.Draw(Game1.gameGraphics[16], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 13), 10f), new Rectangle?(sourceRectangle1), new Color(5, 230, 232) * num);
+      Rectangle sourceRectangle1 = new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.currentHealth, 0.0f, this.maxHealth) / (double) this.maxHealth * (double) Game1.gameGraphics[(int)GameTextures.HUDHealthFill].Width), Game1.gameGraphics[(int)GameTextures.HUDHealthFill].Height);
+      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 13), 10f), new Rectangle?(sourceRectangle1), new Color(5, 230, 232) * num);
       Vector2 vector2 = Game1.scoreDigits.MeasureString(this.playerScore.ToString());
       Color color1 = new Color((int) byte.MaxValue, (int) byte.MaxValue, (int) byte.MaxValue);
       // scoreTimer drives the score pop. At +0.2 (just earned) num2 is 0.5 and the text is drawn
@@ -246,12 +246,12 @@ namespace AlienInvasion.PlayerFunctions
         if (this.scoreTimer > 0.0)
           this.scoreTimer = 0.0;
       }
-      spriteBatch.DrawString(Game1.scoreDigits, this.playerScore.ToString(), displayPos + new Vector2((float) (Game1.gameGraphics[7].Width / 2), (float) (Game1.gameGraphics[7].Height / 2)), color1, 0.0f, vector2 / 2f, num1, SpriteEffects.None, 0.0f);
+      spriteBatch.DrawString(Game1.scoreDigits, this.playerScore.ToString(), displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width / 2), (float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Height / 2)), color1, 0.0f, vector2 / 2f, num1, SpriteEffects.None, 0.0f);
       spriteBatch.DrawString(Game1.scoreDigitsRed, powerupList[0].powerupPrice.ToString(), displayPos + new Vector2(67f, 81f), Color.White, 0.0f, new Vector2(0.0f, 0.0f), new Vector2(0.4f, 0.4f), SpriteEffects.None, 0.0f);
-      spriteBatch.Draw(Game1.gameGraphics[39], displayPos + new Vector2(20f, 67f), new Color(byte.MaxValue, (byte) 0, (byte) 0));
-      spriteBatch.Draw(Game1.gameGraphics[33], displayPos + new Vector2(20f, 120f), this.weaponSelected == 0 ? new Color(14, 234, 21) : new Color(5, 230, 232));
-      spriteBatch.Draw(Game1.gameGraphics[34], displayPos + new Vector2(20f, 160f), this.weaponSelected == 1 ? new Color(14, 234, 21) : new Color(5, 230, 232));
-      spriteBatch.Draw(Game1.gameGraphics[35], displayPos + new Vector2(20f, 200f), this.weaponSelected == 2 ? new Color(14, 234, 21) : new Color(5, 230, 232));
+      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconHealth], displayPos + new Vector2(20f, 67f), new Color(byte.MaxValue, (byte) 0, (byte) 0));
+      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconPlasma], displayPos + new Vector2(20f, 120f), this.weaponSelected == 0 ? new Color(14, 234, 21) : new Color(5, 230, 232));
+      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconSpread], displayPos + new Vector2(20f, 160f), this.weaponSelected == 1 ? new Color(14, 234, 21) : new Color(5, 230, 232));
+      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconLaser], displayPos + new Vector2(20f, 200f), this.weaponSelected == 2 ? new Color(14, 234, 21) : new Color(5, 230, 232));
       // An unowned slot shows its purchase price. An owned slot shows the ammo refill price,
       // because buying on an owned slot refills it.
       if (this.weaponInventory[0] == null)
@@ -275,27 +275,27 @@ namespace AlienInvasion.PlayerFunctions
         // The bar is cropped to the ammo fraction only when the active weapon is this slot's type.
         // Otherwise the full bar rectangle is used. Example: 30 of 60 ammo on a 120 px bar gives
         // 60 px.
-        sourceRectangle2 = !(this.activeWeapon is SpreadGunWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[8].Width, Game1.gameGraphics[8].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[8].Width), Game1.gameGraphics[8].Height);
+        sourceRectangle2 = !(this.activeWeapon is SpreadGunWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Width, Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Width), Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Height);
         // If the selected slot is not the active weapon (empty slot), a different icon is drawn in
         // place of the bar.
         if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[1]))
         {
-          spriteBatch.Draw(Game1.gameGraphics[9], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 5), 55f), Color.White);
-          spriteBatch.Draw(Game1.gameGraphics[8], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 20), 55f), new Rectangle?(sourceRectangle2), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadShape], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20), 55f), new Rectangle?(sourceRectangle2), Color.White);
         }
         else
-          spriteBatch.Draw(Game1.gameGraphics[26], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 5), 55f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadShapeBuy], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
       }
       else if (this.weaponSelected == 2)
       {
-        sourceRectangle2 = !(this.activeWeapon is LaserWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[3].Width, Game1.gameGraphics[3].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[3].Width), Game1.gameGraphics[3].Height);
+        sourceRectangle2 = !(this.activeWeapon is LaserWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Width, Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Width), Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Height);
         if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[2]))
         {
-          spriteBatch.Draw(Game1.gameGraphics[4], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 5), 55f), Color.White);
-          spriteBatch.Draw(Game1.gameGraphics[3], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 20), 55f), new Rectangle?(sourceRectangle2), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserShape], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20), 55f), new Rectangle?(sourceRectangle2), Color.White);
         }
         else
-          spriteBatch.Draw(Game1.gameGraphics[24], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 5), 55f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserShapeBuy], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
       }
       else
       {
@@ -305,14 +305,14 @@ namespace AlienInvasion.PlayerFunctions
           return;
         // The exact type name "Weapon" matches only the base gun, not its subclasses. An "is
         // Weapon" test would match them too.
-        sourceRectangle2 = !this.activeWeapon.GetType().Name.Equals("Weapon") ? new Rectangle(0, 0, Game1.gameGraphics[5].Width, Game1.gameGraphics[5].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[5].Width), Game1.gameGraphics[5].Height);
+        sourceRectangle2 = !this.activeWeapon.GetType().Name.Equals("Weapon") ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Width, Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Width), Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Height);
         if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[0]))
         {
-          spriteBatch.Draw(Game1.gameGraphics[6], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 10), 45f), Color.White);
-          spriteBatch.Draw(Game1.gameGraphics[5], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 25), 45f), new Rectangle?(sourceRectangle2), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaShape], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 10), 45f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 25), 45f), new Rectangle?(sourceRectangle2), Color.White);
         }
         else
-          spriteBatch.Draw(Game1.gameGraphics[25], displayPos + new Vector2((float) (Game1.gameGraphics[7].Width + 10), 45f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaShapeBuy], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 10), 45f), Color.White);
       }
     }
 

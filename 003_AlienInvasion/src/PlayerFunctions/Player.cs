@@ -168,14 +168,14 @@ namespace AlienInvasion.PlayerFunctions
     /// </summary>
     public void DisplayHUD(Vector2 displayPos, SpriteBatch spriteBatch)
     {
-      float num = 1f;
+      float hudAlpha = 1f;
       spriteBatch.End();
       spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.Additive, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
       // The additive pass runs twice, so every panel piece is layered twice and looks brighter.
       for (int index = 0; index < 2; ++index)
       {
-        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDScoreBG], displayPos, new Color(5, 230, 232) * num);
-        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthBG], displayPos + new Vector2((float) Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * num);
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDScoreBG], displayPos, new Color(5, 230, 232) * hudAlpha);
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthBG], displayPos + new Vector2((float) Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * hudAlpha);
         Texture2D gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthBG];
         // Low-health flashing runs only between 0 and 25 health. The timer moves on once per pass,
         // so twice per frame. The four frames therefore change every 5 frames, and the cycle
@@ -193,13 +193,13 @@ namespace AlienInvasion.PlayerFunctions
             gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt3];
           else
             this.healthHUDTimer = 0;
-          spriteBatch.Draw(gameGraphic, displayPos + new Vector2((float) Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * num);
+          spriteBatch.Draw(gameGraphic, displayPos + new Vector2((float) Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * hudAlpha);
         }
         else
           this.healthHUDTimer = 0;
         // The health buy icon is full strength only when health can be bought (enough score and
         // below max health). Otherwise it is drawn at 75%.
-        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponBG1], displayPos + new Vector2(20f, 67f), this.playerScore >= powerupList[0].powerupPrice && (double) this.spriteHealth < (double) this.maxHealth ? new Color(byte.MaxValue, (byte) 0, (byte) 0) * num : new Color(byte.MaxValue, (byte) 0, (byte) 0) * num * 0.75f);
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponBG1], displayPos + new Vector2(20f, 67f), this.playerScore >= powerupList[0].powerupPrice && (double) this.spriteHealth < (double) this.maxHealth ? new Color(byte.MaxValue, (byte) 0, (byte) 0) * hudAlpha : new Color(byte.MaxValue, (byte) 0, (byte) 0) * hudAlpha * 0.75f);
         // Before the first update has built the inventory, only the frame is drawn. The batch is
         // restored to alpha blending before returning so the caller can keep drawing.
         if (this.weaponInventory == null)
@@ -208,29 +208,29 @@ namespace AlienInvasion.PlayerFunctions
           spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
           return;
         }
-        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 120f), spriteBatch, 0, Game1.gameGraphics[(int)GameTextures.HUDWeaponBG2], num);
-        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 160f), spriteBatch, 1, Game1.gameGraphics[(int)GameTextures.HUDWeaponBG3], num);
-        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 200f), spriteBatch, 2, Game1.gameGraphics[(int)GameTextures.HUDWeaponBG4], num);
+        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 120f), spriteBatch, 0, Game1.gameGraphics[(int)GameTextures.HUDWeaponBG2], hudAlpha);
+        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 160f), spriteBatch, 1, Game1.gameGraphics[(int)GameTextures.HUDWeaponBG3], hudAlpha);
+        this.DisplayHUDWeapon(displayPos + new Vector2(20f, 200f), spriteBatch, 2, Game1.gameGraphics[(int)GameTextures.HUDWeaponBG4], hudAlpha);
         Color color = new Color(14, 234, 21);
         // Grey marks that the selected slot is not the active weapon, that is, an empty slot that
         // can be bought.
         if (!object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[this.weaponSelected]))
           color = Color.Gray;
-        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponActiveBG], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 50f), color * num);
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponActiveBG], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 50f), color * hudAlpha);
       }
       spriteBatch.End();
       spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
       // Bar width is proportional to the displayed health. Example: 50 of 100 health with a 200 px
       // texture gives a 100 px crop.
-      Rectangle sourceRectangle1 = new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.currentHealth, 0.0f, this.maxHealth) / (double) this.maxHealth * (double) Game1.gameGraphics[(int)GameTextures.HUDHealthFill].Width), Game1.gameGraphics[(int)GameTextures.HUDHealthFill].Height);
-      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 13), 10f), new Rectangle?(sourceRectangle1), new Color(5, 230, 232) * num);
-      Vector2 vector2 = Game1.scoreDigits.MeasureString(this.playerScore.ToString());
-      Color color1 = new Color((int) byte.MaxValue, (int) byte.MaxValue, (int) byte.MaxValue);
-      // scoreTimer drives the score pop. At +0.2 (just earned) num2 is 0.5 and the text is drawn
-      // 1.5 times its size. At -0.2 (just spent) num2 is -0.5, so the text shrinks to 0.5 and its
-      // colour falls to 255 - 255 = 0. Both ease back to normal as the timer returns to 0.
-      float num2 = (float) (this.scoreTimer / scoreDefault * 0.5);
-      float num1 = 1f + num2;
+      Rectangle healthSource = new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.currentHealth, 0.0f, this.maxHealth) / (double) this.maxHealth * (double) Game1.gameGraphics[(int)GameTextures.HUDHealthFill].Width), Game1.gameGraphics[(int)GameTextures.HUDHealthFill].Height);
+      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 13), 10f), new Rectangle?(healthSource), new Color(5, 230, 232) * hudAlpha);
+      Vector2 scoreSize = Game1.scoreDigits.MeasureString(this.playerScore.ToString());
+      Color scoreColor = new Color((int) byte.MaxValue, (int) byte.MaxValue, (int) byte.MaxValue);
+      // scoreTimer drives the score pop. At +0.2 (just earned) scorePop is 0.5 and the text is
+      // drawn 1.5 times its size. At -0.2 (just spent) scorePop is -0.5, so the text shrinks to 0.5
+      // and its colour falls to 255 - 255 = 0. Both ease back to normal as the timer returns to 0.
+      float scorePop = (float) (this.scoreTimer / scoreDefault * 0.5);
+      float scoreScale = 1f + scorePop;
       if (this.scoreTimer > 0.0)
       {
         // Counts down by one 60th of a second per draw call, so the timing assumes one HUD draw
@@ -241,12 +241,12 @@ namespace AlienInvasion.PlayerFunctions
       }
       else if (this.scoreTimer < 0.0)
       {
-        color1 = new Color((int) (255f + num2 * 255f * 2f), (int) (255f + num2 * 255f * 2f), (int) (255f + num2 * 255f * 2f));
+        scoreColor = new Color((int) (255f + scorePop * 255f * 2f), (int) (255f + scorePop * 255f * 2f), (int) (255f + scorePop * 255f * 2f));
         this.scoreTimer += 1.0 / 60.0;
         if (this.scoreTimer > 0.0)
           this.scoreTimer = 0.0;
       }
-      spriteBatch.DrawString(Game1.scoreDigits, this.playerScore.ToString(), displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width / 2), (float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Height / 2)), color1, 0.0f, vector2 / 2f, num1, SpriteEffects.None, 0.0f);
+      spriteBatch.DrawString(Game1.scoreDigits, this.playerScore.ToString(), displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width / 2), (float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Height / 2)), scoreColor, 0.0f, scoreSize / 2f, scoreScale, SpriteEffects.None, 0.0f);
       spriteBatch.DrawString(Game1.scoreDigitsRed, powerupList[0].powerupPrice.ToString(), displayPos + new Vector2(67f, 81f), Color.White, 0.0f, new Vector2(0.0f, 0.0f), new Vector2(0.4f, 0.4f), SpriteEffects.None, 0.0f);
       spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconHealth], displayPos + new Vector2(20f, 67f), new Color(byte.MaxValue, (byte) 0, (byte) 0));
       spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconPlasma], displayPos + new Vector2(20f, 120f), this.weaponSelected == 0 ? new Color(14, 234, 21) : new Color(5, 230, 232));
@@ -269,30 +269,30 @@ namespace AlienInvasion.PlayerFunctions
       // Only the active weapon gets an ammo bar.
       if (this.activeWeapon == null)
         return;
-      Rectangle sourceRectangle2 = new Rectangle();
+      Rectangle ammoSource = new Rectangle();
       if (this.weaponSelected == 1)
       {
         // The bar is cropped to the ammo fraction only when the active weapon is this slot's type.
         // Otherwise the full bar rectangle is used. Example: 30 of 60 ammo on a 120 px bar gives
         // 60 px.
-        sourceRectangle2 = !(this.activeWeapon is SpreadGunWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Width, Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Width), Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Height);
+        ammoSource = !(this.activeWeapon is SpreadGunWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Width, Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Width), Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Height);
         // If the selected slot is not the active weapon (empty slot), a different icon is drawn in
         // place of the bar.
         if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[1]))
         {
           spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadShape], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20), 55f), new Rectangle?(sourceRectangle2), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20), 55f), new Rectangle?(ammoSource), Color.White);
         }
         else
           spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadShapeBuy], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
       }
       else if (this.weaponSelected == 2)
       {
-        sourceRectangle2 = !(this.activeWeapon is LaserWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Width, Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Width), Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Height);
+        ammoSource = !(this.activeWeapon is LaserWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Width, Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Width), Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Height);
         if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[2]))
         {
           spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserShape], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20), 55f), new Rectangle?(sourceRectangle2), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20), 55f), new Rectangle?(ammoSource), Color.White);
         }
         else
           spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserShapeBuy], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
@@ -305,11 +305,11 @@ namespace AlienInvasion.PlayerFunctions
           return;
         // The exact type name "Weapon" matches only the base gun, not its subclasses. An "is
         // Weapon" test would match them too.
-        sourceRectangle2 = !this.activeWeapon.GetType().Name.Equals("Weapon") ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Width, Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Width), Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Height);
+        ammoSource = !this.activeWeapon.GetType().Name.Equals("Weapon") ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Width, Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Width), Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Height);
         if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[0]))
         {
           spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaShape], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 10), 45f), Color.White);
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 25), 45f), new Rectangle?(sourceRectangle2), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 25), 45f), new Rectangle?(ammoSource), Color.White);
         }
         else
           spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaShapeBuy], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 10), 45f), Color.White);
@@ -474,7 +474,7 @@ namespace AlienInvasion.PlayerFunctions
         if (!this.levelWon && this.playerReady)
         {
           ((PlayerInput) this.playerInput).UpdateState();
-          float num = 1f;
+          float controlFactor = 1f;
           // States 57 to 59 are the hurt states that PlayerHit sets. While airborne in them, air
           // control is cut to 5%. Touching ground ends the hurt state and resumes sounds.
           if (this.spriteState >= 57 && this.spriteState <= 59)
@@ -485,29 +485,29 @@ namespace AlienInvasion.PlayerFunctions
               this.ResumeAllSounds();
             }
             else
-              num = 0.05f;
+              controlFactor = 0.05f;
           }
-          bool flag1 = true;
+          bool noHorizontalInput = true;
           // Holding both Left and Right cancels out. Neither branch runs, so friction applies.
           if (((PlayerInput) this.playerInput)[KeyIndex.LeftKey] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.RightKey] <= 0)
           {
-            flag1 = false;
+            noHorizontalInput = false;
             if (this.blockSettings.blockedDown)
-              this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, -LuaDebug.playerSpeed, 5f, 0.35f * num);
+              this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, -LuaDebug.playerSpeed, 5f, 0.35f * controlFactor);
             else
-              this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, -LuaDebug.playerSpeed, 5f, 0.15f * num);
+              this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, -LuaDebug.playerSpeed, 5f, 0.15f * controlFactor);
           }
           if (((PlayerInput) this.playerInput)[KeyIndex.RightKey] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.LeftKey] <= 0)
           {
-            flag1 = false;
+            noHorizontalInput = false;
             if (this.blockSettings.blockedDown)
-              this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, LuaDebug.playerSpeed, 5f, 0.35f * num);
+              this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, LuaDebug.playerSpeed, 5f, 0.35f * controlFactor);
             else
-              this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, LuaDebug.playerSpeed, 5f, 0.15f * num);
+              this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, LuaDebug.playerSpeed, 5f, 0.15f * controlFactor);
           }
           // Friction is skipped during knockback, so the push from PlayerHit is not cancelled. It
           // is much stronger on ground (0.55) than in air (0.075).
-          if ((this.spriteState < 57 || this.spriteState > 59 || this.animationDone) && (flag1 && (double) this.spriteSpeed.X != 0.0))
+          if ((this.spriteState < 57 || this.spriteState > 59 || this.animationDone) && (noHorizontalInput && (double) this.spriteSpeed.X != 0.0))
           {
             if (this.blockSettings.blockedDown)
               this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, 0.0f, 0.1f, 0.55f);
@@ -570,11 +570,11 @@ namespace AlienInvasion.PlayerFunctions
           this.flipHorizontally = this.hitDirection;
         if (!this.levelWon && this.playerReady && (this.spriteState < 57 || this.spriteState > 59 || this.animationDone))
         {
-          // flag2 is true only on the update where playerState differs from last update's. It is
-          // passed to every SetState below.
-          bool flag2 = true;
+          // stateChanged is true only on the update where playerState differs from last update's.
+          // It is passed to every SetState below.
+          bool stateChanged = true;
           if (this.previousState == this.playerState)
-            flag2 = false;
+            stateChanged = false;
           switch (this.playerState)
           {
             case PlayerState.OnGround:
@@ -582,41 +582,41 @@ namespace AlienInvasion.PlayerFunctions
               {
                 this.playerAim = PlayerAim.Up;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(30, flag2);
+                  this.SetState(30, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(44, flag2);
+                  this.SetState(44, stateChanged);
                 else
-                  this.SetState(4, flag2);
+                  this.SetState(4, stateChanged);
               }
               else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] > 0)
               {
                 this.playerAim = PlayerAim.StraightUp;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(37, flag2);
+                  this.SetState(37, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(51, flag2);
+                  this.SetState(51, stateChanged);
                 else
-                  this.SetState(24, flag2);
+                  this.SetState(24, stateChanged);
               }
               else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] > 0)
               {
                 this.playerAim = PlayerAim.StraightDown;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(38, flag2);
+                  this.SetState(38, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(52, flag2);
+                  this.SetState(52, stateChanged);
                 else
-                  this.SetState(25, flag2);
+                  this.SetState(25, stateChanged);
               }
               else
               {
                 this.playerAim = PlayerAim.Straight;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(26, flag2);
+                  this.SetState(26, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(40, flag2);
+                  this.SetState(40, stateChanged);
                 else
-                  this.SetState(0, flag2);
+                  this.SetState(0, stateChanged);
               }
               this.AdjustAnimationSpeed(1.0);
               break;
@@ -627,41 +627,41 @@ namespace AlienInvasion.PlayerFunctions
               {
                 this.playerAim = PlayerAim.Up;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(61, flag2);
+                  this.SetState(61, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(62, flag2);
+                  this.SetState(62, stateChanged);
                 else
-                  this.SetState(60, flag2);
+                  this.SetState(60, stateChanged);
               }
               else if (((PlayerInput) this.playerInput)[KeyIndex.UpKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] > 0)
               {
                 this.playerAim = PlayerAim.StraightUp;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(29, flag2);
+                  this.SetState(29, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(43, flag2);
+                  this.SetState(43, stateChanged);
                 else
-                  this.SetState(3, flag2);
+                  this.SetState(3, stateChanged);
               }
               else if (((PlayerInput) this.playerInput)[KeyIndex.DownKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] > 0)
               {
                 this.playerAim = PlayerAim.StraightDown;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(28, flag2);
+                  this.SetState(28, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(42, flag2);
+                  this.SetState(42, stateChanged);
                 else
-                  this.SetState(2, flag2);
+                  this.SetState(2, stateChanged);
               }
               else
               {
                 this.playerAim = PlayerAim.Straight;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(27, flag2);
+                  this.SetState(27, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(41, flag2);
+                  this.SetState(41, stateChanged);
                 else
-                  this.SetState(1, flag2);
+                  this.SetState(1, stateChanged);
               }
               // Running animation speed follows horizontal speed up to 50. Example: speed 25 gives
               // half speed.
@@ -673,11 +673,11 @@ namespace AlienInvasion.PlayerFunctions
             case PlayerState.Ducking:
               this.playerAim = PlayerAim.Straight;
               if (this.activeWeapon is SpreadGunWeapon)
-                this.SetState(31, flag2);
+                this.SetState(31, stateChanged);
               else if (this.activeWeapon is LaserWeapon)
-                this.SetState(45, flag2);
+                this.SetState(45, stateChanged);
               else
-                this.SetState(5, flag2);
+                this.SetState(5, stateChanged);
               this.AdjustAnimationSpeed(1.0);
               break;
             case PlayerState.Jumping:
@@ -688,21 +688,21 @@ namespace AlienInvasion.PlayerFunctions
                 {
                   this.playerAim = PlayerAim.StraightUp;
                   if (this.activeWeapon is SpreadGunWeapon)
-                    this.SetState(33, flag2);
+                    this.SetState(33, stateChanged);
                   else if (this.activeWeapon is LaserWeapon)
-                    this.SetState(47, flag2);
+                    this.SetState(47, stateChanged);
                   else
-                    this.SetState(9, flag2);
+                    this.SetState(9, stateChanged);
                 }
                 else
                 {
                   this.playerAim = PlayerAim.Up;
                   if (this.activeWeapon is SpreadGunWeapon)
-                    this.SetState(35, flag2);
+                    this.SetState(35, stateChanged);
                   else if (this.activeWeapon is LaserWeapon)
-                    this.SetState(49, flag2);
+                    this.SetState(49, stateChanged);
                   else
-                    this.SetState(11, flag2);
+                    this.SetState(11, stateChanged);
                 }
               }
               else if (((PlayerInput) this.playerInput)[KeyIndex.DownKey] > 0)
@@ -711,52 +711,52 @@ namespace AlienInvasion.PlayerFunctions
                 {
                   this.playerAim = PlayerAim.StraightDown;
                   if (this.activeWeapon is SpreadGunWeapon)
-                    this.SetState(34, flag2);
+                    this.SetState(34, stateChanged);
                   else if (this.activeWeapon is LaserWeapon)
-                    this.SetState(48, flag2);
+                    this.SetState(48, stateChanged);
                   else
-                    this.SetState(10, flag2);
+                    this.SetState(10, stateChanged);
                 }
                 else
                 {
                   this.playerAim = PlayerAim.Down;
                   if (this.activeWeapon is SpreadGunWeapon)
-                    this.SetState(36, flag2);
+                    this.SetState(36, stateChanged);
                   else if (this.activeWeapon is LaserWeapon)
-                    this.SetState(50, flag2);
+                    this.SetState(50, stateChanged);
                   else
-                    this.SetState(12, flag2);
+                    this.SetState(12, stateChanged);
                 }
               }
               else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] > 0)
               {
                 this.playerAim = PlayerAim.StraightUp;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(33, flag2);
+                  this.SetState(33, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(47, flag2);
+                  this.SetState(47, stateChanged);
                 else
-                  this.SetState(9, flag2);
+                  this.SetState(9, stateChanged);
               }
               else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] > 0)
               {
                 this.playerAim = PlayerAim.StraightDown;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(34, flag2);
+                  this.SetState(34, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(48, flag2);
+                  this.SetState(48, stateChanged);
                 else
-                  this.SetState(10, flag2);
+                  this.SetState(10, stateChanged);
               }
               else
               {
                 this.playerAim = PlayerAim.Straight;
                 if (this.activeWeapon is SpreadGunWeapon)
-                  this.SetState(32, flag2);
+                  this.SetState(32, stateChanged);
                 else if (this.activeWeapon is LaserWeapon)
-                  this.SetState(46, flag2);
+                  this.SetState(46, stateChanged);
                 else
-                  this.SetState(8, flag2);
+                  this.SetState(8, stateChanged);
               }
               this.AdjustAnimationSpeed(1.0);
               break;
@@ -777,7 +777,8 @@ namespace AlienInvasion.PlayerFunctions
         }
         else if (this.soundEffectWalk != null && this.soundEffectWalk.IsPlaying)
           this.soundEffectWalk.Stop(AudioStopOptions.AsAuthored);
-        // Recorded before movement, so next update's flag2 compares against this update's state.
+        // Recorded before movement, so next update's stateChanged compares against this update's
+        // state.
         this.previousState = this.playerState;
         this.UpdateSpritePosition(gameTime);
         if (!this.levelWon && this.playerReady && (this.spriteState < 57 || this.spriteState > 59 || this.animationDone))
@@ -936,31 +937,31 @@ namespace AlienInvasion.PlayerFunctions
         }
         else
         {
-          CollisionRectangle hitBox2 = (CollisionRectangle) this.spriteHitBox;
+          CollisionRectangle hitBox = (CollisionRectangle) this.spriteHitBox;
           // This rectangle's Width and Height hold the camera's right and bottom edges, not its
           // size. The tests below compare against them as edges.
-          Rectangle rectangle2 = new Rectangle((int) cameraPos.X, (int) cameraPos.Y, (int) ((double) cameraPos.X + (double) screenDimensions.X), (int) ((double) cameraPos.Y + (double) screenDimensions.Y));
+          Rectangle cameraBounds = new Rectangle((int) cameraPos.X, (int) cameraPos.Y, (int) ((double) cameraPos.X + (double) screenDimensions.X), (int) ((double) cameraPos.Y + (double) screenDimensions.Y));
           this.offScreen = false;
           // Pushes the hitbox back inside the view, with a 20 px margin on the left. offScreen
           // records that a push happened this update.
-          if ((double) hitBox2.levelPos.X < (double) (rectangle2.X + 20))
+          if ((double) hitBox.levelPos.X < (double) (cameraBounds.X + 20))
           {
-            this.spritePosition.X += (float) rectangle2.X - hitBox2.levelPos.X + 20f;
+            this.spritePosition.X += (float) cameraBounds.X - hitBox.levelPos.X + 20f;
             this.offScreen = true;
           }
-          if ((double) hitBox2.levelPos.Y < (double) rectangle2.Y)
+          if ((double) hitBox.levelPos.Y < (double) cameraBounds.Y)
           {
-            this.spritePosition.Y += (float) rectangle2.Y - hitBox2.levelPos.Y;
+            this.spritePosition.Y += (float) cameraBounds.Y - hitBox.levelPos.Y;
             this.offScreen = true;
           }
-          if ((double) hitBox2.levelPos.X + (double) hitBox2.boxSize.X > (double) rectangle2.Width)
+          if ((double) hitBox.levelPos.X + (double) hitBox.boxSize.X > (double) cameraBounds.Width)
           {
-            this.spritePosition.X -= hitBox2.levelPos.X + hitBox2.boxSize.X - (float) rectangle2.Width;
+            this.spritePosition.X -= hitBox.levelPos.X + hitBox.boxSize.X - (float) cameraBounds.Width;
             this.offScreen = true;
           }
-          if ((double) hitBox2.levelPos.Y + (double) hitBox2.boxSize.Y > (double) rectangle2.Height)
+          if ((double) hitBox.levelPos.Y + (double) hitBox.boxSize.Y > (double) cameraBounds.Height)
           {
-            this.spritePosition.Y -= hitBox2.levelPos.Y + hitBox2.boxSize.Y - (float) rectangle2.Height;
+            this.spritePosition.Y -= hitBox.levelPos.Y + hitBox.boxSize.Y - (float) cameraBounds.Height;
             this.offScreen = true;
           }
           // Called again because the pushes moved spritePosition after the earlier SetHitBox.
@@ -998,27 +999,27 @@ namespace AlienInvasion.PlayerFunctions
       flipHorizontally = this.flipHorizontally;
       // The muzzle sits at (25, 85) from the sprite origin. Ducking lowers it by 20, or by 10 for
       // the laser. When flipped it moves left by 45, or by 25 for the laser.
-      Vector2 vector2 = this.spritePosition + new Vector2(25f, 85f);
+      Vector2 weaponPos = this.spritePosition + new Vector2(25f, 85f);
       if (this.playerState == PlayerState.Ducking)
       {
-        vector2.Y = vector2.Y + 20f;
+        weaponPos.Y = weaponPos.Y + 20f;
         if (this.activeWeapon is LaserWeapon)
-          vector2.Y = vector2.Y - 10f;
+          weaponPos.Y = weaponPos.Y - 10f;
       }
       if (spriteFacing != SpriteFacing.Down)
       {
         if (flipHorizontally == SpriteEffects.None)
         {
-          vector2.X = vector2.X + 5f;
+          weaponPos.X = weaponPos.X + 5f;
         }
         else
         {
-          vector2.X = vector2.X - 45f;
+          weaponPos.X = weaponPos.X - 45f;
           if (this.activeWeapon is LaserWeapon)
-            vector2.X = vector2.X + 20f;
+            weaponPos.X = weaponPos.X + 20f;
         }
       }
-      return vector2;
+      return weaponPos;
     }
 
     /// <summary>

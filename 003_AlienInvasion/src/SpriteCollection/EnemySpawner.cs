@@ -68,9 +68,9 @@ namespace AlienInvasion.SpriteCollection
                 SpriteSheet? standingEnemySpriteSheet = null;
                 SpriteSheet? jetpackEnemySpriteSheet = null;
 
-                SpriteAnimationSequence[] sheetEC = null;
-                SpriteAnimationSequence[] sheetSEC = null;
-                SpriteAnimationSequence[] sheetJEC = null;
+                SpriteAnimationSequence[] basicEnemyAnimations = null;
+                SpriteAnimationSequence[] standingEnemyAnimations = null;
+                SpriteAnimationSequence[] jetpackEnemyAnimations = null;
 
                 // The loop stops early once all three sheets are found, so only the first matching
                 // sprite of each type supplies the graphics.
@@ -85,18 +85,18 @@ namespace AlienInvasion.SpriteCollection
                         // Graphics are copied only while either the sheet or its sequences is
                         // still missing; a type absent from spriteList leaves both null for every
                         // spawn of that type.
-                        if (!basicEnemySpriteSheet.HasValue || sheetEC == null )
-                            spriteList[counter].GetSpriteGraphics(ref basicEnemySpriteSheet, ref sheetEC); 
+                        if (!basicEnemySpriteSheet.HasValue || basicEnemyAnimations == null )
+                            spriteList[counter].GetSpriteGraphics(ref basicEnemySpriteSheet, ref basicEnemyAnimations); 
                     }
                     if (spriteList[counter].GetType().Name == "StandingAgent")
                     {
-                        if (!standingEnemySpriteSheet.HasValue || sheetSEC == null)
-                            spriteList[counter].GetSpriteGraphics(ref standingEnemySpriteSheet, ref sheetSEC);
+                        if (!standingEnemySpriteSheet.HasValue || standingEnemyAnimations == null)
+                            spriteList[counter].GetSpriteGraphics(ref standingEnemySpriteSheet, ref standingEnemyAnimations);
                     }
                     if (spriteList[counter].GetType().Name == "BaseJetpack")
                     {
-                        if (!jetpackEnemySpriteSheet.HasValue || sheetJEC == null)
-                            spriteList[counter].GetSpriteGraphics(ref jetpackEnemySpriteSheet, ref sheetJEC);
+                        if (!jetpackEnemySpriteSheet.HasValue || jetpackEnemyAnimations == null)
+                            spriteList[counter].GetSpriteGraphics(ref jetpackEnemySpriteSheet, ref jetpackEnemyAnimations);
                     }
 
                 }
@@ -105,50 +105,50 @@ namespace AlienInvasion.SpriteCollection
                 // from the left side or left at -150 from the right side.
                 spriteSpawns = new List<SpriteSpawn>
                 {
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , sheetEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , sheetSEC , spritePriority, false, 0, 0),
-                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   sheetJEC,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-screenDimensions.X-50,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-screenDimensions.X-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-screenDimensions.X-127,  600)),  LuaDebug.enemyHealth,          new Vector2(150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseAgent,   (this.spritePosition + new Vector2(-100,  600)),  LuaDebug.enemyHealth,          new Vector2(-150,0),    basicEnemySpriteSheet , basicEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.StandingAgent, (this.spritePosition + new Vector2(-150,  -150)),  LuaDebug.standingEnemyHealth,          Vector2.Zero,    standingEnemySpriteSheet , standingEnemyAnimations , spritePriority, false, 0, 0),
+                    new SpriteSpawn(SpriteType.BaseJetpack, (this.spritePosition + new Vector2(-100,  160)),  LuaDebug.jetpackEnemyHealth,     Vector2.Zero,             jetpackEnemySpriteSheet,   jetpackEnemyAnimations,    spritePriority, false, 0, 0),
 
                 };
 

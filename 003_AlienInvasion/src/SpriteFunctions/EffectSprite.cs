@@ -28,9 +28,8 @@ namespace AlienInvasion.SpriteFunctions
 
         public override void UpdateSprite(GameTime gameTime, List<Sprite> spriteList, Vector2 cameraPos, Vector2 screenDimensions)
         {
-            // halfSpriteSize holds the full frame width and height, not half.
             int spriteAnimationIndex = GetAnimationIndex(gameTime.TotalGameTime.TotalSeconds - this.lastSpriteUpdate);
-            Vector2 halfSpriteSize = new Vector2(spriteSheet.spriteOffsets[spriteAnimationIndex].Width, spriteSheet.spriteOffsets[spriteAnimationIndex].Height);
+            Vector2 spriteSize = new Vector2(spriteSheet.spriteOffsets[spriteAnimationIndex].Width, spriteSheet.spriteOffsets[spriteAnimationIndex].Height);
             Rectangle activationRange = new Rectangle((int)cameraPos.X - 32, (int)cameraPos.Y - 32, (int)(cameraPos.X + screenDimensions.X) + 32, (int)(cameraPos.Y + screenDimensions.Y) + 32);
 
             if (!this.spriteActivated)
@@ -48,7 +47,7 @@ namespace AlienInvasion.SpriteFunctions
 
                 // Only leaving past the left or top edge kills the sprite; the Rectangle gets
                 // right and bottom coordinates as its width and height.
-                if ((this.spritePosition.X + halfSpriteSize.X < activationRange.X) || (this.spritePosition.Y + halfSpriteSize.Y < activationRange.Y))
+                if ((this.spritePosition.X + spriteSize.X < activationRange.X) || (this.spritePosition.Y + spriteSize.Y < activationRange.Y))
                     this.spriteKilled = true;
             }
         }

@@ -144,20 +144,20 @@ namespace AlienInvasion.SpriteFunctions
         /// </summary>
         protected virtual float SpriteJump(float jumpHeight, int gravityConstant) //No such thing as max jump speed
         {
-            // Must match the terminal velocity in ApplyGravity. startingGravity (49) is the number
+            // Must match the terminal velocity in ApplyGravity. framesToCap (49) is the number
             // of gravity steps before that cap is reached.
             float gravityMax = gravityConstant * 50;
-            double startingGravity = gravityMax / gravityConstant - 1.0f;
+            double framesToCap = gravityMax / gravityConstant - 1.0f;
             // Number of rising frames solved from the quadratic of the per-frame climb. For
             // jumpHeight 60 and gravity 1 this is about 83.4 frames.
-            double height = (-1.5f + Math.Sqrt(0.25 + 2 * (jumpHeight / (gravityConstant / 60.0f)))); //Frame jump height + 1/2 gravity calculation, derived from the terminal fall speed formula
+            double riseFrames = (-1.5f + Math.Sqrt(0.25 + 2 * (jumpHeight / (gravityConstant / 60.0f)))); //Frame jump height + 1/2 gravity calculation, derived from the terminal fall speed formula
             float jumpSpeed = 0;
             // Below the cap, speed is frames plus one times gravity. Above it, the extra frames
             // are added at gravityMax/60 each; the example above gives about -112.
-            if (height <= startingGravity) //Calculate gravity correction
-                jumpSpeed = (float)((height + 1) * gravityConstant);
+            if (riseFrames <= framesToCap) //Calculate gravity correction
+                jumpSpeed = (float)((riseFrames + 1) * gravityConstant);
             else
-                jumpSpeed = (float)(height * gravityConstant + (height - startingGravity) * (gravityMax / 60.0f));
+                jumpSpeed = (float)(riseFrames * gravityConstant + (riseFrames - framesToCap) * (gravityMax / 60.0f));
             return jumpSpeed * -1;
         }
 

@@ -410,8 +410,7 @@ namespace AlienInvasion.SpriteCollection
                 // Enemy Firing           
                 if ((!this.playersDead) && this.spawnDelay <= 0)
                 {
-                    TimeSpan playerShot = gameTime.TotalGameTime;
-                    if ((playerShot.TotalSeconds - this.previousShot) >= this.shotFrequency)
+                    if ((gameTime.TotalGameTime.TotalSeconds - this.previousShot) >= this.shotFrequency)
                     {
                         // Next(0, 81) returns 0 to 80, so 9 of 81 values fire: about an 11% chance
                         // per eligible frame.

@@ -98,8 +98,7 @@ namespace AlienInvasion.SpriteCollection
                 // Enemy Firing           
                 if ((!this.playersDead) && this.spawnDelay <= 0)
                 {
-                    TimeSpan playerShot = gameTime.TotalGameTime;
-                    if ((playerShot.TotalSeconds - this.previousShot) >= this.shotFrequency)
+                    if ((gameTime.TotalGameTime.TotalSeconds - this.previousShot) >= this.shotFrequency)
                     {
                         if ((int)(Sprite.randomGenerator.Next(0, 81)) <= 8)
                         {

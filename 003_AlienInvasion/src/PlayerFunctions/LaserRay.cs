@@ -269,7 +269,7 @@ namespace AlienInvasion.PlayerFunctions
                 && spriteAnimationSequences != null &&
                 spriteAnimationSequences.Length > spriteState)
             {
-                double animationTimer = (((double)gameTime.TotalGameTime.TotalSeconds) - lastSpriteUpdate);
+                double animationTimer = (gameTime.TotalGameTime.TotalSeconds - lastSpriteUpdate);
                 // Each GetAnimationIndex call below is given the same timer, so the start, middle,
                 // end, impact and glow frames stay in step.
                 elapsedAnimationTime = animationTimer;

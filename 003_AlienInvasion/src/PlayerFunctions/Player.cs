@@ -362,10 +362,10 @@ namespace AlienInvasion.PlayerFunctions
     {
       // Refuses if the slot already holds a spread gun, or while Fire is held. A false return
       // leaves the score untouched.
-      if (thisPlayer.weaponInventory[1] != null && thisPlayer.weaponInventory[1] is SpreadGunWeapon || ((PlayerInput) thisPlayer.playerInput)[KeyIndex.ShootWeapon] != 0)
+      if (thisPlayer.weaponInventory[1] != null && thisPlayer.weaponInventory[1] is SpreadGunWeapon || thisPlayer.playerInput[KeyIndex.ShootWeapon] != 0)
         return false;
       // The new weapon gets a priority one below the player's and becomes active at once.
-      thisPlayer.weaponInventory[1] = (Weapon) new SpreadGunWeapon(thisPlayer.spritePosition, thisPlayer.spriteSpeed, new SpriteSheet?(thisPlayer.spriteSheet), thisPlayer.spriteAnimationSequences, thisPlayer, thisPlayer.gfxDevice, thisPlayer.spritePriority - 1);
+      thisPlayer.weaponInventory[1] = new SpreadGunWeapon(thisPlayer.spritePosition, thisPlayer.spriteSpeed, new SpriteSheet?(thisPlayer.spriteSheet), thisPlayer.spriteAnimationSequences, thisPlayer, thisPlayer.gfxDevice, thisPlayer.spritePriority - 1);
       thisPlayer.activeWeapon = thisPlayer.weaponInventory[1];
       ++scoreList[2].scoreCounter;
       scoreList[2].totalScore -= powerupList[3].powerupPrice;
@@ -375,9 +375,9 @@ namespace AlienInvasion.PlayerFunctions
     protected static bool PowerupLaser(Player thisPlayer)
     {
       // Same rules as the spread gun, for slot 2.
-      if (thisPlayer.weaponInventory[2] != null && thisPlayer.weaponInventory[2] is LaserWeapon || ((PlayerInput) thisPlayer.playerInput)[KeyIndex.ShootWeapon] != 0)
+      if (thisPlayer.weaponInventory[2] != null && thisPlayer.weaponInventory[2] is LaserWeapon || thisPlayer.playerInput[KeyIndex.ShootWeapon] != 0)
         return false;
-      thisPlayer.weaponInventory[2] = (Weapon) new LaserWeapon(thisPlayer.spritePosition, thisPlayer.spriteSpeed, new SpriteSheet?(thisPlayer.spriteSheet), thisPlayer.spriteAnimationSequences, thisPlayer, thisPlayer.gfxDevice, thisPlayer.spritePriority - 1);
+      thisPlayer.weaponInventory[2] = new LaserWeapon(thisPlayer.spritePosition, thisPlayer.spriteSpeed, new SpriteSheet?(thisPlayer.spriteSheet), thisPlayer.spriteAnimationSequences, thisPlayer, thisPlayer.gfxDevice, thisPlayer.spritePriority - 1);
       thisPlayer.activeWeapon = thisPlayer.weaponInventory[2];
       ++scoreList[3].scoreCounter;
       scoreList[3].totalScore -= powerupList[4].powerupPrice;
@@ -468,12 +468,12 @@ namespace AlienInvasion.PlayerFunctions
         // position, sheet and priority in effect by then. The HUD depends on it being non-null.
         if (this.weaponInventory == null)
         {
-          this.weaponInventory = new Weapon[3]{ (Weapon) new Weapon(this.spritePosition, this.spriteSpeed, new SpriteSheet?(this.spriteSheet), this.spriteAnimationSequences, this, this.gfxDevice, this.spritePriority - 1), null, null };
+          this.weaponInventory = new Weapon[3]{ new Weapon(this.spritePosition, this.spriteSpeed, new SpriteSheet?(this.spriteSheet), this.spriteAnimationSequences, this, this.gfxDevice, this.spritePriority - 1), null, null };
           this.activeWeapon = this.weaponInventory[0];
         }
         if (!this.levelWon && this.playerReady)
         {
-          ((PlayerInput) this.playerInput).UpdateState();
+          this.playerInput.UpdateState();
           float controlFactor = 1f;
           // States 57 to 59 are the hurt states that PlayerHit sets. While airborne in them, air
           // control is cut to 5%. Touching ground ends the hurt state and resumes sounds.
@@ -489,7 +489,7 @@ namespace AlienInvasion.PlayerFunctions
           }
           bool noHorizontalInput = true;
           // Holding both Left and Right cancels out. Neither branch runs, so friction applies.
-          if (((PlayerInput) this.playerInput)[KeyIndex.LeftKey] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.RightKey] <= 0)
+          if (this.playerInput[KeyIndex.LeftKey] > 0 && this.playerInput[KeyIndex.RightKey] <= 0)
           {
             noHorizontalInput = false;
             if (this.blockSettings.blockedDown)
@@ -497,7 +497,7 @@ namespace AlienInvasion.PlayerFunctions
             else
               this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, -LuaDebug.playerSpeed, 5f, 0.15f * controlFactor);
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.RightKey] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.LeftKey] <= 0)
+          if (this.playerInput[KeyIndex.RightKey] > 0 && this.playerInput[KeyIndex.LeftKey] <= 0)
           {
             noHorizontalInput = false;
             if (this.blockSettings.blockedDown)
@@ -526,7 +526,7 @@ namespace AlienInvasion.PlayerFunctions
               // grounded, because the state is overwritten just below.
               if (this.playerState == PlayerState.Falling || this.playerState == PlayerState.Jumping)
                 Game1.soundBankSFX.PlayCue("GroundCollision");
-              if (((PlayerInput) this.playerInput)[KeyIndex.DownKey] != 0 && ((PlayerInput) this.playerInput)[KeyIndex.LeftKey] == 0 && ((PlayerInput) this.playerInput)[KeyIndex.RightKey] == 0)
+              if (this.playerInput[KeyIndex.DownKey] != 0 && this.playerInput[KeyIndex.LeftKey] == 0 && this.playerInput[KeyIndex.RightKey] == 0)
                 this.playerState = PlayerState.Ducking;
               else if ((double) this.spriteSpeed.X != 0.0)
                 this.playerState = PlayerState.Running;
@@ -534,14 +534,14 @@ namespace AlienInvasion.PlayerFunctions
                 this.playerState = PlayerState.OnGround;
             }
             // Only a Jump value of exactly 1 starts a jump, and only from a grounded state.
-            if (((PlayerInput) this.playerInput)[KeyIndex.JumpKey] == 1 && (this.playerState == PlayerState.OnGround || this.playerState == PlayerState.Ducking || this.playerState == PlayerState.Running))
+            if (this.playerInput[KeyIndex.JumpKey] == 1 && (this.playerState == PlayerState.OnGround || this.playerState == PlayerState.Ducking || this.playerState == PlayerState.Running))
             {
               this.spriteSpeed.Y = this.SpriteJump(LuaDebug.playerJump, LuaDebug.spriteGravity);
               this.playerState = PlayerState.Jumping;
               Game1.soundBankSFX.PlayCue("PlayerJump");
               this.stoppedJumping = false;
             }
-            else if (!this.blockSettings.blockedDown && (((PlayerInput) this.playerInput)[KeyIndex.JumpKey] == 0 && this.playerState == PlayerState.Jumping || (double) this.spriteSpeed.Y >= 0.0))
+            else if (!this.blockSettings.blockedDown && (this.playerInput[KeyIndex.JumpKey] == 0 && this.playerState == PlayerState.Jumping || (double) this.spriteSpeed.Y >= 0.0))
             {
               this.playerState = PlayerState.Falling;
               this.stoppedJumping = true;
@@ -578,7 +578,7 @@ namespace AlienInvasion.PlayerFunctions
           switch (this.playerState)
           {
             case PlayerState.OnGround:
-              if (((PlayerInput) this.playerInput)[KeyIndex.UpKey] > 0)
+              if (this.playerInput[KeyIndex.UpKey] > 0)
               {
                 this.playerAim = PlayerAim.Up;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -588,7 +588,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(4, stateChanged);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] > 0)
+              else if (this.playerInput[KeyIndex.AimDiagUp] > 0)
               {
                 this.playerAim = PlayerAim.StraightUp;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -598,7 +598,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(24, stateChanged);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] > 0)
+              else if (this.playerInput[KeyIndex.AimDiagDown] > 0)
               {
                 this.playerAim = PlayerAim.StraightDown;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -623,7 +623,7 @@ namespace AlienInvasion.PlayerFunctions
             case PlayerState.Running:
               // Plain Up while running counts only when no horizontal or diagonal input is held.
               // Up combined with movement aims diagonally instead.
-              if (((PlayerInput) this.playerInput)[KeyIndex.UpKey] > 0 && ((PlayerInput) this.playerInput)[KeyIndex.LeftKey] == 0 && (((PlayerInput) this.playerInput)[KeyIndex.RightKey] == 0 && ((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] == 0) && ((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] == 0)
+              if (this.playerInput[KeyIndex.UpKey] > 0 && this.playerInput[KeyIndex.LeftKey] == 0 && (this.playerInput[KeyIndex.RightKey] == 0 && this.playerInput[KeyIndex.AimDiagUp] == 0) && this.playerInput[KeyIndex.AimDiagDown] == 0)
               {
                 this.playerAim = PlayerAim.Up;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -633,7 +633,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(60, stateChanged);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.UpKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] > 0)
+              else if (this.playerInput[KeyIndex.UpKey] > 0 || this.playerInput[KeyIndex.AimDiagUp] > 0)
               {
                 this.playerAim = PlayerAim.StraightUp;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -643,7 +643,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(3, stateChanged);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.DownKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] > 0)
+              else if (this.playerInput[KeyIndex.DownKey] > 0 || this.playerInput[KeyIndex.AimDiagDown] > 0)
               {
                 this.playerAim = PlayerAim.StraightDown;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -682,9 +682,9 @@ namespace AlienInvasion.PlayerFunctions
               break;
             case PlayerState.Jumping:
             case PlayerState.Falling:
-              if (((PlayerInput) this.playerInput)[KeyIndex.UpKey] > 0)
+              if (this.playerInput[KeyIndex.UpKey] > 0)
               {
-                if (((PlayerInput) this.playerInput)[KeyIndex.LeftKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.RightKey] > 0)
+                if (this.playerInput[KeyIndex.LeftKey] > 0 || this.playerInput[KeyIndex.RightKey] > 0)
                 {
                   this.playerAim = PlayerAim.StraightUp;
                   if (this.activeWeapon is SpreadGunWeapon)
@@ -705,9 +705,9 @@ namespace AlienInvasion.PlayerFunctions
                     this.SetState(11, stateChanged);
                 }
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.DownKey] > 0)
+              else if (this.playerInput[KeyIndex.DownKey] > 0)
               {
-                if (((PlayerInput) this.playerInput)[KeyIndex.LeftKey] > 0 || ((PlayerInput) this.playerInput)[KeyIndex.RightKey] > 0)
+                if (this.playerInput[KeyIndex.LeftKey] > 0 || this.playerInput[KeyIndex.RightKey] > 0)
                 {
                   this.playerAim = PlayerAim.StraightDown;
                   if (this.activeWeapon is SpreadGunWeapon)
@@ -728,7 +728,7 @@ namespace AlienInvasion.PlayerFunctions
                     this.SetState(12, stateChanged);
                 }
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagUp] > 0)
+              else if (this.playerInput[KeyIndex.AimDiagUp] > 0)
               {
                 this.playerAim = PlayerAim.StraightUp;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -738,7 +738,7 @@ namespace AlienInvasion.PlayerFunctions
                 else
                   this.SetState(9, stateChanged);
               }
-              else if (((PlayerInput) this.playerInput)[KeyIndex.AimDiagDown] > 0)
+              else if (this.playerInput[KeyIndex.AimDiagDown] > 0)
               {
                 this.playerAim = PlayerAim.StraightDown;
                 if (this.activeWeapon is SpreadGunWeapon)
@@ -789,7 +789,7 @@ namespace AlienInvasion.PlayerFunctions
           Vector2 weaponPos = this.GetWeaponPos(ref this.spriteFacing, ref this.flipHorizontally, ref playerHurt);
           if (this.activeWeapon != null)
           {
-            this.activeWeapon.UpdateWeapon(gameTime, weaponPos, this.spriteFacing, ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon], spriteList, cameraPos, screenDimensions, collisionMap);
+            this.activeWeapon.UpdateWeapon(gameTime, weaponPos, this.spriteFacing, this.playerInput[KeyIndex.ShootWeapon], spriteList, cameraPos, screenDimensions, collisionMap);
             // Weapons that are not active are still updated each frame, with a fire value of 0.
             if (!(this.activeWeapon is SpreadGunWeapon) && this.weaponInventory[1] != null)
               this.weaponInventory[1].UpdateWeapon(gameTime, weaponPos, this.spriteFacing, 0, spriteList, cameraPos, screenDimensions, collisionMap);
@@ -800,7 +800,7 @@ namespace AlienInvasion.PlayerFunctions
           }
           // All weapon switching is ignored while Fire is held. Previous from slot 0 wraps to slot
           // 2 (5 - 3).
-          if (((PlayerInput) this.playerInput)[KeyIndex.WeaponLeft] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.WeaponLeft] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             --this.weaponSelected;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
@@ -811,7 +811,7 @@ namespace AlienInvasion.PlayerFunctions
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.WeaponRight] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.WeaponRight] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             ++this.weaponSelected;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
@@ -821,21 +821,21 @@ namespace AlienInvasion.PlayerFunctions
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.Weapon1] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.Weapon1] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             this.weaponSelected = 0;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.Weapon2] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.Weapon2] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             this.weaponSelected = 1;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (((PlayerInput) this.playerInput)[KeyIndex.Weapon3] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.Weapon3] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             this.weaponSelected = 2;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
@@ -845,7 +845,7 @@ namespace AlienInvasion.PlayerFunctions
           // If the selected slot is owned and active, BuyPowerup refills ammo. Otherwise it tries
           // to buy that slot's weapon. Score is deducted only after the purchase function returns
           // true, so a refused purchase costs nothing.
-          if (((PlayerInput) this.playerInput)[KeyIndex.WeaponBuy] == 1 && ((PlayerInput) this.playerInput)[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.WeaponBuy] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             if (this.weaponInventory[this.weaponSelected] != null && object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[this.weaponSelected]))
             {
@@ -872,7 +872,7 @@ namespace AlienInvasion.PlayerFunctions
               Game1.soundBankSFX.PlayCue("PowerupFail");
           }
           // Unlike the other purchases, buying health is allowed while Fire is held.
-          if (((PlayerInput) this.playerInput)[KeyIndex.PowerupHealth] == 1)
+          if (this.playerInput[KeyIndex.PowerupHealth] == 1)
           {
             if (this.playerScore >= powerupList[0].powerupPrice && powerupList[0].powerupFunction(this))
             {
@@ -1127,7 +1127,7 @@ namespace AlienInvasion.PlayerFunctions
         // timer has run out, and the player is not dying.
         if (!projectile.hitTarget && !projectile.isFriendly && (this.flashTimer <= 0 && !this.playerDying))
         {
-          this.spriteHealth -= (float) projectile.hitDamage;
+          this.spriteHealth -= projectile.hitDamage;
           // The hit counts as from the left when the player's centre is right of the other box's
           // left edge plus the player's width. That side sets the knockback direction.
           if ((double) this.spriteHitBox.levelPos.X + (double) ((CollisionRectangle) this.spriteHitBox).boxSize.X / 2.0 > (double) otherSprite.spriteHitBox.levelPos.X + (double) ((CollisionRectangle) this.spriteHitBox).boxSize.X)
@@ -1137,7 +1137,7 @@ namespace AlienInvasion.PlayerFunctions
       }
       else if (enemySprite != null && this.flashTimer <= 0 && (!enemySprite.enemyDying && !this.playerDying))
       {
-        this.spriteHealth -= (float) otherSprite.touchDamage;
+        this.spriteHealth -= otherSprite.touchDamage;
         if ((double) this.spriteHitBox.levelPos.X + (double) ((CollisionRectangle) this.spriteHitBox).boxSize.X / 2.0 > (double) otherSprite.spriteHitBox.levelPos.X + (double) ((CollisionRectangle) this.spriteHitBox).boxSize.X)
           flipHorizontally = SpriteEffects.FlipHorizontally;
         this.PlayerHit(flipHorizontally);

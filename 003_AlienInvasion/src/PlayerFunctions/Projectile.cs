@@ -278,7 +278,7 @@ namespace AlienInvasion.PlayerFunctions
                 spriteSheet.spriteOffsets.Length > 0 && spriteAnimationSequences != null &&
                 spriteAnimationSequences.Length > spriteState)
             {
-                double animationTimer = (((double)gameTime.TotalGameTime.TotalSeconds) - lastSpriteUpdate);
+                double animationTimer = (gameTime.TotalGameTime.TotalSeconds - lastSpriteUpdate);
                 // Saves the animation clock so that working out the glow frame does not advance it
                 // twice in one frame.
                 double lastAnimationTime = elapsedAnimationTime;

@@ -42,7 +42,7 @@ namespace AlienInvasion.PlayerFunctions
             // Converts degrees to radians and applies the usual 2D rotation. In screen
             // coordinates, where Y points down, a positive angle turns the vector clockwise on
             // screen.
-            float angle = (float)(Math.PI / 180.0 * (double)rotationDegree);
+            float angle = (float)(Math.PI / 180.0 * rotationDegree);
             float cosAngle = (float)Math.Cos(angle);
             float sinAngle = (float)Math.Sin(angle);
 

@@ -414,7 +414,7 @@ namespace AlienInvasion.SpriteCollection
                     {
                         // Next(0, 81) returns 0 to 80, so 9 of 81 values fire: about an 11% chance
                         // per eligible frame.
-                        if ((int)(Sprite.randomGenerator.Next(0, 81)) <= 8)
+                        if (Sprite.randomGenerator.Next(0, 81) <= 8)
                         {
                             Vector2 projPosition = this.spritePosition;
                             projPosition.Y += 45;

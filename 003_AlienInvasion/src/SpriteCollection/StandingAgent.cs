@@ -100,7 +100,7 @@ namespace AlienInvasion.SpriteCollection
                 {
                     if ((gameTime.TotalGameTime.TotalSeconds - this.previousShot) >= this.shotFrequency)
                     {
-                        if ((int)(Sprite.randomGenerator.Next(0, 81)) <= 8)
+                        if (Sprite.randomGenerator.Next(0, 81) <= 8)
                         {
                             Vector2 projPosition = this.spritePosition;
                             // The shot flies straight at the truncated player point, scaled to the

@@ -337,9 +337,9 @@ namespace AlienInvasion.PlayerFunctions
                 }
 
                 //Draw the start point
-                Vector2 startordinates = new Vector2((float)(spriteSheet.spriteOffsets[startIndex].Width / 2), 0);
+                Vector2 startOffset = new Vector2((float)(spriteSheet.spriteOffsets[startIndex].Width / 2), 0);
 
-                startordinates = SpreadGunWeapon.RotateVector2(startordinates, (float)(theta * 180.0 / Math.PI));
+                startOffset = SpreadGunWeapon.RotateVector2(startOffset, (float)(theta * 180.0 / Math.PI));
 
                 spriteOrigin = new Vector2(spriteSheet.spriteOffsets[midIndex].Width / 2,
                                     spriteSheet.spriteOffsets[midIndex].Height / 2);
@@ -347,7 +347,7 @@ namespace AlienInvasion.PlayerFunctions
                 Vector2 lineNorm = lineVector;
                 lineNorm.Normalize();
 
-                Vector2 spritePos = spritePosition - cameraPos + lineNorm + startordinates;
+                Vector2 spritePos = spritePosition - cameraPos + lineNorm + startOffset;
 
                 // Segments are drawn until the whole beam length is covered, so the last one may
                 // overhang rayEnd by up to one segment.
@@ -372,7 +372,7 @@ namespace AlienInvasion.PlayerFunctions
                 spriteOrigin = new Vector2(spriteSheet.spriteOffsets[startIndex].Width / 2,
                                     spriteSheet.spriteOffsets[startIndex].Height / 2);
 
-                spritePos = spritePosition - cameraPos + startordinates;
+                spritePos = spritePosition - cameraPos + startOffset;
 
                 DrawSpriteGraphic(spriteBatch, spritePos,
                                 screenDimensions, startIndex);
@@ -381,7 +381,7 @@ namespace AlienInvasion.PlayerFunctions
                 spriteOrigin = new Vector2(spriteSheet.spriteOffsets[endIndex].Width / 2,
                                     spriteSheet.spriteOffsets[endIndex].Height / 2);
 
-                spritePos = rayEnd - cameraPos + startordinates;
+                spritePos = rayEnd - cameraPos + startOffset;
 
                 DrawSpriteGraphic(spriteBatch, spritePos,
                                 screenDimensions, endIndex);
@@ -409,7 +409,7 @@ namespace AlienInvasion.PlayerFunctions
                 lineNorm = lineVector;
                 lineNorm.Normalize();
 
-                spritePos = spritePosition - cameraPos + lineNorm + startordinates;
+                spritePos = spritePosition - cameraPos + lineNorm + startOffset;
 
                 totalDistance = (rayEnd - spritePosition).Length() - 1.0f;
 

@@ -1,4 +1,5 @@
 using AlienInvasion.SpriteFunctions;
+using AlienInvasion.LevelFunctions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
@@ -72,7 +73,7 @@ namespace AlienInvasion.PlayerFunctions
             }
 
             // Update the animation start time
-            if (inputTimer == 1)
+            if (inputTimer == KeyStatus.JustPressed)
             {
                 // The press time is passed to every LaserRay so each beam segment runs its
                 // animation from the same start point.

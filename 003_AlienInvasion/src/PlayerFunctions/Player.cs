@@ -534,7 +534,7 @@ namespace AlienInvasion.PlayerFunctions
                 this.playerState = PlayerState.OnGround;
             }
             // Only a Jump value of exactly 1 starts a jump, and only from a grounded state.
-            if (this.playerInput[KeyIndex.JumpKey] == 1 && (this.playerState == PlayerState.OnGround || this.playerState == PlayerState.Ducking || this.playerState == PlayerState.Running))
+            if (this.playerInput[KeyIndex.JumpKey] == KeyStatus.JustPressed && (this.playerState == PlayerState.OnGround || this.playerState == PlayerState.Ducking || this.playerState == PlayerState.Running))
             {
               this.spriteSpeed.Y = this.SpriteJump(LuaDebug.playerJump, LuaDebug.spriteGravity);
               this.playerState = PlayerState.Jumping;
@@ -800,7 +800,7 @@ namespace AlienInvasion.PlayerFunctions
           }
           // All weapon switching is ignored while Fire is held. Previous from slot 0 wraps to slot
           // 2 (5 - 3).
-          if (this.playerInput[KeyIndex.WeaponLeft] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.WeaponLeft] == KeyStatus.JustPressed && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             --this.weaponSelected;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
@@ -811,7 +811,7 @@ namespace AlienInvasion.PlayerFunctions
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (this.playerInput[KeyIndex.WeaponRight] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.WeaponRight] == KeyStatus.JustPressed && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             ++this.weaponSelected;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
@@ -821,21 +821,21 @@ namespace AlienInvasion.PlayerFunctions
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (this.playerInput[KeyIndex.Weapon1] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.Weapon1] == KeyStatus.JustPressed && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             this.weaponSelected = 0;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (this.playerInput[KeyIndex.Weapon2] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.Weapon2] == KeyStatus.JustPressed && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             this.weaponSelected = 1;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
             if (this.weaponInventory[this.weaponSelected] != null)
               this.activeWeapon = this.weaponInventory[this.weaponSelected];
           }
-          if (this.playerInput[KeyIndex.Weapon3] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.Weapon3] == KeyStatus.JustPressed && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             this.weaponSelected = 2;
             Game1.soundBankSFX.PlayCue("PowerupSelect");
@@ -845,7 +845,7 @@ namespace AlienInvasion.PlayerFunctions
           // If the selected slot is owned and active, BuyPowerup refills ammo. Otherwise it tries
           // to buy that slot's weapon. Score is deducted only after the purchase function returns
           // true, so a refused purchase costs nothing.
-          if (this.playerInput[KeyIndex.WeaponBuy] == 1 && this.playerInput[KeyIndex.ShootWeapon] == 0)
+          if (this.playerInput[KeyIndex.WeaponBuy] == KeyStatus.JustPressed && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
             if (this.weaponInventory[this.weaponSelected] != null && object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[this.weaponSelected]))
             {
@@ -872,7 +872,7 @@ namespace AlienInvasion.PlayerFunctions
               Game1.soundBankSFX.PlayCue("PowerupFail");
           }
           // Unlike the other purchases, buying health is allowed while Fire is held.
-          if (this.playerInput[KeyIndex.PowerupHealth] == 1)
+          if (this.playerInput[KeyIndex.PowerupHealth] == KeyStatus.JustPressed)
           {
             if (this.playerScore >= powerupList[0].powerupPrice && powerupList[0].powerupFunction(this))
             {

@@ -1,5 +1,6 @@
 using System;
 using AlienInvasion.SpriteFunctions;
+using AlienInvasion.LevelFunctions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -56,10 +57,10 @@ namespace AlienInvasion.PlayerFunctions
         public override void UpdateWeapon(GameTime gameTime, Vector2 drawPos, SpriteFacing weaponFacing, int inputTimer, System.Collections.Generic.List<Sprite> spriteList, Vector2 cameraPos, Vector2 screenDimensions, LevelFunctions.TileType[,] collisionMap)
         {
             // Determine if we have any bullets to shoot.
-            if (inputTimer != 1 || currentAmmo < 1)
+            if (inputTimer != KeyStatus.JustPressed || currentAmmo < 1)
             {
                 // Play the ammo failed sound when we don't have ammo but are still holding down the shooting button.
-                if (inputTimer == 1)
+                if (inputTimer == KeyStatus.JustPressed)
                     GameCore.Game1.soundBankSFX.PlayCue("AmmoFail");
 
                 // Charge the weapon back up if we aren't shooting.
@@ -139,7 +140,7 @@ namespace AlienInvasion.PlayerFunctions
             newPosition.X -= 10; 
 
             // Add projectiles
-            if (inputTimer == 1 && currentAmmo >= 1)
+            if (inputTimer == KeyStatus.JustPressed && currentAmmo >= 1)
             {
                 if (gameTime.TotalGameTime.TotalSeconds - previousShot >= shotFrequency)
                 {

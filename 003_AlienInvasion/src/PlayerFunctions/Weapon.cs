@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using AlienInvasion.SpriteFunctions;
+using AlienInvasion.LevelFunctions;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace AlienInvasion.PlayerFunctions
@@ -61,10 +62,10 @@ namespace AlienInvasion.PlayerFunctions
         public virtual void UpdateWeapon(GameTime gameTime, Vector2 drawPos, SpriteFacing weaponFacing, int inputTimer, System.Collections.Generic.List<Sprite> spriteList, Vector2 cameraPos, Vector2 screenDimensions, LevelFunctions.TileType[,] collisionMap)
         {
             // Determine if we have any bullets to shoot.
-            if (inputTimer != 1 || currentAmmo < 1)
+            if (inputTimer != KeyStatus.JustPressed || currentAmmo < 1)
             {
                 // Play the ammo failed sound when we don't have ammo but are still holding down the shooting button.
-                if (inputTimer == 1)
+                if (inputTimer == KeyStatus.JustPressed)
                     GameCore.Game1.soundBankSFX.PlayCue("AmmoFail");
 
                 // Charge the weapon back up if we aren't shooting.
@@ -142,7 +143,7 @@ namespace AlienInvasion.PlayerFunctions
             
 
             // Add projectiles.
-            if (inputTimer == 1 && currentAmmo >= 1)
+            if (inputTimer == KeyStatus.JustPressed && currentAmmo >= 1)
             {
                 // Only the first frame of a press (inputTimer == 1) reaches this point. A press
                 // that lands inside the cooldown fires nothing, but it also gets no refill on that

@@ -72,7 +72,7 @@ namespace AlienInvasion.PlayerFunctions
     protected SpriteEffects hitDirection;
 
     public Player(InputWrapper playerInput, Vector2 spritePosition, Vector2 spriteSpeed, int spriteHealth, Texture2D spriteTextures, Rectangle[] spriteOffsets, Vector2[] drawOffsets, SpriteAnimationSequence[] spriteAnimationSequences, GraphicsDevice gfxDevice, int spritePriority)
-      : base(spritePosition, spriteSpeed, (float) spriteHealth, spriteTextures, spriteOffsets, drawOffsets, spriteAnimationSequences, spritePriority)
+      : base(spritePosition, spriteSpeed, spriteHealth, spriteTextures, spriteOffsets, drawOffsets, spriteAnimationSequences, spritePriority)
     {
       this.playerInput = playerInput;
       this.gfxDevice = gfxDevice;
@@ -87,7 +87,7 @@ namespace AlienInvasion.PlayerFunctions
     }
 
     public Player(InputWrapper playerInput, Vector2 spritePosition, Vector2 spriteSpeed, int spriteHealth, SpriteSheet? spriteSheet, SpriteAnimationSequence[] spriteAnimationSequences, GraphicsDevice gfxDevice, int spritePriority)
-      : base(spritePosition, spriteSpeed, (float) spriteHealth, spriteSheet, spriteAnimationSequences, spritePriority)
+      : base(spritePosition, spriteSpeed, spriteHealth, spriteSheet, spriteAnimationSequences, spritePriority)
     {
       this.playerInput = playerInput;
       this.gfxDevice = gfxDevice;
@@ -141,7 +141,7 @@ namespace AlienInvasion.PlayerFunctions
         }
         else
         {
-          if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[weaponNo]) && this.playerScore >= powerupList[1].powerupPrice && (double) this.activeWeapon.currentAmmo < (double) this.activeWeapon.maxAmmo)
+          if (object.ReferenceEquals(this.activeWeapon, this.weaponInventory[weaponNo]) && this.playerScore >= powerupList[1].powerupPrice && this.activeWeapon.currentAmmo < this.activeWeapon.maxAmmo)
             color = new Color(14, 234, 21) * alphaValue;
           else
             color = new Color(14, 234, 21) * alphaValue;
@@ -153,7 +153,7 @@ namespace AlienInvasion.PlayerFunctions
       }
       else
       {
-        if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[weaponNo]) && this.playerScore >= powerupList[1].powerupPrice && (double) this.activeWeapon.currentAmmo < (double) this.activeWeapon.maxAmmo)
+        if (object.ReferenceEquals(this.activeWeapon, this.weaponInventory[weaponNo]) && this.playerScore >= powerupList[1].powerupPrice && this.activeWeapon.currentAmmo < this.activeWeapon.maxAmmo)
           color = new Color(5, 230, 232) * alphaValue;
         else
           color = new Color(5, 230, 232) * alphaValue;
@@ -175,31 +175,31 @@ namespace AlienInvasion.PlayerFunctions
       for (int index = 0; index < 2; ++index)
       {
         spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDScoreBG], displayPos, new Color(5, 230, 232) * hudAlpha);
-        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthBG], displayPos + new Vector2((float) Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * hudAlpha);
-        Texture2D gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthBG];
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthBG], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * hudAlpha);
+        Texture2D healthFrame = Game1.gameGraphics[(int)GameTextures.HUDHealthBG];
         // Low-health flashing runs only between 0 and 25 health. The timer moves on once per pass,
         // so twice per frame. The four frames therefore change every 5 frames, and the cycle
         // restarts when the timer reaches 40.
-        if ((double) this.spriteHealth < 25.0 && (double) this.spriteHealth > 0.0)
+        if (this.spriteHealth < 25.0 && this.spriteHealth > 0.0)
         {
           ++this.healthHUDTimer;
           if (this.healthHUDTimer < 10)
-            gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthBG];
+            healthFrame = Game1.gameGraphics[(int)GameTextures.HUDHealthBG];
           else if (this.healthHUDTimer < 20)
-            gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt1];
+            healthFrame = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt1];
           else if (this.healthHUDTimer < 30)
-            gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt2];
+            healthFrame = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt2];
           else if (this.healthHUDTimer < 40)
-            gameGraphic = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt3];
+            healthFrame = Game1.gameGraphics[(int)GameTextures.HUDHealthHurt3];
           else
             this.healthHUDTimer = 0;
-          spriteBatch.Draw(gameGraphic, displayPos + new Vector2((float) Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * hudAlpha);
+          spriteBatch.Draw(healthFrame, displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width, 10f), new Color(5, 230, 232) * hudAlpha);
         }
         else
           this.healthHUDTimer = 0;
         // The health buy icon is full strength only when health can be bought (enough score and
         // below max health). Otherwise it is drawn at 75%.
-        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponBG1], displayPos + new Vector2(20f, 67f), this.playerScore >= powerupList[0].powerupPrice && (double) this.spriteHealth < (double) this.maxHealth ? new Color(byte.MaxValue, (byte) 0, (byte) 0) * hudAlpha : new Color(byte.MaxValue, (byte) 0, (byte) 0) * hudAlpha * 0.75f);
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponBG1], displayPos + new Vector2(20f, 67f), this.playerScore >= powerupList[0].powerupPrice && this.spriteHealth < this.maxHealth ? new Color(255, 0, 0) * hudAlpha : new Color(255, 0, 0) * hudAlpha * 0.75f);
         // Before the first update has built the inventory, only the frame is drawn. The batch is
         // restored to alpha blending before returning so the caller can keep drawing.
         if (this.weaponInventory == null)
@@ -214,18 +214,18 @@ namespace AlienInvasion.PlayerFunctions
         Color color = new Color(14, 234, 21);
         // Grey marks that the selected slot is not the active weapon, that is, an empty slot that
         // can be bought.
-        if (!object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[this.weaponSelected]))
+        if (!object.ReferenceEquals(this.activeWeapon, this.weaponInventory[this.weaponSelected]))
           color = Color.Gray;
-        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponActiveBG], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 50f), color * hudAlpha);
+        spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDWeaponActiveBG], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5, 50f), color * hudAlpha);
       }
       spriteBatch.End();
       spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.Default, RasterizerState.CullNone);
       // Bar width is proportional to the displayed health. Example: 50 of 100 health with a 200 px
       // texture gives a 100 px crop.
       Rectangle healthSource = new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.currentHealth, 0.0f, this.maxHealth) / (double) this.maxHealth * (double) Game1.gameGraphics[(int)GameTextures.HUDHealthFill].Width), Game1.gameGraphics[(int)GameTextures.HUDHealthFill].Height);
-      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 13), 10f), new Rectangle?(healthSource), new Color(5, 230, 232) * hudAlpha);
+      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDHealthFill], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 13, 10f), healthSource, new Color(5, 230, 232) * hudAlpha);
       Vector2 scoreSize = Game1.scoreDigits.MeasureString(this.playerScore.ToString());
-      Color scoreColor = new Color((int) byte.MaxValue, (int) byte.MaxValue, (int) byte.MaxValue);
+      Color scoreColor = new Color(255, 255, 255);
       // scoreTimer drives the score pop. At +0.2 (just earned) scorePop is 0.5 and the text is
       // drawn 1.5 times its size. At -0.2 (just spent) scorePop is -0.5, so the text shrinks to 0.5
       // and its colour falls to 255 - 255 = 0. Both ease back to normal as the timer returns to 0.
@@ -248,7 +248,7 @@ namespace AlienInvasion.PlayerFunctions
       }
       spriteBatch.DrawString(Game1.scoreDigits, this.playerScore.ToString(), displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width / 2), (float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Height / 2)), scoreColor, 0.0f, scoreSize / 2f, scoreScale, SpriteEffects.None, 0.0f);
       spriteBatch.DrawString(Game1.scoreDigitsRed, powerupList[0].powerupPrice.ToString(), displayPos + new Vector2(67f, 81f), Color.White, 0.0f, new Vector2(0.0f, 0.0f), new Vector2(0.4f, 0.4f), SpriteEffects.None, 0.0f);
-      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconHealth], displayPos + new Vector2(20f, 67f), new Color(byte.MaxValue, (byte) 0, (byte) 0));
+      spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconHealth], displayPos + new Vector2(20f, 67f), new Color(255, 0, 0));
       spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconPlasma], displayPos + new Vector2(20f, 120f), this.weaponSelected == 0 ? new Color(14, 234, 21) : new Color(5, 230, 232));
       spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconSpread], displayPos + new Vector2(20f, 160f), this.weaponSelected == 1 ? new Color(14, 234, 21) : new Color(5, 230, 232));
       spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDIconLaser], displayPos + new Vector2(20f, 200f), this.weaponSelected == 2 ? new Color(14, 234, 21) : new Color(5, 230, 232));
@@ -278,24 +278,24 @@ namespace AlienInvasion.PlayerFunctions
         ammoSource = !(this.activeWeapon is SpreadGunWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Width, Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Width), Game1.gameGraphics[(int)GameTextures.HUDSpreadFill].Height);
         // If the selected slot is not the active weapon (empty slot), a different icon is drawn in
         // place of the bar.
-        if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[1]))
+        if (object.ReferenceEquals(this.activeWeapon, this.weaponInventory[1]))
         {
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadShape], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20), 55f), new Rectangle?(ammoSource), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadShape], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5, 55f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadFill], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20, 55f), ammoSource, Color.White);
         }
         else
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadShapeBuy], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDSpreadShapeBuy], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5, 55f), Color.White);
       }
       else if (this.weaponSelected == 2)
       {
         ammoSource = !(this.activeWeapon is LaserWeapon) ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Width, Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Width), Game1.gameGraphics[(int)GameTextures.HUDLaserFill].Height);
-        if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[2]))
+        if (object.ReferenceEquals(this.activeWeapon, this.weaponInventory[2]))
         {
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserShape], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20), 55f), new Rectangle?(ammoSource), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserShape], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5, 55f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserFill], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 20, 55f), ammoSource, Color.White);
         }
         else
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserShapeBuy], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5), 55f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDLaserShapeBuy], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 5, 55f), Color.White);
       }
       else
       {
@@ -306,13 +306,13 @@ namespace AlienInvasion.PlayerFunctions
         // The exact type name "Weapon" matches only the base gun, not its subclasses. An "is
         // Weapon" test would match them too.
         ammoSource = !this.activeWeapon.GetType().Name.Equals("Weapon") ? new Rectangle(0, 0, Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Width, Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Height) : new Rectangle(0, 0, (int) ((double) MathHelper.Clamp(this.activeWeapon.currentAmmo, 0.0f, (float) this.activeWeapon.maxAmmo) / (double) this.activeWeapon.maxAmmo * (double) Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Width), Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill].Height);
-        if (object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[0]))
+        if (object.ReferenceEquals(this.activeWeapon, this.weaponInventory[0]))
         {
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaShape], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 10), 45f), Color.White);
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 25), 45f), new Rectangle?(ammoSource), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaShape], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 10, 45f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaFill], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 25, 45f), ammoSource, Color.White);
         }
         else
-          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaShapeBuy], displayPos + new Vector2((float) (Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 10), 45f), Color.White);
+          spriteBatch.Draw(Game1.gameGraphics[(int)GameTextures.HUDPlasmaShapeBuy], displayPos + new Vector2(Game1.gameGraphics[(int)GameTextures.HUDScoreBG].Width + 10, 45f), Color.White);
       }
     }
 
@@ -348,10 +348,10 @@ namespace AlienInvasion.PlayerFunctions
     /// </summary>
     protected static bool PowerupGetHealth(Player thisPlayer)
     {
-      if ((double) thisPlayer.spriteHealth >= (double) thisPlayer.maxHealth)
+      if (thisPlayer.spriteHealth >= thisPlayer.maxHealth)
         return false;
-      thisPlayer.spriteHealth += thisPlayer.maxHealth * (float) LuaDebug.powerupHealthRefill;
-      if ((double) thisPlayer.spriteHealth > (double) thisPlayer.maxHealth)
+      thisPlayer.spriteHealth += thisPlayer.maxHealth * LuaDebug.powerupHealthRefill;
+      if (thisPlayer.spriteHealth > thisPlayer.maxHealth)
         thisPlayer.spriteHealth = thisPlayer.maxHealth;
       ++scoreList[5].scoreCounter;
       scoreList[5].totalScore -= powerupList[0].powerupPrice;
@@ -435,16 +435,16 @@ namespace AlienInvasion.PlayerFunctions
     {
       // The displayed health moves toward the real value by 1.5 per update, so the bar slides
       // rather than jumps. Example: going from 100 to 80 takes 14 updates.
-      if ((double) this.currentHealth < (double) this.spriteHealth)
+      if (this.currentHealth < this.spriteHealth)
       {
         this.currentHealth += 1.5f;
-        if ((double) this.currentHealth > (double) this.spriteHealth)
+        if (this.currentHealth > this.spriteHealth)
           this.currentHealth = this.spriteHealth;
       }
-      else if ((double) this.currentHealth > (double) this.spriteHealth)
+      else if (this.currentHealth > this.spriteHealth)
       {
         this.currentHealth -= 1.5f;
-        if ((double) this.currentHealth < (double) this.spriteHealth)
+        if (this.currentHealth < this.spriteHealth)
           this.currentHealth = this.spriteHealth;
       }
       // While dying there is no input. Horizontal speed bleeds off, gravity still applies, and the
@@ -507,7 +507,7 @@ namespace AlienInvasion.PlayerFunctions
           }
           // Friction is skipped during knockback, so the push from PlayerHit is not cancelled. It
           // is much stronger on ground (0.55) than in air (0.075).
-          if ((this.spriteState < 57 || this.spriteState > 59 || this.animationDone) && (noHorizontalInput && (double) this.spriteSpeed.X != 0.0))
+          if ((this.spriteState < 57 || this.spriteState > 59 || this.animationDone) && (noHorizontalInput && this.spriteSpeed.X != 0.0))
           {
             if (this.blockSettings.blockedDown)
               this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, 0.0f, 0.1f, 0.55f);
@@ -528,7 +528,7 @@ namespace AlienInvasion.PlayerFunctions
                 Game1.soundBankSFX.PlayCue("GroundCollision");
               if (this.playerInput[KeyIndex.DownKey] != 0 && this.playerInput[KeyIndex.LeftKey] == 0 && this.playerInput[KeyIndex.RightKey] == 0)
                 this.playerState = PlayerState.Ducking;
-              else if ((double) this.spriteSpeed.X != 0.0)
+              else if (this.spriteSpeed.X != 0.0)
                 this.playerState = PlayerState.Running;
               else
                 this.playerState = PlayerState.OnGround;
@@ -541,7 +541,7 @@ namespace AlienInvasion.PlayerFunctions
               Game1.soundBankSFX.PlayCue("PlayerJump");
               this.stoppedJumping = false;
             }
-            else if (!this.blockSettings.blockedDown && (this.playerInput[KeyIndex.JumpKey] == 0 && this.playerState == PlayerState.Jumping || (double) this.spriteSpeed.Y >= 0.0))
+            else if (!this.blockSettings.blockedDown && (this.playerInput[KeyIndex.JumpKey] == 0 && this.playerState == PlayerState.Jumping || this.spriteSpeed.Y >= 0.0))
             {
               this.playerState = PlayerState.Falling;
               this.stoppedJumping = true;
@@ -550,7 +550,7 @@ namespace AlienInvasion.PlayerFunctions
             // Example: -400, -300, -225 and so on.
             if (this.stoppedJumping)
             {
-              if ((double) this.spriteSpeed.Y < 0.0)
+              if (this.spriteSpeed.Y < 0.0)
                 this.spriteSpeed.Y *= 0.75f;
               else
                 this.stoppedJumping = false;
@@ -561,9 +561,9 @@ namespace AlienInvasion.PlayerFunctions
           this.spriteSpeed.X = this.AccelerateSprite(this.spriteSpeed.X, 0.0f, 0.1f, 0.15f);
         if (this.spriteState < 57 || this.spriteState > 59 || this.animationDone)
         {
-          if ((double) this.spriteSpeed.X > 0.0)
+          if (this.spriteSpeed.X > 0.0)
             this.flipHorizontally = SpriteEffects.None;
-          else if ((double) this.spriteSpeed.X < 0.0)
+          else if (this.spriteSpeed.X < 0.0)
             this.flipHorizontally = SpriteEffects.FlipHorizontally;
         }
         else
@@ -665,10 +665,10 @@ namespace AlienInvasion.PlayerFunctions
               }
               // Running animation speed follows horizontal speed up to 50. Example: speed 25 gives
               // half speed.
-              if ((double) Math.Abs(this.spriteSpeed.X) >= 50.0)
+              if (Math.Abs(this.spriteSpeed.X) >= 50.0)
                 this.AdjustAnimationSpeed(1.0);
               else
-                this.AdjustAnimationSpeed((double) (Math.Abs(this.spriteSpeed.X) / 50f));
+                this.AdjustAnimationSpeed(Math.Abs(this.spriteSpeed.X) / 50f);
               break;
             case PlayerState.Ducking:
               this.playerAim = PlayerAim.Straight;
@@ -764,7 +764,7 @@ namespace AlienInvasion.PlayerFunctions
           // The walk cue starts on entering Running, or when speed crosses up through 50 (oldSpeed
           // is scaled by 60 to compare in the same units). It stops when running ends or speed
           // drops below 50.
-          if ((this.previousState != PlayerState.Running || (double) Math.Abs(this.spriteSpeed.X) >= 50.0 && (double) Math.Abs(this.oldSpeed.X * 60f) < 50.0) && this.playerState == PlayerState.Running)
+          if ((this.previousState != PlayerState.Running || Math.Abs(this.spriteSpeed.X) >= 50.0 && Math.Abs(this.oldSpeed.X * 60f) < 50.0) && this.playerState == PlayerState.Running)
           {
             if (this.soundEffectWalk == null || !this.soundEffectWalk.IsPlaying)
             {
@@ -772,7 +772,7 @@ namespace AlienInvasion.PlayerFunctions
               this.soundEffectWalk.Play();
             }
           }
-          else if ((this.playerState != PlayerState.Running || (double) Math.Abs(this.spriteSpeed.X) < 50.0) && (this.soundEffectWalk != null && this.soundEffectWalk.IsPlaying))
+          else if ((this.playerState != PlayerState.Running || Math.Abs(this.spriteSpeed.X) < 50.0) && (this.soundEffectWalk != null && this.soundEffectWalk.IsPlaying))
             this.soundEffectWalk.Stop(AudioStopOptions.AsAuthored);
         }
         else if (this.soundEffectWalk != null && this.soundEffectWalk.IsPlaying)
@@ -847,9 +847,9 @@ namespace AlienInvasion.PlayerFunctions
           // true, so a refused purchase costs nothing.
           if (this.playerInput[KeyIndex.WeaponBuy] == KeyStatus.JustPressed && this.playerInput[KeyIndex.ShootWeapon] == 0)
           {
-            if (this.weaponInventory[this.weaponSelected] != null && object.ReferenceEquals((object) this.activeWeapon, (object) this.weaponInventory[this.weaponSelected]))
+            if (this.weaponInventory[this.weaponSelected] != null && object.ReferenceEquals(this.activeWeapon, this.weaponInventory[this.weaponSelected]))
             {
-              if (this.playerScore >= powerupList[1].powerupPrice && (double) this.activeWeapon.currentAmmo < (double) this.activeWeapon.maxAmmo)
+              if (this.playerScore >= powerupList[1].powerupPrice && this.activeWeapon.currentAmmo < this.activeWeapon.maxAmmo)
               {
                 this.playerScore -= powerupList[1].powerupPrice;
                 // A negative scoreTimer starts the shrinking spend animation on the HUD score.
@@ -895,7 +895,7 @@ namespace AlienInvasion.PlayerFunctions
             this.soundEffectWalk.Stop(AudioStopOptions.AsAuthored);
         }
         // Checked every update, including before the player is ready.
-        if ((double) this.spriteHealth <= 0.0)
+        if (this.spriteHealth <= 0.0)
           this.PlayerKilled();
         this.SetHitBox();
         if (!this.playerReady)
@@ -918,7 +918,7 @@ namespace AlienInvasion.PlayerFunctions
               this.spriteSpeed.Y = this.SpriteJump(550f, LuaDebug.spriteGravity);
               this.jumpedFromShip = true;
             }
-            if ((double) this.spriteSpeed.Y > 0.0 && !this.startedFalling)
+            if (this.spriteSpeed.Y > 0.0 && !this.startedFalling)
             {
               this.SetState(8, false);
               this.spritePriority = this.priorityBackup + 5;
@@ -946,22 +946,22 @@ namespace AlienInvasion.PlayerFunctions
           // records that a push happened this update.
           if ((double) hitBox.levelPos.X < (double) (cameraBounds.X + 20))
           {
-            this.spritePosition.X += (float) cameraBounds.X - hitBox.levelPos.X + 20f;
+            this.spritePosition.X += cameraBounds.X - hitBox.levelPos.X + 20f;
             this.offScreen = true;
           }
           if ((double) hitBox.levelPos.Y < (double) cameraBounds.Y)
           {
-            this.spritePosition.Y += (float) cameraBounds.Y - hitBox.levelPos.Y;
+            this.spritePosition.Y += cameraBounds.Y - hitBox.levelPos.Y;
             this.offScreen = true;
           }
           if ((double) hitBox.levelPos.X + (double) hitBox.boxSize.X > (double) cameraBounds.Width)
           {
-            this.spritePosition.X -= hitBox.levelPos.X + hitBox.boxSize.X - (float) cameraBounds.Width;
+            this.spritePosition.X -= hitBox.levelPos.X + hitBox.boxSize.X - cameraBounds.Width;
             this.offScreen = true;
           }
           if ((double) hitBox.levelPos.Y + (double) hitBox.boxSize.Y > (double) cameraBounds.Height)
           {
-            this.spritePosition.Y -= hitBox.levelPos.Y + hitBox.boxSize.Y - (float) cameraBounds.Height;
+            this.spritePosition.Y -= hitBox.levelPos.Y + hitBox.boxSize.Y - cameraBounds.Height;
             this.offScreen = true;
           }
           // Called again because the pushes moved spritePosition after the earlier SetHitBox.
@@ -1079,7 +1079,7 @@ namespace AlienInvasion.PlayerFunctions
       this.flashTimer = (int) (flashDefault * 60.0);
       this.PauseAllSounds();
       Game1.soundBankSFX.PlayCue("PlayerHurt");
-      if ((double) this.spriteHealth <= 0.0)
+      if (this.spriteHealth <= 0.0)
         return;
       this.hitDirection = flipHorizontally;
       // The hurt state is chosen by the exact runtime type name, so each weapon type gets its own

@@ -9,7 +9,7 @@ namespace Game.Tests
         [Fact]
         public void TextureIndexesMatchTheNumbersTheHudDraws()
         {
-            // Game1 sizes gameGraphics as 53; Player's HUD reads these slots by number.
+            // Game1 sizes gameGraphics as 53, and the HUD's textures keep their slots.
             Assert.Equal(53, Enum.GetValues(typeof(GameTextures)).Length);
             Assert.Equal(2, (int)GameTextures.HUDHealthBG);
             Assert.Equal(3, (int)GameTextures.HUDLaserFill);

@@ -1,8 +1,8 @@
 namespace AlienInvasion.GameCore
 {
     /// <summary>
-    /// Index of each texture in Game1.gameGraphics, in the order LoadResources loads them; Player
-    /// reads some of them by these numbers.
+    /// Index of each texture in Game1.gameGraphics, in the order LoadResources loads them; the
+    /// screens and the HUD read them by these names.
     /// </summary>
     public enum GameTextures
     {

@@ -323,8 +323,8 @@ namespace AlienInvasion.PlayerFunctions
 
     /// <summary>
     /// Setting levelWon stops all input handling and damage in UpdatePlayer and CollisionTest. The
-    /// standing pose is chosen per weapon. The blink no longer counts down, so the player is shown
-    /// here.
+    /// standing pose is chosen per weapon. The blink stops counting down once the level is won, so
+    /// the player is shown here.
     /// </summary>
     public virtual void StageClear()
     {
